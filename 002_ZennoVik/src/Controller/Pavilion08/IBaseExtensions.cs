@@ -1,0 +1,14 @@
+using UnityEngine;
+using ZennoVik.Interface;
+
+namespace Controller.Pavilion08{
+  public static class IBaseExtensions {
+    /// <summary>
+    /// Looks up the object by name on every call, so "Root" must exist in the scene and hold a Root
+    /// component.
+    /// </summary>
+    public static Root Root(this IBase self) {
+      return GameObject.Find("Root").GetComponent<Root>();
+    }
+  }
+}

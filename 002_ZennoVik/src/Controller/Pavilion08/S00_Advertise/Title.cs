@@ -1,0 +1,18 @@
+using UnityEngine;
+using System.Collections;
+using ZennoVik.Component;
+
+namespace Controller.Pavilion08.S00_Advertise {
+  public class Title : ZennoVik.Component.Sprite, IBase {
+    public override void Prepare() {
+      prepareDelegate += delegate {
+        return true;
+      };
+      base.Prepare();
+    }
+
+    public override IEnumerator Perform() {
+      yield return StartCoroutine(base.Perform());
+    }
+  }
+}

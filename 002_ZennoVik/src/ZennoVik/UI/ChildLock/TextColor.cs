@@ -1,0 +1,47 @@
+using System.Collections;
+using jp.galnebex.tagon;
+using ZennoVik;
+using ZennoVik.Component;
+using ZennoVik.System;
+using ZennoVik.Utility;
+using UnityEngine;
+using ChooseType = ZennoVik.Utility.Math.Roulette.ChooseType;
+
+namespace ZennoVik.UI.ChildLock
+{
+	/// <summary>
+	/// Shows which colour to tap. The image name is built from the enum name, for example Blue
+	/// gives "text_blue".
+	/// </summary>
+	public class TextColor : ZennoVik.Component.Sprite, IBase
+	{
+		public	Container.StarColor starColor;
+
+		// MARK - Initialization
+
+		public override void Prepare()
+		{
+			prepareDelegate	+= () =>
+							   {
+									// Zero is not a defined StarColor and means no colour was set
+									// yet, so preparation fails instead of loading a missing
+									// image.
+									if (starColor == 0)
+									{
+										return false;
+									}
+
+									imageName	= "text_{0}".Sprintf(starColor.ToString().ToLower());
+
+									return true;
+							   };
+
+			base.Prepare();
+		}
+
+		public override IEnumerator Perform()
+		{
+			yield return StartCoroutine(base.Perform());
+		}
+	}
+}
