@@ -1,0 +1,92 @@
+// Stand-in for the engine's VideoPlayer: there is no decoder, so a video file that exists "plays" for a fixed
+// placeholder length and then fires loopPointReached; a missing file reports an error, as the engine does.
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine.Video
+{
+    public enum VideoAspectRatio
+    {
+        NoScaling = 0,
+        FitVertically = 1,
+        FitHorizontally = 2,
+        FitInside = 3,
+        FitOutside = 4,
+        Stretch = 5
+    }
+
+    public sealed class VideoPlayer : Behaviour
+    {
+        // Placeholder length of every video, in seconds of the simulated clock.
+        public const float PlaceholderLength = 3f;
+
+        public delegate void EventHandler(VideoPlayer source);
+        public delegate void ErrorEventHandler(VideoPlayer source, string message);
+
+        static readonly List<VideoPlayer> playing = new List<VideoPlayer>();
+        float endsAt;
+
+        public event EventHandler loopPointReached;
+        public event ErrorEventHandler errorReceived;
+
+        public string url { get; set; }
+        public RenderTexture targetTexture { get; set; }
+        public VideoAspectRatio aspectRatio { get; set; } = VideoAspectRatio.FitInside;
+        public ushort controlledAudioTrackCount { get; set; }
+        public bool isLooping { get; set; }
+        public bool isPlaying { get { return playing.Contains(this); } }
+        internal AudioSource targetAudioSource;
+
+        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { targetAudioSource = source; }
+
+        public void Play()
+        {
+            string path = url != null && url.StartsWith("file://") ? url.Substring(7) : url;
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            {
+                string message = "VideoPlayer cannot play url : " + url;
+                Debug.LogError(message);
+                if (errorReceived != null)
+                {
+                    errorReceived(this, message);
+                }
+                return;
+            }
+            Debug.Log("[Video] plays " + url);
+            endsAt = Time.time + PlaceholderLength;
+            if (!playing.Contains(this))
+            {
+                playing.Add(this);
+            }
+        }
+
+        public void Stop() { playing.Remove(this); }
+
+        internal static void Progress()
+        {
+            foreach (VideoPlayer vp in playing.ToArray())
+            {
+                if (!vp || !vp.gameObject.activeInHierarchy)
+                {
+                    playing.Remove(vp);
+                    continue;
+                }
+                if (Time.time >= vp.endsAt)
+                {
+                    if (vp.isLooping)
+                    {
+                        vp.endsAt = Time.time + PlaceholderLength;
+                    }
+                    else
+                    {
+                        playing.Remove(vp);
+                    }
+                    if (vp.loopPointReached != null)
+                    {
+                        vp.loopPointReached(vp);
+                    }
+                }
+            }
+        }
+    }
+}
