@@ -442,6 +442,27 @@ namespace UnityEngine
 
         public Object mainAsset { get { return main; } }
 
+        // The stand-in's own plain bundle format: one text line an asset, "<asset name> <Resources path>", the
+        // first being the main asset; each asset is the blank placeholder of the kind its path names.
+        internal static AssetBundle FromPlainFormat(byte[] data)
+        {
+            Object first = null;
+            Dictionary<string, Object> assets = new Dictionary<string, Object>();
+            foreach (string line in System.Text.Encoding.UTF8.GetString(data).Split('\n'))
+            {
+                string[] parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+                Object asset = parts.Length == 2 ? Resources.Placeholder(parts[1], typeof(Object)) : null;
+                if (asset == null)
+                {
+                    continue;
+                }
+                asset.name = parts[0];
+                assets[parts[0]] = asset;
+                first = first ?? asset;
+            }
+            return first == null ? null : new AssetBundle(first, assets);
+        }
+
         // The asset of that name, if it is of the requested type; otherwise null.
         public Object LoadAsset(string name, Type type)
         {

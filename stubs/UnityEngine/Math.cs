@@ -182,7 +182,7 @@ namespace UnityEngine
         internal Vector3 scale;
         internal Vector3 translation;
 
-        internal static Matrix4x4 TRS(Vector3 t, Quaternion r, Vector3 s)
+        public static Matrix4x4 TRS(Vector3 t, Quaternion r, Vector3 s)
         {
             Matrix4x4 m = new Matrix4x4();
             m.translation = t;
@@ -257,6 +257,10 @@ namespace UnityEngine
         public Vector2 size { get { return new Vector2(width, height); } }
 
         public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
+        public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
+        public static bool operator !=(Rect a, Rect b) { return !(a == b); }
+        public override bool Equals(object other) { return other is Rect && this == (Rect)other; }
+        public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ width.GetHashCode() ^ height.GetHashCode(); }
         public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
     }
 

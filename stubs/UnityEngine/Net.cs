@@ -58,6 +58,9 @@ namespace UnityEngine
         public float progress { get { return done ? 1f : downloadProgress; } }
         public string error { get { return done ? errorText : null; } }
         public byte[] bytes { get { return done && body != null ? body : new byte[0]; } }
+
+        // The downloaded asset bundle, in the stand-in's plain bundle format (see AssetBundle).
+        public AssetBundle assetBundle { get { return AssetBundle.FromPlainFormat(bytes); } }
         public Dictionary<string, string> responseHeaders { get { return done ? headers : new Dictionary<string, string>(); } }
 
         // The body as text: UTF-8, or what a byte order mark says.

@@ -1,0 +1,27 @@
+// Stand-in for NGUI's UIDrawCall: the object that draws a panel's widgets. Nothing is drawn here; a draw
+// call is an inactive root-level object holding a MeshRenderer, made for one widget once that widget has
+// a panel, so that the renderer's sorting layer and order can be set and read back. It is destroyed with
+// its widget. The Clipping enum is the panel's clipping mode.
+using UnityEngine;
+
+public class UIDrawCall : MonoBehaviour
+{
+    public enum Clipping
+    {
+        None = 0,
+        TextureMask = 1,
+        SoftClip = 3,
+        ConstrainButDontClip = 4,
+    }
+
+    internal static UIDrawCall Create(UIWidget widget)
+    {
+        // Kept out of the widget's hierarchy (the scripts walk their children) and inactive (it takes
+        // no part in finds, hit tests or the frame).
+        GameObject go = new GameObject("_UIDrawCall [" + widget.name + "]");
+        go.SetActive(false);
+        go.AddComponent<MeshFilter>();
+        go.AddComponent<MeshRenderer>();
+        return go.AddComponent<UIDrawCall>();
+    }
+}

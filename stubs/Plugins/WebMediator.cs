@@ -1,0 +1,74 @@
+// Stand-in for WebMediator (the web view plug-in: a native web view laid over the game screen). There
+// is no browser: it keeps the view's state (installed, margins, URL, visible), prints each URL it is
+// asked to load, and reports a finished load to onLoadComplete on the next frame.
+using System;
+using UnityEngine;
+
+public class WebMediator : MonoBehaviour
+{
+    // Called when a page has finished loading; the game only ever clears it.
+    public static Action onLoadComplete;
+
+    private static WebMediator instance;
+    private static bool loading = false;
+
+    public static string url { get; private set; }
+    public static bool visible { get; private set; }
+    public static int marginLeft { get; private set; }
+    public static int marginTop { get; private set; }
+    public static int marginRight { get; private set; }
+    public static int marginBottom { get; private set; }
+
+    // Makes the web view object once; it lives across scenes.
+    public static void Install()
+    {
+        if (null != instance)
+        {
+            return;
+        }
+        GameObject go = new GameObject("WebMediator");
+        DontDestroyOnLoad(go);
+        instance = go.AddComponent<WebMediator>();
+    }
+
+    // Margins in screen pixels between the screen's edges and the view's.
+    public static void SetMargin(int left, int top, int right, int bottom)
+    {
+        marginLeft = left;
+        marginTop = top;
+        marginRight = right;
+        marginBottom = bottom;
+    }
+
+    public static void LoadUrl(string url)
+    {
+        WebMediator.url = url;
+        loading = true;
+        Debug.Log("WebMediator: LoadUrl " + url);
+    }
+
+    public static void Show()
+    {
+        visible = true;
+        Debug.Log("WebMediator: Show");
+    }
+
+    public static void Hide()
+    {
+        visible = false;
+        Debug.Log("WebMediator: Hide");
+    }
+
+    private void Update()
+    {
+        if (!loading)
+        {
+            return;
+        }
+        loading = false;
+        if (null != onLoadComplete)
+        {
+            onLoadComplete();
+        }
+    }
+}
