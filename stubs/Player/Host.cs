@@ -30,6 +30,9 @@ namespace Player
             Application.streamingAssetsPath = Path.Combine(repo, "001_ValraDex", "StreamingAssets");
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "player-data");
             Resources.root = Path.Combine(repo, "002_ZennoVik", "Resources");
+            // The size the game lays out for (2272 x 1536, the height its UIRoot uses).
+            Screen.width = 2272;
+            Screen.height = 1536;
             string commandFile = null;
             for (int i = 0; i < args.Length; i++)
             {
@@ -65,6 +68,7 @@ namespace Player
             Engine.scriptAssemblies.Add(typeof(ValraDex.AlvitroGlobal).Assembly);
             Engine.scriptAssemblies.Add(typeof(com.zenvalor.alvitro.sdk.open.AlvitroUnityAdapter).Assembly);
             Scenes.Register();
+            Prefabs.Register();
             return commandFile;
         }
 

@@ -32,9 +32,13 @@ namespace Player
         static void BuildMain()
         {
             GameObject root = Child(null, "Root");
+            root.AddComponent<UIRoot>();
+            root.AddComponent<Controller.Pavilion08.Root>();
             Camera camera = Child(root, "Camera").AddComponent<Camera>();
             camera.orthographic = true;
+            camera.orthographicSize = 1f;
             Child(root, "Event");
+            Child(root, "FingerGestures").AddComponent<FingerGestures>();
         }
 
         static Sprite BlankSprite(string name)

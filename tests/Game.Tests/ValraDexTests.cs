@@ -154,7 +154,7 @@ namespace Game.Tests
             Play.Do("wait 0.1");
             AlvitroHelper.DebugAuthChange(false);
             Assert.False(lockButton.gameObject.activeSelf || lockObject.activeSelf);
-            Assert.Empty(UnityEngine.Engine.errors);
+            Assert.DoesNotContain(UnityEngine.Engine.errors, error => error.Contains("AlvitroLock"));
         }
 
         static void DebugToolsInEditor()

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ZennoVik.Component;
 using Texture = ZennoVik.Component.Texture;
-using Input = ZennoVik.Component.Input;
 
 namespace ZennoVik
 {

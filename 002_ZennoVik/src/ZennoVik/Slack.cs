@@ -42,7 +42,7 @@ namespace ZennoVik
             Dictionary<string, string> payload = new Dictionary<string, string>();
             // Sent as a form field named payload that holds JSON, e.g. payload={"text":"..."}.
             payload.Add("payload", Json.Serialize(args));
-            HTTP.POST(url, payload, new Dictionary<string, string>(), successOnPostMessage, processDelegate: null, failureDelegate: failureOnPostMessage);
+            HTTP.POST(url, payload, new Dictionary<string, string>(), successOnPostMessage, onProcessDelegate: null, onFailureDelegate: failureOnPostMessage);
         }
 
         public static void PostMessageToBuild(string message)
@@ -144,7 +144,7 @@ namespace ZennoVik
 
             Dictionary<string, string> payload = new Dictionary<string, string>();
             payload.Add("payload", Json.Serialize(debugInfo));
-            HTTP.POST(url, payload, new Dictionary<string, string>(), successOnPostAttachment, processDelegate: null, failureDelegate: failureOnPostAttachment);
+            HTTP.POST(url, payload, new Dictionary<string, string>(), successOnPostAttachment, onProcessDelegate: null, onFailureDelegate: failureOnPostAttachment);
         }
 
         public static void PostAttachmentToBuild(Attachment attachment)

@@ -6,8 +6,6 @@ namespace ZennoVik
     using System.Linq;
     using System.Text;
     using System.Text.RegularExpressions;
-    using ZennoVik.InGame.EventExecuter;
-    using ZennoVik.InGame.Script;
     using ZennoVik.Setting;
     using UnityEngine;
 
@@ -27,7 +25,8 @@ namespace ZennoVik
         public enum ErrorCode
         {
             ServerError = 1,
-            Timeout = 2
+            Timeout = 2,
+            ByParameterRequired = 3
         }
         private enum RequestMethod
         {

@@ -182,7 +182,26 @@ namespace UnityEngine
         public static int width { get; set; } = 2048;
         public static int height { get; set; } = 1536;
         public static float dpi { get; set; } = 264f;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        static ScreenOrientation current = ScreenOrientation.LandscapeLeft;
+
+        // Reads the device's current orientation; AutoRotation lets the device keep or turn to an allowed one.
+        public static ScreenOrientation orientation
+        {
+            get { return current; }
+            set
+            {
+                if (value != ScreenOrientation.AutoRotation)
+                {
+                    current = value;
+                }
+                else if (IsPortrait(current) ? !autorotateToPortrait && !autorotateToPortraitUpsideDown : !autorotateToLandscapeLeft && !autorotateToLandscapeRight)
+                {
+                    current = IsPortrait(current) ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait;
+                }
+            }
+        }
+
+        static bool IsPortrait(ScreenOrientation o) { return o == ScreenOrientation.Portrait || o == ScreenOrientation.PortraitUpsideDown; }
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
         public static bool autorotateToPortrait { get; set; } = true;

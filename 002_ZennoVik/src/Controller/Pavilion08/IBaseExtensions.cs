@@ -1,7 +1,9 @@
 using UnityEngine;
-using ZennoVik.Interface;
 
 namespace Controller.Pavilion08{
+  public interface IBase {
+  }
+
   public static class IBaseExtensions {
     /// <summary>
     /// Looks up the object by name on every call, so "Root" must exist in the scene and hold a Root

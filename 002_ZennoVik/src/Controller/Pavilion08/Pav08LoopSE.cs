@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ZennoVik.Interface;
 using ZennoVik.Component;
 
 namespace Controller.Pavilion08 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using ZennoVik.Component;
-using ZennoVik.Interface;
 using System.Collections.Generic;	// C#3.0
 using ZennoVik;
 

@@ -1,6 +1,5 @@
 using ZennoVik.Component;
 using ZennoVik.Utility;
-using ZennoVik.Utility.Sequence;
 
 namespace ZennoVik.Behaviour {
 	/// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZennoVik.Tween;
 using ZennoVik.Utility;
-using ZennoVik.Manager;
 
 namespace ZennoVik.Component {
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using ZennoVik;
 using ZennoVik.Component;
-using ZennoVik.UI.Review.Container;
+using static ZennoVik.UI.Review.Container;
 
 namespace ZennoVik.Setting
 {

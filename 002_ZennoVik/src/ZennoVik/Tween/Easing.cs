@@ -66,7 +66,4 @@ namespace ZennoVik.Tween
 		Float = 1	,
 		Vector3		,
 	}
-
-	public delegate void OnUpdateCallback();
-	public delegate void OnCompleteCallback();
 }

@@ -227,9 +227,9 @@ namespace ZennoVik.Utility
                 .WaitForInstantiate(overlay)
                 .Add(delegate() {
                     overlay.type = type;
-                    // showLoading only picks Opaque or Transparent mode; the alpha argument is
-                    // applied separately.
-                    overlay.mode = showLoading ? ZennoVik.UI.Overlay.Container.Mode.Opaque : ZennoVik.UI.Overlay.Container.Mode.Transparent;
+                    // showLoading only picks the mode with or without the loading animation; the
+                    // alpha argument is applied separately.
+                    overlay.mode = showLoading ? ZennoVik.UI.Overlay.Container.Mode.WithLoading : ZennoVik.UI.Overlay.Container.Mode.WithoutLoading;
                     overlay.backgroundColor = backgroundColor;
                     overlay.alpha = alpha;
                 })

@@ -1,9 +1,9 @@
 using UnityEngine;
 using ZennoVik;
-using ZennoVik.Interface;
 using ZennoVik.Component;
 using ZennoVik.Utility;
 using ZennoVik.Behaviour;
+using SpriteAnimation = ZennoVik.Behaviour.SpriteAnimation;
 
 namespace Controller.Pavilion08.Loading{
   // バックグラウンド
@@ -83,14 +83,14 @@ namespace Controller.Pavilion08.Loading{
         // The looping animation is stopped so it does not overwrite the frames set below, and it
         // is restarted at the end.
         spriteAnimation.StopAnimation();
-        (sequence.InitOrLoad("Action" + Time.time)
+        sequence.InitOrLoad("Action" + Time.time)
           .Add((Sequence.SequenceCallbackDelegate)(() => { imageName = "action_1"; }))
           .Wait(0.3f)
           .Add((Sequence.SequenceCallbackDelegate)(() => { imageName = "action_2"; }))
           .Wait(0.3f)
           .Add((Sequence.SequenceCallbackDelegate)(() => { imageName = "action_1"; }))
           .Wait(0.3f)
-          .Add((Sequence.SequenceCallbackDelegate)(() => { spriteAnimation.StartAnimation(); nowAction = false; })) as Sequence)
+          .Add((Sequence.SequenceCallbackDelegate)(() => { spriteAnimation.StartAnimation(); nowAction = false; }))
           .Run();
       }
     }
@@ -107,7 +107,7 @@ namespace Controller.Pavilion08.Loading{
     public override System.Collections.IEnumerator Perform() {
         yield return StartCoroutine(base.Perform());
         // Adds the pulsing effect once the sprite is ready.
-        Pump.AddComponentTo(this);
+        ZennoVik.Behaviour.Pump.AddComponentTo(this);
     }
   }
 }

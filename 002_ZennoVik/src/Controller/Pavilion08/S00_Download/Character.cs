@@ -3,6 +3,7 @@ using System.Collections;
 using ZennoVik.Component;
 using ZennoVik.Behaviour;
 using ZennoVik.Utility;
+using SpriteAnimation = ZennoVik.Behaviour.SpriteAnimation;
 
 namespace Controller.Pavilion08.S00_Download {
   public class Character : ZennoVik.Component.Sprite, IBase {

@@ -6,7 +6,6 @@ using PreviewLabs;
 using ZennoVik;
 using ZennoVik.Setting;
 using ZennoVik.Component;
-using ZennoVik.Component.Anchor;
 
 namespace Controller.Pavilion08.S00_Download {
 	/// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZennoVik;
 using ZennoVik.Component;
-using ZennoVik.Component.Anchor;
 using ZennoVik.Tween;
 
 namespace Controller.Pavilion08.S00_Download {

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using ZennoVik;
 using ZennoVik.Component;
-using ZennoVik.Component.Anchor;
 using ZennoVik.Tween;
-using ZennoVik.Utility.Sequence;
 
 namespace Controller.Pavilion08.S00_ForParent {
 	/// <summary>

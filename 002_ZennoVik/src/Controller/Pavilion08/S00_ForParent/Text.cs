@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ZennoVik;
 using ZennoVik.Component;
-using ZennoVik.Component.Anchor;
 using ZennoVik.Tween;
 
 namespace Controller.Pavilion08.S00_ForParent {

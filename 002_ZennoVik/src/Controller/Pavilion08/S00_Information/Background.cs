@@ -2,7 +2,6 @@ using UnityEngine;
 using ZennoVik;
 using ZennoVik.Tween;
 using ZennoVik.Component;
-using ZennoVik.Component.Anchor;
 
 namespace Controller.Pavilion08.S00_Information {
 	/// <summary>

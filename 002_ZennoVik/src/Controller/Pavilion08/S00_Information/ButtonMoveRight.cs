@@ -2,7 +2,6 @@ using UnityEngine;
 using ZennoVik;
 using ZennoVik.Tween;
 using ZennoVik.Component;
-using ZennoVik.Utility.Sequence;
 
 namespace Controller.Pavilion08.S00_Information {
 	/// <summary>

@@ -6,7 +6,6 @@ using ZennoVik;
 using ZennoVik.Utility;
 using ZennoVik.Tween;
 using ZennoVik.Component;
-using ZennoVik.Utility.Sequence;
 
 namespace Controller.Pavilion08.S00_Information {
 	/// <summary>

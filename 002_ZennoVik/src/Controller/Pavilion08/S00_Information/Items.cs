@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ZennoVik;
 using ZennoVik.Tween;
 using ZennoVik.Component;
-using ZennoVik.Utility.Sequence;
 
 namespace Controller.Pavilion08.S00_Information {
 	/// <summary>

@@ -106,7 +106,7 @@ namespace Controller.Pavilion08.S04_Menu
 				yield return 0;
 			
 			_background = this.Instantiate<Pav08Texture>();
-			_background.Setup("Background/bg_pro_slct");
+			_background.Setup("Background/bg_pro_slct", 0, 0, (int)OrderEnum.Background);
 			
 			_karaage = this.Instantiate<Pav08Sprite>();
 			_karaage.Setup("img_pro_ma01_bnr", "Pavilion08/Menu/MenuImg", -590f, 212f, (int)OrderEnum.Karaage);

@@ -139,7 +139,7 @@ namespace Controller.Pavilion08.S05_Mix
 			while(!Pav08Util.IsReadyTexture (_startUpTexture))	yield return 0;
 			
 			_background = this.Instantiate<Pav08Texture>();
-			_background.Setup("Background/bg_ck_counter");	
+			_background.Setup("Background/bg_ck_counter", 0, 0, (int)OrderEnum.Background);	
 			
 			_bowl = this.Instantiate<Pav08Sprite>();
 			_bowl.Setup("img_ck_bowl", "Pavilion08/Mix/MixCommon", 0, -154f, (int)OrderEnum.Bowl);

@@ -2,12 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using ZennoVik;
-using ZennoVik.Action;
-using ZennoVik.Math;
-using ZennoVik.Collision;
-using ZennoVik.Util;
 using ZennoVik.Component;
-using ZennoVik.Component.Anchor;
+using static ZennoVik.Component.Anchor;
 
 
 namespace Controller.Pavilion08.S06_Deepfry
@@ -156,7 +152,7 @@ namespace Controller.Pavilion08.S06_Deepfry
         #region Prepare & Perform
         public override void Prepare()
         {
-            Root().keyEventManager.RegisterKeyUpEvent(this, KeyCode.Escape, Root().confirmBackToTitle<Container>);
+            this.Root().keyEventManager.RegisterKeyUpEvent(this, KeyCode.Escape, this.Root().confirmBackToTitle<Container>);
             prepareDelegate += () =>
             {
                 return true;
@@ -547,7 +543,7 @@ namespace Controller.Pavilion08.S06_Deepfry
             yield return new WaitForSeconds(2.5f);
 
             Pav08Util.BeforeSceneChange();
-            Root().ToggleContainer<Controller.Pavilion08.S06_DeepfryComplete.Container, Container>();
+            this.Root().ToggleContainer<Controller.Pavilion08.S06_DeepfryComplete.Container, Container>();
         }
 
         public IEnumerator CreateCloud()

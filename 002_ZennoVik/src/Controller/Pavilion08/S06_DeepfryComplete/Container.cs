@@ -2,12 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using ZennoVik;
-using ZennoVik.Action;
-using ZennoVik.Math;
-using ZennoVik.Collision;
-using ZennoVik.Util;
 using ZennoVik.Component;
-using ZennoVik.Component.Anchor;
 
 
 namespace Controller.Pavilion08.S06_DeepfryComplete
@@ -77,7 +72,7 @@ namespace Controller.Pavilion08.S06_DeepfryComplete
         {
             // Escape asks for confirmation before going back to the title. The handler is
             // registered with this container as its owner.
-            Root().keyEventManager.RegisterKeyUpEvent(this, KeyCode.Escape, Root().confirmBackToTitle<Container>);
+            this.Root().keyEventManager.RegisterKeyUpEvent(this, KeyCode.Escape, this.Root().confirmBackToTitle<Container>);
             prepareDelegate += () =>
             {
                 this.transform.localPosition = Vector3.zero;
@@ -190,7 +185,7 @@ namespace Controller.Pavilion08.S06_DeepfryComplete
                     Pav08Sound.PlaySE("SE_00_nexttogo2");
 
                     Pav08Util.BeforeSceneChange();
-                    Root().ToggleContainer<Controller.Pavilion08.S07_Lunchbox.Container, Container>();
+                    this.Root().ToggleContainer<Controller.Pavilion08.S07_Lunchbox.Container, Container>();
                 };
             });
         }

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ZennoVik.Util;
-using ZennoVik.Component.ComponentExtensions;
 
 namespace Controller.Pavilion08.S07_Lunchbox
 {

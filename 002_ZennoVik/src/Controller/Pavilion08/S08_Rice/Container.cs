@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ZennoVik.Util;
-using ZennoVik.Component.ComponentExtensions;
 
 namespace Controller.Pavilion08.S08_Rice
 {

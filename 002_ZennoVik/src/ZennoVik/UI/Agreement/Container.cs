@@ -20,6 +20,9 @@ namespace ZennoVik.UI.Agreement {
 		}
 	}
 
+	public interface IBase {
+	}
+
 	public static class IBaseExtensions {
 		public static ZennoVik.Component.Root Root (this IBase self) {
 			return GameObject.Find("Root").GetComponent<ZennoVik.Component.Root>();

@@ -376,6 +376,9 @@ namespace ZennoVik.UI.Alert {
 
 	#endregion
 
+	public interface IBase {
+	}
+
 	public static class IBaseExtensions {
 		public static ZennoVik.Component.Root Root (this IBase self) {
 			return GameObject.Find("Root").GetComponent<ZennoVik.Component.Root>();

@@ -1,12 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using I18N = I18N.I18NBase;
 using ZennoVik;
 using ZennoVik.Component;
-using ZennoVik.System;
 using ZennoVik.Utility;
 using UnityEngine;
-using ChooseType = ZennoVik.Utility.Math.Roulette.ChooseType;
 
 namespace ZennoVik.UI.ChildLock
 {
@@ -53,6 +50,7 @@ namespace ZennoVik.UI.ChildLock
 
 		public		enum		StarColor
 		{
+								None		= 0,
 								Pink		= 1,
 								Blue		= 2,
 								Yellow		= 3,

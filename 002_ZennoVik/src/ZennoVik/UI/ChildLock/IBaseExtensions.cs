@@ -2,6 +2,10 @@ using UnityEngine;
 
 namespace ZennoVik.UI.ChildLock
 {
+	public interface IBase
+	{
+	}
+
 	public static class IBaseExtensions
 	{
 		/// <summary>

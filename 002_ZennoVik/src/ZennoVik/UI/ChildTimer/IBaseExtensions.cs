@@ -2,6 +2,10 @@ using UnityEngine;
 
 namespace ZennoVik.UI.ChildTimer
 {
+	public interface IBase
+	{
+	}
+
 	public static class IBaseExtensions
 	{
 		public static ZennoVik.Component.Root Root(this IBase self)

@@ -1,13 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
-using jp.galnebex.tagon;
 using ZennoVik;
 using ZennoVik.Component;
 using ZennoVik.Setting;
-using ZennoVik.System;
 using ZennoVik.Utility;
 using UnityEngine;
-using ChooseType = ZennoVik.Utility.Math.Roulette.ChooseType;
 
 namespace ZennoVik.UI.CommonLinks
 {

@@ -1,11 +1,8 @@
 using System.Collections;
-using jp.galnebex.tagon;
 using ZennoVik;
 using ZennoVik.Component;
-using ZennoVik.System;
 using ZennoVik.Utility;
 using UnityEngine;
-using ChooseType = ZennoVik.Utility.Math.Roulette.ChooseType;
 
 namespace ZennoVik.UI.CommonLinks
 {

@@ -1,9 +1,6 @@
 using System.Collections;
-using jp.galnebex.tagon;
-using I18N = I18N.I18NBase;
 using ZennoVik;
 using ZennoVik.Component;
-using ZennoVik.System;
 using ZennoVik.UI.ChildLock;
 using ZennoVik.Utility;
 using UnityEngine;

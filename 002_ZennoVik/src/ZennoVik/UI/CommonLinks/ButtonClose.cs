@@ -1,11 +1,8 @@
 using System.Collections;
-using I18N = I18N.I18NBase;
 using ZennoVik;
 using ZennoVik.Component;
-using ZennoVik.System;
 using ZennoVik.Utility;
 using UnityEngine;
-using ChooseType = ZennoVik.Utility.Math.Roulette.ChooseType;
 
 namespace ZennoVik.UI.CommonLinks
 {

@@ -1,13 +1,9 @@
 using System.Collections;
-using jp.galnebex.tagon;
-using I18N = I18N.I18NBase;
 using ZennoVik;
 using ZennoVik.Component;
-using ZennoVik.System;
 using ZennoVik.UI.ChildLock;
 using ZennoVik.Utility;
 using UnityEngine;
-using ChooseType = ZennoVik.Utility.Math.Roulette.ChooseType;
 
 namespace ZennoVik.UI.CommonLinks
 {

@@ -2,6 +2,10 @@ using UnityEngine;
 
 namespace ZennoVik.UI.CommonLinks
 {
+    public interface IBase
+    {
+    }
+
     /// <summary>
     /// Lookups by scene path; both throw if the named object or component is absent.
     /// </summary>

@@ -31,7 +31,7 @@ namespace ZennoVik.UI.Menu
         public void DidFingerDown(FingerDownEvent ev)
         {
             // Taps on items not in the centre are ignored.
-            if (IBaseExtensions.item(this).relativePosition != RelativePosition.Center)
+            if (IBaseExtensions.item(this).relativePosition != Item.RelativePosition.Center)
             {
                 return;
             }

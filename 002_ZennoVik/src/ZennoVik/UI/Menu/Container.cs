@@ -6,6 +6,7 @@ using MiniJSON;
 using ZennoVik.Component;
 using ZennoVik.Setting;
 using ZennoVik.Utility;
+using Application = UnityEngine.Application;
 
 namespace ZennoVik.UI.Menu
 {

@@ -49,7 +49,7 @@ namespace ZennoVik.UI.Menu
 		{
 			// Only the centred banner reacts to a finger; side banners neither play the sound nor
 			// open anything.
-			if (this.item().relativePosition != ZennoVik.Component.IItem.RelativePosition.Center) {
+			if (this.item().relativePosition != Item.RelativePosition.Center) {
 				return;
 			}
 			ResourceLoader.instance.PlaySE("ZennoVikMenu/tap_item");

@@ -30,7 +30,7 @@ namespace ZennoVik.UI.Menu
 
 			// Only the centred tile shows itself on start, after half a second; other tiles stay
 			// as they are until Show is called.
-			if (this.item().relativePosition == IItem.RelativePosition.Center) {
+			if (this.item().relativePosition == Item.RelativePosition.Center) {
 				this.sequence.Init("InitialShow")
 					.Wait(0.5f)
 					.Add(delegate() {

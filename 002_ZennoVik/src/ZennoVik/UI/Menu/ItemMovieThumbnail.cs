@@ -2,8 +2,6 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using ZennoVik.Behaviour;
-using ZennoVik.Behaviour.Condition;
-using ZennoVik.Behaviour.Action;
 
 namespace ZennoVik.UI.Menu
 {

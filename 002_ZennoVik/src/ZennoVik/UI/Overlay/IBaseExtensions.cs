@@ -3,6 +3,10 @@ using ZennoVik.Tween;
 
 namespace ZennoVik.UI.Overlay
 {
+	public interface IBase
+	{
+	}
+
 	public static class IBaseExtensions
 	{
 		/// <summary>
