@@ -4,6 +4,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,14 +13,10 @@ namespace Player
 {
     public static class Host
     {
+        // The repository the player was built from (its data folders live there).
         public static string RepoRoot()
         {
-            DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln")))
-            {
-                dir = dir.Parent;
-            }
-            return dir == null ? Directory.GetCurrentDirectory() : dir.FullName;
+            return typeof(Host).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "RepoRoot").Value;
         }
 
         // Reads the options (see README) and prepares the engine; returns the command file, if one was given.
@@ -203,6 +200,18 @@ namespace Player
 
         static string Describe(Component c)
         {
+            if (c is UISprite)
+            {
+                return " " + ((UISprite)c).spriteName;
+            }
+            if (c is UITexture && ((UITexture)c).mainTexture != null)
+            {
+                return " " + ((UITexture)c).mainTexture.name;
+            }
+            if (c is UILabel)
+            {
+                return " \"" + ((UILabel)c).text + "\"";
+            }
             if (c is UnityEngine.UI.Image && ((UnityEngine.UI.Image)c).sprite != null)
             {
                 return " " + ((UnityEngine.UI.Image)c).sprite.name;

@@ -155,6 +155,23 @@ namespace Controller.Pavilion08.S01_Title
 			buttonStart.SetCollision ();
 			buttonStart.DidTapCallback = DidTapStartButton;
 
+			_buttonInfo = this.Instantiate<Pav08Sprite> ( ZennoVik.Component.Anchor.Side.TopLeft );
+			_buttonInfo.Setup ( "btn_top_info", "Pavilion08/Title/TitleCommon", 160.0f, -160.0f, (int)OrderEnum.Button );
+			_buttonInfo.SetCollision ();
+			_buttonInfo.DidTapCallback = DidTapInformationButton;
+			_buttonParents = this.Instantiate<Pav08Sprite> ( ZennoVik.Component.Anchor.Side.TopRight );
+			_buttonParents.Setup ( "btn_top_parents", "Pavilion08/Title/TitleCommon", -160.0f, -160.0f, (int)OrderEnum.Button );
+			_buttonParents.SetCollision ();
+			_buttonParents.DidTapCallback = DidTapForParentButton;
+			_buttonMenuPanel = this.Instantiate<Pav08Sprite> ( ZennoVik.Component.Anchor.Side.BottomLeft );
+			_buttonMenuPanel.Setup ( "btn_top_menu", "Pavilion08/Title/TitleCommon", 160.0f, 160.0f, (int)OrderEnum.Button );
+			_buttonMenuPanel.SetCollision ();
+			_buttonMenuPanel.DidTapCallback = DidTapMenuPanelButton;
+			Pav08Sprite buttonAdvertise = this.Instantiate<Pav08Sprite> ( ZennoVik.Component.Anchor.Side.BottomLeft );
+			buttonAdvertise.Setup ( "btn_top_recommend", "Pavilion08/Title/TitleCommon", 420.0f, 160.0f, (int)OrderEnum.Button );
+			buttonAdvertise.SetCollision ();
+			buttonAdvertise.DidTapCallback = DidTapAdvertiseButton;
+
             // The splash is hidden 1 s after the start button appears.
             yield return new WaitForSeconds(1.0f);
 
