@@ -19,10 +19,26 @@ namespace UnityEngine
         {
         }
 
+        // A component's name is its GameObject's name, as in the engine.
         public string name
         {
-            get { return objectName; }
-            set { objectName = value ?? ""; }
+            get
+            {
+                Component c = this as Component;
+                return c != null && c.owner != null ? c.owner.name : objectName;
+            }
+            set
+            {
+                Component c = this as Component;
+                if (c != null && c.owner != null)
+                {
+                    c.owner.name = value;
+                }
+                else
+                {
+                    objectName = value ?? "";
+                }
+            }
         }
 
         public int GetInstanceID() { return instanceId; }
@@ -231,7 +247,6 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
-            c.name = name;
             components.Add(c);
             if (activeInHierarchy)
             {
