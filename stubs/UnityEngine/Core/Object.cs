@@ -349,24 +349,15 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
+            // A leading "/" anchors the path at a root object; otherwise it may start anywhere.
             string[] parts = name.Split('/');
             int start = parts[0].Length == 0 ? 1 : 0;
-            foreach (GameObject go in Engine.Roots())
+            foreach (GameObject go in start == 1 ? Engine.Roots() : Engine.Roots().Concat(Engine.AllGameObjects()))
             {
                 Transform found = Descend(go.transform, parts, start);
                 if (found != null)
                 {
                     return found.gameObject;
-                }
-            }
-            if (parts.Length - start == 1)
-            {
-                foreach (GameObject go in Engine.AllGameObjects())
-                {
-                    if (go.name == parts[start] && go.activeInHierarchy)
-                    {
-                        return go;
-                    }
                 }
             }
             return null;
