@@ -31,6 +31,7 @@ namespace Player
             Screen.width = 2272;
             Screen.height = 1536;
             string commandFile = null;
+            string server = null;
             for (int i = 0; i < args.Length; i++)
             {
                 string value = i + 1 < args.Length ? args[i + 1] : "";
@@ -51,9 +52,11 @@ namespace Player
                         i++;
                         break;
                     case "--host":
-                        string[] pair = value.Split('=');
-                        WWW.hostRedirects[pair[0]] = pair[1];
-                        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+                        server = value;
+                        i++;
+                        break;
+                    case "--resources":
+                        Resources.root = Path.GetFullPath(value);
                         i++;
                         break;
                     default:
@@ -64,9 +67,34 @@ namespace Player
             Directory.CreateDirectory(Application.persistentDataPath);
             Engine.scriptAssemblies.Add(typeof(ValraDex.AlvitroGlobal).Assembly);
             Engine.scriptAssemblies.Add(typeof(com.zenvalor.alvitro.sdk.open.AlvitroUnityAdapter).Assembly);
+            if (server != null)
+            {
+                PointServerHosts(server);
+            }
             Scenes.Register();
             Prefabs.Register();
             return commandFile;
+        }
+
+        // Sends the requests for the code's server hosts to the local server at address ("127.0.0.1:PORT"), and
+        // makes the network reachable: content.example with its api., www., wv. and stage. hosts, the app
+        // menu's and the menu's service hosts, the Slack hooks, and the asset-bundle hosts of BuildSetting.
+        static void PointServerHosts(string address)
+        {
+            foreach (string domain in new[] { "content.example", "appmenu.example", "service.example", "hooks.slack.com" })
+            {
+                WWW.hostRedirects[domain] = address;
+            }
+            ZennoVik.Setting.BuildSetting build = ZennoVik.Setting.BuildSetting.instance;
+            foreach (string url in new[] { build.URLProductionCDN, build.URLProductionRaw, build.URLDevelopmentCDN, build.URLDevelopmentRaw })
+            {
+                Uri uri;
+                if (Uri.TryCreate(url, UriKind.Absolute, out uri))
+                {
+                    WWW.hostRedirects[uri.Host] = address;
+                }
+            }
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
 
         // Starts build index 0, as the engine does at launch, and runs its first frame.

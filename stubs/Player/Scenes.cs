@@ -37,6 +37,9 @@ namespace Player
             Camera camera = Child(root, "Camera").AddComponent<Camera>();
             camera.orthographic = true;
             camera.orthographicSize = 1f;
+            // NGUI's 2D UI camera sees from z -10 to 10, so rays start in front of the widgets.
+            camera.nearClipPlane = -10f;
+            camera.farClipPlane = 10f;
             Child(root, "Event");
             Child(root, "FingerGestures").AddComponent<FingerGestures>();
         }

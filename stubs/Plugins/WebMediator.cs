@@ -1,6 +1,7 @@
 // Stand-in for WebMediator (the web view plug-in: a native web view laid over the game screen). There
 // is no browser: it keeps the view's state (installed, margins, URL, visible), prints each URL it is
-// asked to load, and reports a finished load to onLoadComplete on the next frame.
+// asked to load, fetches an http(s) page while the network is reachable, and reports a finished load to
+// onLoadComplete on a later frame.
 using System;
 using UnityEngine;
 
@@ -11,6 +12,7 @@ public class WebMediator : MonoBehaviour
 
     private static WebMediator instance;
     private static bool loading = false;
+    private static WWW page;
 
     public static string url { get; private set; }
     public static bool visible { get; private set; }
@@ -40,10 +42,17 @@ public class WebMediator : MonoBehaviour
         marginBottom = bottom;
     }
 
+    // A web page is fetched while the network is reachable (through the player's --host setting, from the
+    // content server stand-in); its load finishes when the answer is in.
     public static void LoadUrl(string url)
     {
         WebMediator.url = url;
         loading = true;
+        if (null != page)
+        {
+            page.Dispose();
+        }
+        page = url.StartsWith("http") && Application.internetReachability != NetworkReachability.NotReachable ? new WWW(url) : null;
         Debug.Log("WebMediator: LoadUrl " + url);
     }
 
@@ -61,9 +70,15 @@ public class WebMediator : MonoBehaviour
 
     private void Update()
     {
-        if (!loading)
+        if (!loading || (null != page && !page.isDone))
         {
             return;
+        }
+        if (null != page)
+        {
+            Debug.Log("WebMediator: loaded " + url + (null == page.error ? "" : " (" + page.error + ")"));
+            page.Dispose();
+            page = null;
         }
         loading = false;
         if (null != onLoadComplete)

@@ -17,13 +17,27 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient();
         static int pending;
 
-        // Host-side: host name -> "127.0.0.1:PORT". A request to such a host goes to http://127.0.0.1:PORT with
-        // the same path and query, and carries the original host in its Host header.
+        // Host-side: host name -> "127.0.0.1:PORT". A request to such a host, or to a host under it (a key
+        // "content.example" also takes "api.content.example"), goes to http://127.0.0.1:PORT with the same
+        // path and query, and carries the original host in its Host header.
         public static Dictionary<string, string> hostRedirects = new Dictionary<string, string>();
 
         // Host-side: the number of http(s) requests still in flight, so the player can let them finish
         // before it runs more frames.
         public static int pendingCount { get { return Volatile.Read(ref pending); } }
+
+        // Host-side: waits, in real time and at most for the bound, until no http(s) request is in flight.
+        // The frames' clock takes no wall time; the engine calls this before each frame so that a reply of
+        // a local server arrives within the frame it was asked in, while a server that never answers costs
+        // each frame the bound, so the code's own time limits (on DateTime.Now) still run out.
+        public static void AwaitPending(TimeSpan bound)
+        {
+            DateTime end = DateTime.Now + bound;
+            while (pendingCount > 0 && DateTime.Now < end)
+            {
+                Thread.Sleep(1);
+            }
+        }
 
         readonly string requestUrl;
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
@@ -145,8 +159,15 @@ namespace UnityEngine
         {
             Uri uri = new Uri(url);
             string originalHost = null;
-            string target;
-            if (hostRedirects.TryGetValue(uri.Host, out target))
+            string target = null;
+            foreach (KeyValuePair<string, string> redirect in hostRedirects)
+            {
+                if (uri.Host == redirect.Key || uri.Host.EndsWith("." + redirect.Key))
+                {
+                    target = redirect.Value;
+                }
+            }
+            if (target != null)
             {
                 originalHost = uri.Authority;
                 uri = new Uri("http://" + target + uri.PathAndQuery);

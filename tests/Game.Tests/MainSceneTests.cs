@@ -80,8 +80,7 @@ namespace Game.Tests
             Play.Do("wait 0.5", "tap ContainerS01_Title/btn_top_recommend", "wait 0.5");
             Assert.Equal(1, Play.Count("logEvent Action:Tap:Pavilion08:Recommend"));
             Assert.NotNull(Root().GetContainer<ZennoVik.UI.ChildLock.Container>());
-            Play.Do("wait 1");
-            Assert.NotNull(Root().GetContainer<Controller.Pavilion08.S00_Advertise.Container>());
+            Assert.Null(Root().GetContainer<Controller.Pavilion08.S00_Advertise.Container>());
         }
     }
 }

@@ -255,6 +255,7 @@ namespace ZennoVik
 			// A missing or empty file leaves that type's list empty, so every lookup for that type
 			// gets its default value.
 			if (null == localizeContent || string.IsNullOrEmpty (localizeContent.text)) {
+				localizeKeyListMap [typeof(T)].Clear ();
 				return;
 			}
 

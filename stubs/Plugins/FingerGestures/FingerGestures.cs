@@ -110,7 +110,7 @@ public class FingerGestures : MonoBehaviour
 
     /// <summary>
     /// The object whose collider lies under a screen point, seen through the camera of "Root/Camera":
-    /// the 2D collider nearest the camera (lowest world z) at that point, else the nearest 3D collider
+    /// the 2D collider nearest the camera (lowest world z; at equal z the one made last) at that point, else the nearest 3D collider
     /// along the camera ray; null when there is none.
     /// </summary>
     internal static GameObject PickObject(Vector2 screenPosition)
@@ -126,7 +126,7 @@ public class FingerGestures : MonoBehaviour
         Collider2D nearest2D = null;
         foreach (Collider2D c in Physics2D.OverlapPointAll(new Vector2(world.x, world.y)))
         {
-            if (nearest2D == null || c.transform.position.z < nearest2D.transform.position.z)
+            if (nearest2D == null || c.transform.position.z <= nearest2D.transform.position.z)
             {
                 nearest2D = c;
             }

@@ -397,9 +397,11 @@ namespace UnityEngine
             }
         }
 
-        // Runs one frame of the player loop.
+        // Runs one frame of the player loop, once the http(s) requests in flight have answered (at most 1 s of
+        // real time, see WWW.AwaitPending).
         public static void Step()
         {
+            WWW.AwaitPending(TimeSpan.FromSeconds(1));
             Time.Advance(FrameStep);
             Input.BeginFrame();
 

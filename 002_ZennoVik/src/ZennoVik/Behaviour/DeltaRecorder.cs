@@ -246,7 +246,7 @@ namespace ZennoVik.Behaviour {
 			// distance counts from where the finger entered.
 			if(this.resetOnHover && FingerHoverPhase.None != ev.Phase) {
 				this.Reset();
-			 	this.previousPosition = this.component.WorldPointToLocalPoint(ev.Position);
+			 	this.previousPosition = this.component.WorldPointToLocalPoint(ev);
 			}
 
 		}
@@ -259,7 +259,7 @@ namespace ZennoVik.Behaviour {
 		private void DidFingerMoveCallback(FingerMotionEvent ev) {
 
 			// Calculate the distance
-			Vector3 movedPosition = this.component.WorldPointToLocalPoint(ev.Position);
+			Vector3 movedPosition = this.component.WorldPointToLocalPoint(ev);
 			// Each move adds the step since the last event, so x and y hold the net distance, with
 			// back and forth cancelling out.
 			this.x += movedPosition.x - this.previousPosition.x;

@@ -80,18 +80,16 @@ namespace ZennoVik.Setting {
 		public static VolumeSetting instance {
 			get {
 				if(null == _instance) {
-					// The name-to-value map is only filled on the fallback path below, so an
-					// instance loaded from Resources starts with an empty map.
 					_instance = Resources.Load("Settings/" + CreateFileName<VolumeSetting>(false)) as VolumeSetting;
 					if(null == _instance) {
 						_instance = ScriptableObject.CreateInstance<VolumeSetting>();
-						int index = 0;
-						foreach(string customName in _instance.volumeCustomNameList) {
-							// Pairs names and values by position; a value list shorter than the
-							// name list throws here.
-							_instance.volumeCustomMap[customName] = _instance.volumeCustomValueList[index];
-							++index;
-						}
+					}
+					int index = 0;
+					foreach(string customName in _instance.volumeCustomNameList) {
+						// Pairs names and values by position; a value list shorter than the
+						// name list throws here.
+						_instance.volumeCustomMap[customName] = _instance.volumeCustomValueList[index];
+						++index;
 					}
 				}
 				return _instance;

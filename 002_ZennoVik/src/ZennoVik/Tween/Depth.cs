@@ -40,9 +40,7 @@ namespace ZennoVik.Tween {
 		}
 		public void OnUpdateTweenDepth(float value) {
 			if(this.gameObject.HasComponent<ZennoVik.Component.Rect>()) {
-				// Writes the rounded target, not the tweened value, so depth jumps to the end
-				// value on the first update.
-				this.gameObject.GetComponent<ZennoVik.Component.Rect>().depth	= Mathf.RoundToInt(this.to);
+				this.gameObject.GetComponent<ZennoVik.Component.Rect>().depth	= Mathf.RoundToInt(value);
 				switch(this.componentType) {
 					case ZennoVik.Tween.Depth.ComponentType.UIWidget:
 						((UIWidget)this.component).depth	= this.gameObject.GetComponent<ZennoVik.Component.Rect>().CalculateDepth();

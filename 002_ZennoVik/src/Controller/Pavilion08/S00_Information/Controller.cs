@@ -20,12 +20,12 @@ namespace Controller.Pavilion08.S00_Information
 
 		public void SetNotfoundMessage ()
 		{
-			label.text = "お知らせはありません";
+			text = "お知らせはありません";
 		}
 
 		public void SetErrorMessage ()
 		{
-			label.text = "お知らせの取得に失敗しました";
+			text = "お知らせの取得に失敗しました";
 		}
 
 	}

@@ -98,11 +98,10 @@ namespace ZennoVik.UI.ChildLock
 
 		public override IEnumerator Perform()
 		{
-			// Perform calls DidUnlock right after the base finishes, so as shown the lock opens
-			// without any star being tapped.
 			yield return StartCoroutine(base.Perform());
 
-			DidUnlock();
+			this.Instantiate<Background>();
+			this.Instantiate<Content>();
 		}
 
 		public void DidUnlock()
