@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public static class GUI
     {
-        // Host-side: every text shown by Box, Label and Button, in call order; the host clears it each frame.
+        // Host-side: every text shown by Box, Label and Button in the last frame's OnGUI, in call order.
         public static List<string> drawnTexts = new List<string>();
 
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;

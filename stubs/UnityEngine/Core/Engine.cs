@@ -450,6 +450,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Progress();
             Video.VideoPlayer.Progress();
 
+            GUI.drawnTexts.Clear();
             foreach (MonoBehaviour mb in Live())
             {
                 Messages.Send(mb, "OnGUI", null);
