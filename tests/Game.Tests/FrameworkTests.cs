@@ -24,15 +24,15 @@ namespace Game.Tests
         [Fact] public void KeyEventsGoNewestFirstAndStopAtTheFirstTrue() => Isolated.Run(GetType(), nameof(KeyEvents));
         [Fact] public void I18NPlayerPrefsPermanentAndSettings() => Isolated.Run(GetType(), nameof(Services));
 
-        const string Atlas = "Pavilion08/Title/TitleCommon";
+        internal const string Atlas = "Pavilion08/Title/TitleCommon";
 
-        static ZennoVik.Component.Container Title()
+        internal static ZennoVik.Component.Container Title()
         {
             return Play.Find("Root/Camera/ContainerS01_Title").GetComponent<ZennoVik.Component.Container>();
         }
 
         // A sprite of the title's atlas, added to the title's container as a caller would, at (x, y) in screen pixels.
-        static Sprite NewSprite(string image, float x, float y)
+        internal static Sprite NewSprite(string image, float x, float y)
         {
             Sprite sprite = Title().Instantiate<Sprite>();
             sprite.atlasName = Atlas;
@@ -290,7 +290,7 @@ namespace Game.Tests
 
         static void Sequences()
         {
-            Play.Start();
+            Play.Start(null, "--resources", ResourcesWith(null, "2\t3-4\tPavilion08/AMB_kitchen\t0\t0\t0\n"));
             Play.Do("wait 8");
             Sprite s = NewSprite("s", 1136, 768);
             ZennoVik.Utility.Sequence sequence = s.sequence;
@@ -344,10 +344,25 @@ namespace Game.Tests
             Assert.NotEqual("se", steps[steps.Count - 1]);
             Play.Do("wait 30");
             Assert.Equal("voice", steps[steps.Count - 1]);
+
+            // The title's music loops, so the wait for the BGM lasts until it is stopped; likewise the custom source.
+            ZennoVik.ResourceLoader.instance.PlayCustom("Pavilion08/AMB_kitchen", "Ambient", true);
+            sequence.Init("music").WaitForFinishPlayBGM().Add(() => steps.Add("bgm")).WaitForFinishPlayCustom("Ambient").Add(() => steps.Add("custom"))
+                .PlayBGM("Pavilion08/BGM_title", 0f).Add(() => steps.Add("once")).Run();
+            Play.Do("wait 2");
+            Assert.Equal("voice", steps[steps.Count - 1]);
+            ZennoVik.ResourceLoader.instance.StopBGM();
+            Play.Do("wait 2");
+            Assert.Equal("bgm", steps[steps.Count - 1]);
+            ZennoVik.ResourceLoader.instance.StopCustom("Ambient");
+            Play.Do("wait 0.5");
+            Assert.Equal("custom", steps[steps.Count - 1]);
+            Play.Do("wait 1");
+            Assert.Equal("once", steps[steps.Count - 1]);
         }
     
-        // The game's Resources with one more settings asset and one more listed clip, for the player's --resources.
-        static string ResourcesWith(string volumeSetting, string listLine)
+        // The game's Resources with one more settings asset (if given) and more listed resources, for the player's --resources.
+        internal static string ResourcesWith(string volumeSetting, string listLine)
         {
             string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
             string source = System.IO.Path.Combine(Player.Host.RepoRoot(), "002_ZennoVik", "Resources");
@@ -357,7 +372,10 @@ namespace Game.Tests
                 System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
                 System.IO.File.Copy(file, target);
             }
-            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "Settings", "VolumeSetting.asset"), volumeSetting);
+            if (volumeSetting != null)
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "Settings", "VolumeSetting.asset"), volumeSetting);
+            }
             System.IO.File.AppendAllText(System.IO.Path.Combine(dir, "TextAssets", "ResourceList", "Android.txt"), listLine);
             return dir;
         }

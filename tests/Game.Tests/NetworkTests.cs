@@ -11,6 +11,7 @@ using Server;
 using UnityEngine;
 using Xunit;
 using ZennoVik;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
@@ -41,33 +42,9 @@ namespace Game.Tests
         const string LinkPath = "/ja_JP/common/get/application/link";
         const string TitleIcon = "Root/Camera/ContainerS01_Title/AppLink/AppLinkIconPedestal/AppLinkIcon";
 
-        // The content server stand-in on a free port, serving a fresh folder.
-        static ContentServer Serve()
-        {
-            return new ContentServer(0, Path.Combine(Path.GetTempPath(), "game-tests", "server-" + Guid.NewGuid().ToString("N")));
-        }
-
-        static void Put(ContentServer server, string path, string text)
-        {
-            string file = Path.Combine(server.dataFolder, path.TrimStart('/'));
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, text);
-        }
-
         static void Start(ContentServer server, Action beforeStart = null)
         {
             Play.Start(beforeStart, "--host", "127.0.0.1:" + server.port);
-        }
-
-        // The requests the server has seen, oldest first, with the given path.
-        static List<JsonElement> Requests(ContentServer server, string path)
-        {
-            if (!File.Exists(server.logFile))
-            {
-                return new List<JsonElement>();
-            }
-            return File.ReadAllLines(server.logFile).Select(line => JsonDocument.Parse(line).RootElement)
-                .Where(r => r.GetProperty("path").GetString() == path).ToList();
         }
 
         // A small PNG, as base64 for the API's "image" fields.
@@ -80,38 +57,6 @@ namespace Game.Tests
         {
             return "{\"found_count\":1,\"application_link\":{\"destination_application_map\":{\"code\":\"" + code + "\"},"
                 + "\"failover_url\":\"" + failover + "\",\"image\":\"data:image/png;base64," + Image(8, 6) + "\"}}";
-        }
-
-        // A tap on an object whose path is not unique.
-        static void Tap(GameObject target)
-        {
-            Vector3 at = Play.Find("Root/Camera").GetComponent<Camera>().WorldToScreenPoint(target.transform.position);
-            Play.Do(FormattableString.Invariant($"tap {at.x} {at.y}"));
-        }
-
-        // Gets through the parental gate as its user does: three taps on the star of the colour it names.
-        static void PassChildLock()
-        {
-            Play.Do("wait 1");
-            for (int i = 0; i < 3; i++)
-            {
-                GameObject gate = Play.Find("Root/Camera/ContainerChildLock");
-                if (gate == null)
-                {
-                    break;
-                }
-                ZennoVik.UI.ChildLock.Container.StarColor colour = gate.GetComponent<ZennoVik.UI.ChildLock.Container>().starColor;
-                ZennoVik.UI.ChildLock.ButtonStar star = gate.GetComponentsInChildren<ZennoVik.UI.ChildLock.ButtonStar>().First(b => b.starColor == colour);
-                Tap(star.gameObject);
-                Play.Do("wait 0.6");
-            }
-            Play.Do("wait 1");
-        }
-
-        static string Field(JsonElement request, string part, string name)
-        {
-            JsonElement value;
-            return request.GetProperty(part).TryGetProperty(name, out value) ? value.GetString() : null;
         }
 
         static void HttpRequests()

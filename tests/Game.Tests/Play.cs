@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using Player;
+using Server;
 using UnityEngine;
 
 namespace Game.Tests
@@ -39,6 +41,62 @@ namespace Game.Tests
         public static GameObject Find(string path)
         {
             return GameObject.Find(path);
+        }
+
+        // The content server stand-in on a free port, serving a fresh folder.
+        public static ContentServer Serve()
+        {
+            return new ContentServer(0, Path.Combine(Path.GetTempPath(), "game-tests", "server-" + Guid.NewGuid().ToString("N")));
+        }
+
+        public static void Put(ContentServer server, string path, string text)
+        {
+            string file = Path.Combine(server.dataFolder, path.TrimStart('/'));
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, text);
+        }
+
+        // The requests the server has seen, oldest first, with the given path.
+        public static List<JsonElement> Requests(ContentServer server, string path)
+        {
+            if (!File.Exists(server.logFile))
+            {
+                return new List<JsonElement>();
+            }
+            return File.ReadAllLines(server.logFile).Select(line => JsonDocument.Parse(line).RootElement)
+                .Where(r => r.GetProperty("path").GetString() == path).ToList();
+        }
+
+        // A tap on an object whose path is not unique.
+        public static void Tap(GameObject target)
+        {
+            Vector3 at = Find("Root/Camera").GetComponent<Camera>().WorldToScreenPoint(target.transform.position);
+            Do(FormattableString.Invariant($"tap {at.x} {at.y}"));
+        }
+
+        // Gets through the parental gate as its user does: three taps on the star of the colour it names.
+        public static void PassChildLock()
+        {
+            Do("wait 1");
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject gate = Find("Root/Camera/ContainerChildLock");
+                if (gate == null)
+                {
+                    break;
+                }
+                ZennoVik.UI.ChildLock.Container.StarColor colour = gate.GetComponent<ZennoVik.UI.ChildLock.Container>().starColor;
+                ZennoVik.UI.ChildLock.ButtonStar star = gate.GetComponentsInChildren<ZennoVik.UI.ChildLock.ButtonStar>().First(b => b.starColor == colour);
+                Tap(star.gameObject);
+                Do("wait 0.6");
+            }
+            Do("wait 1");
+        }
+
+        public static string Field(JsonElement request, string part, string name)
+        {
+            JsonElement value;
+            return request.GetProperty(part).TryGetProperty(name, out value) ? value.GetString() : null;
         }
     }
 }

@@ -59,6 +59,11 @@ namespace UnityEngine
         public void Stop() { playing = false; }
     }
 
+    // The renderer the engine keeps beside every ParticleSystem (a particle prefab holds both).
+    public class ParticleSystemRenderer : Renderer
+    {
+    }
+
     public class AudioSource : Behaviour
     {
         float startedAt = -1f;

@@ -521,8 +521,8 @@ namespace Controller.Pavilion08
         {
             base.ProcInit(gameObject);
             // Instant placement keeps z and finishes inside ProcInit, so ProcDo always returns
-            // false.
-            gameObject.transform.localPosition = new Vector3(_x, _y, gameObject.transform.localPosition.z);
+            // false. It goes through the component, so that a following move starts from here.
+            gameObject.GetComponent<ZennoVik.Component.Base>().SetLocalPosition(new Vector3(_x, _y, gameObject.transform.localPosition.z));
             IsFinished = true;
         }
         // 毎回の動作

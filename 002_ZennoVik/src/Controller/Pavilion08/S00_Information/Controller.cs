@@ -237,6 +237,10 @@ namespace Controller.Pavilion08.S01_Title
 
 		void DidTapMenuPanelButton(TapGesture gesture, Pav08Sprite self)
 		{
+			// The menu shows once its data is stored: the server's, or the bundled copy when there is none.
+			StartCoroutine ( ZennoVik.UI.Menu.Container.Retrieve ( delegate ( bool result ) {
+				if ( !result ) StartCoroutine ( ZennoVik.UI.Menu.Container.RetrieveFromStreamingAssets () );
+			}));
 			this.Root().ShowContainer<ZennoVik.UI.Menu.Container>();
 		}
 	}

@@ -46,9 +46,20 @@ namespace ZennoVik.UI.Menu
             {
                 FlurryManager.logEvent(StringExtension.Sprintf("Action:Tap:Menu:Movie:{0:D4}:After", IBaseExtensions.item(this).data.applicationId));
 
+                // The movie plays in the web view, below a top margin that leaves its close button
+                // free, over a backdrop and with the music turned down until that button is tapped.
+                var container = IBaseExtensions.Container(this);
+                container.originalBGMVolume = ResourceLoader.instance.audioSourceBGM.volume;
+                ResourceLoader.instance.audioSourceBGM.volume = 0f;
+                container.itemMovieBackground = container.Instantiate<ItemMovieBackground>();
+                container.Instantiate<ButtonMovieClose>(global::ZennoVik.Component.Anchor.Side.TopLeft);
+                WebMediator.Install();
+                WebMediator.SetMargin(0, 320, 0, 0);
+                WebMediator.onLoadComplete = WebMediator.Show;
+
                 // Localised strings supply the protocol, domain and path, with debug builds
                 // defaulting to the stage host over http.
-                Application.OpenURL(StringExtension.Sprintf("{0}://{1}{2}", I18N.GetString("webview_protocol", Debug.isDebugBuild ? "http" : "https"), I18N.GetString("webview_base_domain", Debug.isDebugBuild ? "webview.stage.service.example" : "webview.service.example"), StringExtension.Sprintf(I18N.GetString("webview_uri_introduction_movie", "/ja_JP/common/app/introduction?application_id={0}"), IBaseExtensions.item(this).data.applicationId)));
+                WebMediator.LoadUrl(StringExtension.Sprintf("{0}://{1}{2}", I18N.GetString("webview_protocol", Debug.isDebugBuild ? "http" : "https"), I18N.GetString("webview_base_domain", Debug.isDebugBuild ? "webview.stage.service.example" : "webview.service.example"), StringExtension.Sprintf(I18N.GetString("webview_uri_introduction_movie", "/ja_JP/common/app/introduction?application_id={0}"), IBaseExtensions.item(this).data.applicationId)));
             });
         }
 

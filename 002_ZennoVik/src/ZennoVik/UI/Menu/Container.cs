@@ -310,10 +310,8 @@ namespace ZennoVik.UI.Menu
              {
                  // [Success]
                  var json = (IDictionary)MiniJSON.Json.Deserialize(responseText);
-                 // Directory.Exists is tested on the path of the data.json file itself, not on its
-                 // folder.
                  if (!(bool)json["is_updated"] &&
-                     Directory.Exists(IO.Path.CombineAll(Application.persistentDataPath, BASE_DIRECTORY_PATH, string.Format(JSON_FILE_PATH, json["application_menu_id"]))))
+                     File.Exists(IO.Path.CombineAll(Application.persistentDataPath, BASE_DIRECTORY_PATH, string.Format(JSON_FILE_PATH, json["application_menu_id"]))))
                  {
                      // 有効期限内、かつ、画像が最低1つ取得できていたら表示可とする
                      if (null != callback)
@@ -444,7 +442,8 @@ namespace ZennoVik.UI.Menu
         }
 
         /// <summary>
-        /// Deletes every menu folder except the one stored as last retrieved and the one on screen.
+        /// Deletes every menu folder except the one stored as last retrieved, the one on screen and
+        /// the one being retrieved.
         /// It throws if the base directory is missing.
         /// </summary>
         public static void CleanUp()
@@ -457,6 +456,8 @@ namespace ZennoVik.UI.Menu
                 if (PlayerPrefs.GetInt(PPKEY_LAST_RETRIEVE_APPLICATION_MENU_ID, -1) >= 0 && subDirectory.Name == string.Format("{0:D10}", PlayerPrefs.GetInt(PPKEY_LAST_RETRIEVE_APPLICATION_MENU_ID, -1))) continue;
                 // 表示中データがあるなら残す
                 if (_displayingApplicationMenuId >= 0 && subDirectory.Name == string.Format("{0:D10}", _displayingApplicationMenuId)) continue;
+                // 取得中のデータも残す
+                if (_retrievingApplicationMenuId >= 0 && subDirectory.Name == string.Format("{0:D10}", _retrievingApplicationMenuId)) continue;
 
                 // 削除
                 IO.Directory.DeleteRecursive(subDirectory.FullName);
