@@ -25,12 +25,6 @@ namespace UnityEngine
             set { mat = value; }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return mat == null ? new Material[0] : new[] { mat }; }
-            set { mat = value != null && value.Length > 0 ? value[0] : null; }
-        }
-
         internal MaterialPropertyBlock propertyBlock;
 
         public void SetPropertyBlock(MaterialPropertyBlock block) { propertyBlock = block; }
@@ -47,7 +41,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get; set; }
     }
 
     public class ParticleSystem : Component
@@ -72,9 +65,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
 
         // Host side: every clip that was started, for a reader of the run.
         public static readonly List<string> played = new List<string>();
@@ -117,9 +107,5 @@ namespace UnityEngine
 
         public void Stop() { startedAt = -1f; }
         public void Pause() { startedAt = -1f; }
-    }
-
-    public class AudioListener : Behaviour
-    {
     }
 }

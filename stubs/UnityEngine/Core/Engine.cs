@@ -365,11 +365,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && (method == null || i.method == method));
-        }
-
         // Runs once at the end of the current frame (the host's hook, used for scene loads and replies).
         public static void AtEndOfFrame(Action action)
         {
@@ -525,8 +520,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -558,9 +551,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction
@@ -597,10 +587,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -625,14 +611,5 @@ namespace UnityEngine
         public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
 
         public override bool keepWaiting { get { return predicate(); } }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-
-        public override bool keepWaiting { get { return !predicate(); } }
     }
 }

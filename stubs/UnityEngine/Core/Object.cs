@@ -161,11 +161,6 @@ namespace UnityEngine
         DontRequireReceiver = 1
     }
 
-    public enum PrimitiveType
-    {
-        Sphere, Capsule, Cylinder, Cube, Plane, Quad
-    }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -238,8 +233,6 @@ namespace UnityEngine
                 Engine.Activated(this);
             }
         }
-
-        public bool CompareTag(string value) { return tag == value; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -384,12 +377,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.AllGameObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
@@ -431,41 +418,9 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public RequireComponent(Type type)
-        {
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
     {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header)
-        {
-        }
     }
 
     public class UnityException : Exception

@@ -23,16 +23,10 @@ namespace UnityEngine
         public float aspect { get; set; } = -1f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
         public int cullingMask { get; set; } = ~0;
         public Color backgroundColor { get; set; } = Color.black;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
-
-        public static Camera main
-        {
-            get { return Object.FindObjectOfType<Camera>(); }
-        }
 
         float Aspect { get { return aspect > 0f ? aspect : (float)Screen.width / Screen.height; } }
 
@@ -197,28 +191,22 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
     }
 
     public class Rigidbody2D : Component
     {
-        public bool isKinematic { get; set; }
-        public float gravityScale { get; set; } = 1f;
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
         public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
@@ -244,7 +232,7 @@ namespace UnityEngine
                 float d = c.Hit(ray);
                 if (d >= 0f && d <= maxDistance)
                 {
-                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.origin + ray.direction * d });
+                    hits.Add(new RaycastHit { collider = c, distance = d });
                 }
             }
             return hits.ToArray();
@@ -283,7 +271,7 @@ namespace UnityEngine
                     Vector2 p = start + (end - start) * ((float)i / steps);
                     if (c.Contains(p))
                     {
-                        hits.Add(new RaycastHit2D { collider = c, point = p });
+                        hits.Add(new RaycastHit2D { collider = c });
                         break;
                     }
                 }
@@ -294,11 +282,6 @@ namespace UnityEngine
         public static Collider2D[] OverlapPointAll(Vector2 point)
         {
             return Physics.Colliders2D().Where(c => c.Contains(point)).ToArray();
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point)
-        {
-            return OverlapPointAll(point).FirstOrDefault();
         }
     }
 }

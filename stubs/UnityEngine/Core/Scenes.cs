@@ -16,7 +16,6 @@ namespace UnityEngine
         public bool isDone { get { return done; } }
         public float progress { get { return progressValue; } }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }
 
@@ -46,8 +45,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, Scene> activeSceneChanged;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCountInBuildSettings { get { return buildList.Count; } }
 
         // Host side: adds a scene to the build list; build creates its objects.
         public static void AddToBuild(string name, Action build)
@@ -134,7 +131,6 @@ namespace UnityEngine.SceneManagement
             Scene previous = GetActiveScene();
             Engine.UnloadSceneObjects();
             activeIndex = index;
-            Time.levelLoadTime = Time.time;
             Engine.LoadingSceneIndex = index;
             Engine.buildingScene = true;
             try

@@ -15,10 +15,8 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static float fixedDeltaTime { get { return deltaTime; } }
         public static int frameCount { get; private set; }
-        internal static float levelLoadTime;
 
         public static float timeScale
         {
@@ -88,17 +86,12 @@ namespace UnityEngine
             get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; }
         }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "persistent");
         public static string streamingAssetsPath { get; set; } = "StreamingAssets";
         public static string dataPath { get; set; } = "Assets";
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
         public static string version { get; set; } = "1.0.0";
-        public static string identifier { get; set; } = "";
-        public static int targetFrameRate { get; set; } = 60;
-        public static bool runInBackground { get; set; }
         public static readonly List<string> openedURLs = new List<string>();
 
         public static void OpenURL(string url)
@@ -138,19 +131,10 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
 
         public static void LogException(Exception exception)
         {
             Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message + "\n" + exception.StackTrace);
-        }
-
-        public static void Assert(bool condition, string message = "Assertion failed")
-        {
-            if (!condition)
-            {
-                Write(LogType.Assert, message);
-            }
         }
 
         static void Write(LogType type, object message)
@@ -181,7 +165,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 2048;
         public static int height { get; set; } = 1536;
-        public static float dpi { get; set; } = 264f;
         static ScreenOrientation current = ScreenOrientation.LandscapeLeft;
 
         // Reads the device's current orientation; AutoRotation lets the device keep or turn to an allowed one.
@@ -206,13 +189,11 @@ namespace UnityEngine
         public static bool autorotateToLandscapeRight { get; set; } = true;
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToPortraitUpsideDown { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class SystemInfo
     {
         public static string deviceModel { get { return "Player stand-in"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
         public static string deviceUniqueIdentifier { get { return Environment.MachineName + "-" + Environment.UserName; } }
         public static string operatingSystem { get { return "Android OS (stand-in)"; } }
         public static int systemMemorySize { get { return 2048; } }
@@ -258,7 +239,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseHeld && mouseWasHeld; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 
         // Host side: the finger (mouse button 0) at a screen point from the next frame on.
         public static void SetMouse(Vector2 position, bool held)

@@ -63,12 +63,10 @@ namespace UnityEngine.UI
         }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-        public bool interactable { get; set; } = true;
-
-        // Host side: a click as the event system delivers it (only to an active, enabled, interactable button).
+        // Host side: a click as the event system delivers it (only to an active, enabled button).
         public bool Click()
         {
-            if (!isActiveAndEnabled || !interactable)
+            if (!isActiveAndEnabled)
             {
                 return false;
             }

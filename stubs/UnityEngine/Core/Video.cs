@@ -21,19 +21,16 @@ namespace UnityEngine.Video
         public const float PlaceholderLength = 3f;
 
         public delegate void EventHandler(VideoPlayer source);
-        public delegate void ErrorEventHandler(VideoPlayer source, string message);
 
         static readonly List<VideoPlayer> playing = new List<VideoPlayer>();
         float endsAt;
 
         public event EventHandler loopPointReached;
-        public event ErrorEventHandler errorReceived;
 
         public string url { get; set; }
         public RenderTexture targetTexture { get; set; }
         public VideoAspectRatio aspectRatio { get; set; } = VideoAspectRatio.FitInside;
         public ushort controlledAudioTrackCount { get; set; }
-        public bool isLooping { get; set; }
         public bool isPlaying { get { return playing.Contains(this); } }
         internal AudioSource targetAudioSource;
 
@@ -44,12 +41,7 @@ namespace UnityEngine.Video
             string path = url != null && url.StartsWith("file://") ? url.Substring(7) : url;
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
             {
-                string message = "VideoPlayer cannot play url : " + url;
-                Debug.LogError(message);
-                if (errorReceived != null)
-                {
-                    errorReceived(this, message);
-                }
+                Debug.LogError("VideoPlayer cannot play url : " + url);
                 return;
             }
             Debug.Log("[Video] plays " + url);
@@ -73,14 +65,7 @@ namespace UnityEngine.Video
                 }
                 if (Time.time >= vp.endsAt)
                 {
-                    if (vp.isLooping)
-                    {
-                        vp.endsAt = Time.time + PlaceholderLength;
-                    }
-                    else
-                    {
-                        playing.Remove(vp);
-                    }
+                    playing.Remove(vp);
                     if (vp.loopPointReached != null)
                     {
                         vp.loopPointReached(vp);
