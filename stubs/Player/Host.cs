@@ -52,7 +52,12 @@ namespace Player
                         i++;
                         break;
                     case "--host":
-                        server = value;
+                        // [HOST=]127.0.0.1:PORT: a host named before "=" is pointed there too.
+                        server = value.Substring(value.IndexOf('=') + 1);
+                        if (value.IndexOf('=') > 0)
+                        {
+                            WWW.hostRedirects[value.Substring(0, value.IndexOf('='))] = server;
+                        }
                         i++;
                         break;
                     case "--resources":
