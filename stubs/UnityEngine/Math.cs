@@ -310,9 +310,6 @@ namespace UnityEngine
     {
         static System.Random random = new System.Random();
 
-        // The host may seed it for a repeatable run.
-        public static void InitState(int seed) { random = new System.Random(seed); }
-
         public static float value { get { return (float)random.NextDouble(); } }
 
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }

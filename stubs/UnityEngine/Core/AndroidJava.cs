@@ -67,13 +67,6 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { Dispatch(instance, BindingFlags.Instance, methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return Wrap<T>(Dispatch(instance, BindingFlags.Instance, methodName, args)); }
 
-        public T GetStatic<T>(string fieldName)
-        {
-            PropertyInfo p = type.GetProperty(fieldName, BindingFlags.Public | BindingFlags.Static);
-            object value = p != null ? p.GetValue(null) : type.GetField(fieldName, BindingFlags.Public | BindingFlags.Static).GetValue(null);
-            return Wrap<T>(value);
-        }
-
         public void Dispose()
         {
         }

@@ -1,7 +1,5 @@
 // Stand-in for the engine's renderer, audio and particle components (no drawing, no sound: the state the
 // scripts read back; an AudioSource plays a clip for its length).
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -11,17 +9,10 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
         public Material material
         {
             get { return mat ?? (mat = new Material((Shader)null)); }
-            set { mat = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return mat; }
             set { mat = value; }
         }
 
@@ -66,9 +57,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
 
-        // Host side: every clip that was started, for a reader of the run.
-        public static readonly List<string> played = new List<string>();
-
         public bool isPlaying
         {
             get
@@ -91,17 +79,7 @@ namespace UnityEngine
             delay = seconds;
             if (clip != null)
             {
-                played.Add(clip.name);
                 Debug.Log("[Audio] " + gameObject.name + " plays " + clip.name + (loop ? " (loop)" : ""));
-            }
-        }
-
-        public void PlayOneShot(AudioClip oneShot)
-        {
-            if (oneShot != null)
-            {
-                played.Add(oneShot.name);
-                Debug.Log("[Audio] " + gameObject.name + " plays " + oneShot.name);
             }
         }
 

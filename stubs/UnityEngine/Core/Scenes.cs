@@ -27,7 +27,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return index >= 0 && index < SceneManager.buildList.Count ? SceneManager.buildList[index].name : ""; } }
         public int buildIndex { get { return index; } }
-        public bool IsValid() { return index >= 0; }
     }
 
     public enum LoadSceneMode

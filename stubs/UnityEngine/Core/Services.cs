@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float fixedDeltaTime { get { return deltaTime; } }
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -229,14 +228,11 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         static readonly List<KeyCode> queuedKeys = new List<KeyCode>();
         static bool mouseHeld;
-        static bool mouseWasHeld;
         static bool queuedHeld;
         static Vector3 queuedPosition;
 
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseHeld && !mouseWasHeld; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseHeld && mouseWasHeld; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
@@ -255,7 +251,6 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            mouseWasHeld = mouseHeld;
             mouseHeld = queuedHeld;
             mousePosition = queuedPosition;
             keysUp.Clear();
