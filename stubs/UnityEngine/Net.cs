@@ -28,8 +28,8 @@ namespace UnityEngine
 
         // Host-side: waits, in real time and at most for the bound, until no http(s) request is in flight.
         // The frames' clock takes no wall time; the engine calls this before each frame so that a reply of
-        // a local server arrives within the frame it was asked in, while a server that never answers costs
-        // each frame the bound, so the code's own time limits (on DateTime.Now) still run out.
+        // a local server is there in the frame after the one it was asked in, while a server that never
+        // answers costs each frame the bound, so the code's own time limits (on DateTime.Now) still run out.
         public static void AwaitPending(TimeSpan bound)
         {
             DateTime end = DateTime.Now + bound;
@@ -42,6 +42,7 @@ namespace UnityEngine
         readonly string requestUrl;
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         volatile bool done;
+        readonly int askedFrame = Time.frameCount;
         volatile float downloadProgress;
         string errorText;
         byte[] body;
@@ -68,7 +69,9 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone { get { return done; } }
+        // A reply shows from the frame after the one it was asked in, however fast it came, so the frames a
+        // job takes don't hang on the machine's speed.
+        public bool isDone { get { return done && Time.frameCount > askedFrame; } }
         public float progress { get { return done ? 1f : downloadProgress; } }
         public string error { get { return done ? errorText : null; } }
         public byte[] bytes { get { return done && body != null ? body : new byte[0]; } }
