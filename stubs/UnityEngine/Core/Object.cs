@@ -13,7 +13,6 @@ namespace UnityEngine
         readonly int instanceId = ++nextInstanceId;
         string objectName = "";
         internal bool destroyed;
-        internal bool destroyQueued;
 
         public Object()
         {
