@@ -73,9 +73,11 @@ namespace Game.Tests
             Assert.NotNull(Root().GetContainer<Controller.Pavilion08.S00_ForParent.Container>());
             Root().HideContainer<Controller.Pavilion08.S00_ForParent.Container>();
 
-            Play.Do("wait 0.5", "tap ContainerS01_Title/btn_top_menu", "wait 0.5");
-            Assert.NotNull(Root().GetContainer<ZennoVik.UI.Menu.Container>());
-            Root().HideContainer<ZennoVik.UI.Menu.Container>();
+            // Offline, the menu opens from the bundled data and its back button closes it.
+            Play.Do("wait 0.5", "tap ContainerS01_Title/btn_top_menu", "wait 0.5", "tap ContainerMenu/ButtonBack", "wait 1");
+            Assert.Equal(1, Play.Count("plays tap_button_back"));
+            Assert.Null(Root().GetContainer<ZennoVik.UI.Menu.Container>());
+            Assert.DoesNotContain(UnityEngine.Engine.errors, error => error.Contains("Exception"));
 
             Play.Do("wait 0.5", "tap ContainerS01_Title/btn_top_recommend", "wait 0.5");
             Assert.Equal(1, Play.Count("logEvent Action:Tap:Pavilion08:Recommend"));
