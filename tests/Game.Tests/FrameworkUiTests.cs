@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -86,6 +87,8 @@ namespace Game.Tests
             Play.Do("wait 1");
             Assert.Equal(3, Play.Find("Root/Camera/ContainerReview").GetComponentsInChildren<ZennoVik.UI.Review.Button>().Length);
             Assert.Equal(new Vector3(-510f, -400f, -20f), ReviewButton(ZennoVik.UI.Review.Button.ButtonType.Write).position);
+            Assert.Equal(new[] { "[666666]レビューを書く[-]", "[666666]あとで[-]", "[666666]表示しない[-]" },
+                new[] { ZennoVik.UI.Review.Button.ButtonType.Write, ZennoVik.UI.Review.Button.ButtonType.Lator, ZennoVik.UI.Review.Button.ButtonType.Never }.Select(type => ReviewButton(type).GetComponentInChildren<UILabel>().text));
 
             Tap(ReviewButton(ZennoVik.UI.Review.Button.ButtonType.Lator));
             Assert.Equal(new[] { "later" }, clicks);

@@ -31,7 +31,7 @@ namespace Game.Tests
             Isolated.Run(GetType(), nameof(Download));
             Isolated.Run(GetType(), nameof(DownloadSkipped));
         }
-        [Fact] public void DownloadWithTheServerDownAlertsAndFreesTheStartButton() => Isolated.Run(GetType(), nameof(DownloadServerDown));
+        [Fact] public void DownloadFailureAlertsAndBacksOutToTheTitle() => Isolated.Run(GetType(), nameof(DownloadFails));
 
         [Fact] public void InformationPagesMoveAndOpenTheirLinkBehindTheLock() => Isolated.Run(GetType(), nameof(InformationPages));
         [Fact] public void NoAnswerShowsNoLinkAndTheNewsMessageCloses() => Isolated.Run(GetType(), nameof(NothingToShow));
@@ -336,22 +336,28 @@ namespace Game.Tests
             }
         }
 
-        static void DownloadServerDown()
+        // The last bundle is missing: its failure comes after every bundle was asked for, and OK backs out to the title.
+        static void DownloadFails()
         {
-            ContentServer server = Serve();
-            string[] options = DownloadOptions(server, "data-down");
-            server.Dispose();
-            Play.Start(null, options);
-            Play.Do("wait 12", "tap " + StartButton, "wait 2");
-            Assert.False(Play.Find(StartButton).GetComponent<Collider2D>().enabled);
-            Assert.Contains("网络异常", Play.Find("Root/Camera/ContainerAlert/Content/ContentTitle").GetComponent<UILabel>().text);
-            Assert.Null(Play.Find("Root/Camera/ContainerS00_Download"));
-            Play.Do("tap Root/Camera/ContainerAlert/Content/Button", "wait 1");
-            Assert.Null(Play.Find("Root/Camera/ContainerAlert"));
-            Assert.True(Play.Find(StartButton).GetComponent<Collider2D>().enabled);
-            Assert.Equal(-1, PreviewLabs.PlayerPrefs.GetInt("loadedAssetBundleVersionPavilion08Japanese", -1));
-            Play.Do("tap " + StartButton, "wait 2");
-            Assert.NotNull(Play.Find("Root/Camera/ContainerAlert/Content/ContentTitle"));
+            using (ContentServer server = Serve())
+            {
+                for (int i = 1; i <= 4; i++)
+                {
+                    Put(server, BundleFolder + "Atlas@Pavilion08@Download@Pack0" + i + ".unity3d", "Pack0" + i + " Atlases/Pavilion08/Download/Pack0" + i + "\n");
+                }
+                Play.Start(null, DownloadOptions(server, "data-fail"));
+                Play.Do("wait 12", "tap " + StartButton, "wait 2");
+                Assert.False(Play.Find(StartButton).GetComponent<Collider2D>().enabled);
+                Assert.Contains("网络异常", Play.Find("Root/Camera/ContainerAlert/Content/ContentTitle").GetComponent<UILabel>().text);
+                Play.Do("tap Root/Camera/ContainerAlert/Content/Button", "wait 1");
+                Assert.Null(Play.Find("Root/Camera/ContainerAlert"));
+                Assert.Null(Play.Find("Root/Camera/ContainerS00_Download"));
+                Assert.NotNull(Play.Find("AlvitroGlobal/Canvas/ValraDexUIRoot/ValraDexButtons"));
+                Assert.Equal(-1, PreviewLabs.PlayerPrefs.GetInt("loadedAssetBundleVersionPavilion08Japanese", -1));
+                Play.Do("tap " + StartButton, "wait 2");
+                Assert.NotNull(Play.Find("Root/Camera/ContainerAlert/Content/ContentTitle"));
+                Assert.Equal(2, Requests(server, BundleFolder + "Atlas@Pavilion08@Download@Pack05.unity3d").Count);
+            }
         }
 
         const string NewsPath = "/ja_JP/common/get/announcement";

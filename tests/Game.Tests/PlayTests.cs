@@ -123,6 +123,7 @@ namespace Game.Tests
             Assert.False(Shown("ContainerS00_Download"));
             Assert.False(Shown("ContainerS02_Prologue"));
             Assert.True(Play.Find("ContainerS01_Title/btn_top_start").GetComponent<Collider2D>().enabled);
+            Assert.NotNull(Play.Find("AlvitroGlobal/Canvas/ValraDexUIRoot/ValraDexButtons"));
 
             Play.Do("tap ContainerS01_Title/btn_top_start", "wait 4");
             Assert.True(Shown("ContainerS02_Prologue"));
@@ -170,16 +171,17 @@ namespace Game.Tests
         static void Apron()
         {
             Through(ToApron);
-            Play.Do("drag ContainerS03_Apron/icn_pro_apron_04 1636 1368", "wait 1");
+            // An apron dropped on the empty background is cancelled: the next one dragged is the one put on.
+            Play.Do("drag ContainerS03_Apron/icn_pro_apron_03 1636 1368", "wait 1");
             Assert.Null(Play.Find("ContainerS03_Apron/img_nav_next"));
-            Assert.Null(Play.Find("ContainerS03_Apron/img_pro_apron_04"));
-            Assert.Single(Play.Find("Root/Camera/ContainerS03_Apron").transform.Cast<Transform>(), t => t.name == "icn_pro_apron_04");
+            Assert.Null(Play.Find("ContainerS03_Apron/img_pro_apron_03"));
+            Assert.Single(Play.Find("Root/Camera/ContainerS03_Apron").transform.Cast<Transform>(), t => t.name == "icn_pro_apron_03");
 
-            Play.Do("drag ContainerS03_Apron/icn_pro_apron_04 ContainerS03_Apron/img_char_ch_03", "wait 2");
-            Assert.NotNull(Play.Find("ContainerS03_Apron/img_pro_apron_04"));
+            Play.Do("drag ContainerS03_Apron/icn_pro_apron_01 ContainerS03_Apron/img_char_ch_03", "wait 2");
+            Assert.NotNull(Play.Find("ContainerS03_Apron/img_pro_apron_01"));
             Assert.NotNull(Play.Find("ContainerS03_Apron/img_nav_next"));
             Play.Do("tap ContainerS03_Apron/img_nav_next", "wait 8");
-            Assert.Equal(Pav08Storage.ApronTypeEnum.ApronSome4, Pav08Storage.Instance.ApronType);
+            Assert.Equal(Pav08Storage.ApronTypeEnum.ApronCat, Pav08Storage.Instance.ApronType);
             Assert.True(Shown("ContainerS04_Menu"));
             Assert.False(Shown("ContainerS03_Apron"));
         }
@@ -319,6 +321,7 @@ namespace Game.Tests
             Assert.False(Shown("ContainerAlert"));
             Assert.False(Shown("ContainerS03_Apron"));
             Assert.True(Shown("ContainerS01_Title"));
+            Assert.DoesNotContain(UnityEngine.Engine.errors, error => error.Contains("Exception"));
             Play.Do("tap ContainerS01_Title/btn_top_start", "wait 4");
             Assert.True(Shown("ContainerS02_Prologue"));
         }

@@ -249,6 +249,18 @@ namespace  Controller.Pavilion08{
 			}
 		}
 
+		public void DidFingerUp(FingerUpEvent ev){
+			if (DidFingerUpCallback != null) {
+				DidFingerUpCallback (ev, this);
+			}
+		}
+
+		public void DidFingerMove(FingerMotionEvent ev){
+			if (DidFingerMoveCallback != null) {
+				DidFingerMoveCallback (ev, this);
+			}
+		}
+
 
 		// --------------------
 		// private imprements

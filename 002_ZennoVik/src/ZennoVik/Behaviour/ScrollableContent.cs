@@ -191,11 +191,11 @@ namespace ZennoVik.Behaviour
     
     /// <summary>
     /// Moving the whole scroller in the world also changes the world clip region, so it is
-    /// recomputed whenever the transform moves.
+    /// recomputed whenever the transform moves, once Start has set the panel up.
     /// </summary>
     public void Update()
     {
-      if (cachedWorldPosition != transform.position)
+      if (null != panel && cachedWorldPosition != transform.position)
       {
         this.ApplyClippingForAnime();
         

@@ -37,6 +37,7 @@ namespace Controller.Pavilion08.S00_Download {
 				this.Root().GetContainer<Controller.Pavilion08.S01_Title.Container>()
 					.buttonStart.GetComponent<UnityEngine.Collider2D>().enabled = true;
 				this.Root().HideContainer<Container>();
+				ValraDex.AlvitroGlobal.ShowSDKUI(true);
 				return true;
 			});
 
@@ -138,12 +139,14 @@ namespace Controller.Pavilion08.S00_Download {
 			};
 
 			// A timeout and an error are handled the same way: stop issuing new packages, show the
-			// alert, and re-enable the title start button.
+			// alert, and on OK re-enable the title start button and go back to the title.
 			OnTimeoutLoadAssetBundleDelegate onTimeoutDelegate = delegate(ResourceInformation resourceInformation, GameObject go, string errorMessage) {
 				abortDownload = true;
 				ZennoVik.Utility.UI.Alert("网络异常", "当前网络信号异常，\n请在网络状态良好下重试。", "OK", delegate() {
 					this.Root().GetContainer<Controller.Pavilion08.S01_Title.Container>()
 						.buttonStart.GetComponent<UnityEngine.Collider2D>().enabled = true;
+					this.Root().HideContainer<Container>();
+					ValraDex.AlvitroGlobal.ShowSDKUI(true);
 					return true;
 				});
                 return;
@@ -154,6 +157,8 @@ namespace Controller.Pavilion08.S00_Download {
 				ZennoVik.Utility.UI.Alert("网络异常", "当前网络信号异常，\n请在网络状态良好下重试。", "OK", delegate() {
 					this.Root().GetContainer<Controller.Pavilion08.S01_Title.Container>()
 						.buttonStart.GetComponent<UnityEngine.Collider2D>().enabled = true;
+					this.Root().HideContainer<Container>();
+					ValraDex.AlvitroGlobal.ShowSDKUI(true);
 					return true;
 				});
                 return;
