@@ -19,9 +19,9 @@ public class UIAnchor : MonoBehaviour
         Center,
     }
 
-    public Side side = Side.Center;
+    public Side side;
 
-    public bool runOnlyOnce = true;
+    public bool runOnlyOnce;
 
     void Update()
     {

@@ -10,13 +10,8 @@ public class UIAtlas : MonoBehaviour
 {
     public const int PlaceholderSpriteSize = 128;
 
-    [SerializeField]
-    List<UISpriteData> mSprites = new List<UISpriteData>();
-
-    [SerializeField]
+    readonly List<UISpriteData> sprites = new List<UISpriteData>();
     Material material;
-
-    [SerializeField]
     bool materialReleased;
 
     /// <summary>
@@ -61,7 +56,7 @@ public class UIAtlas : MonoBehaviour
         {
             return null;
         }
-        foreach (UISpriteData s in mSprites)
+        foreach (UISpriteData s in sprites)
         {
             if (s.name == name)
             {
@@ -72,7 +67,7 @@ public class UIAtlas : MonoBehaviour
         sprite.name = name;
         sprite.width = PlaceholderSpriteSize;
         sprite.height = PlaceholderSpriteSize;
-        mSprites.Add(sprite);
+        sprites.Add(sprite);
         return sprite;
     }
 
@@ -82,7 +77,7 @@ public class UIAtlas : MonoBehaviour
     public List<string> GetListOfSprites()
     {
         List<string> names = new List<string>();
-        foreach (UISpriteData s in mSprites)
+        foreach (UISpriteData s in sprites)
         {
             names.Add(s.name);
         }

@@ -1,7 +1,5 @@
 // Stand-in for NGUI's UIBasicSprite: the common base of UISprite and UITexture, holding how the image fills
-// the widget (Type). Serialized scripts store Type by number, so its order is NGUI's.
-using UnityEngine;
-
+// the widget (Type; a sprite whose type was never set is Simple).
 public abstract class UIBasicSprite : UIWidget
 {
     public enum Type
@@ -10,15 +8,7 @@ public abstract class UIBasicSprite : UIWidget
         Sliced,
         Tiled,
         Filled,
-        Advanced,
     }
 
-    [SerializeField]
-    protected Type mType = Type.Simple;
-
-    public virtual Type type
-    {
-        get { return mType; }
-        set { mType = value; }
-    }
+    public Type type { get; set; }
 }

@@ -1,17 +1,14 @@
 // Stand-in for NGUI's UIDrawCall: the object that draws a panel's widgets. Nothing is drawn here; a draw
 // call is an inactive root-level object holding a MeshRenderer, made for one widget once that widget has
 // a panel, so that the renderer's sorting layer and order can be set and read back. It is destroyed with
-// its widget. The Clipping enum is the panel's clipping mode.
+// its widget. The Clipping enum is the panel's clipping mode (the project only sets soft clipping).
 using UnityEngine;
 
 public class UIDrawCall : MonoBehaviour
 {
     public enum Clipping
     {
-        None = 0,
-        TextureMask = 1,
-        SoftClip = 3,
-        ConstrainButDontClip = 4,
+        SoftClip,
     }
 
     internal static UIDrawCall Create(UIWidget widget)
@@ -20,7 +17,6 @@ public class UIDrawCall : MonoBehaviour
         // no part in finds, hit tests or the frame).
         GameObject go = new GameObject("_UIDrawCall [" + widget.name + "]");
         go.SetActive(false);
-        go.AddComponent<MeshFilter>();
         go.AddComponent<MeshRenderer>();
         return go.AddComponent<UIDrawCall>();
     }

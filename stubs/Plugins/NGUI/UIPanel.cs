@@ -1,7 +1,7 @@
 // Stand-in for NGUI's UIPanel: the owner of the widgets below it (each widget registers with its nearest
-// panel). No drawing: the panel keeps its alpha, depth and clipping settings, keeps its widget list sorted
-// by depth, and on a rebuild (SetDirty, then at the end of the frame; Refresh and RebuildAllDrawCalls at
-// once) gives every widget its draw call and sorting. onClipMove is called when the clip region moves.
+// panel). No drawing: the panel keeps its depth and clip region, keeps its widget list sorted by depth,
+// and on a rebuild (SetDirty, then at the end of the frame; Refresh and RebuildAllDrawCalls at once) gives
+// every widget its draw call and sorting. onClipMove is called when the clip region moves.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,72 +9,44 @@ public class UIPanel : MonoBehaviour
 {
     public delegate void OnClippingMoved(UIPanel panel);
 
-    [System.NonSerialized]
     public OnClippingMoved onClipMove;
 
-    /// <summary>
-    /// The widgets of this panel, sorted by depth after a rebuild.
-    /// </summary>
-    [System.NonSerialized]
-    public List<UIWidget> widgets = new List<UIWidget>();
+    public bool widgetsAreStatic;
 
-    public bool widgetsAreStatic = false;
+    // The widgets of this panel, sorted by depth after a rebuild.
+    readonly List<UIWidget> members = new List<UIWidget>();
+    int depthValue;
+    Vector4 clipRegion;
+    Vector2 clipShift;
+    bool dirty;
 
-    [SerializeField]
-    float mAlpha = 1f;
-
-    [SerializeField]
-    int mDepth = 0;
-
-    [SerializeField]
-    UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
-
-    [SerializeField]
-    Vector4 mClipRange = Vector4.zero;
-
-    [SerializeField]
-    Vector2 mClipOffset = Vector2.zero;
-
-    [SerializeField]
-    Vector2 mClipSoftness = new Vector2(4f, 4f);
-
-    bool mRebuild;
-
-    public float alpha
-    {
-        get { return mAlpha; }
-        set { mAlpha = Mathf.Clamp01(value); }
-    }
+    public float alpha { get; set; }
 
     public int depth
     {
-        get { return mDepth; }
+        get { return depthValue; }
         set
         {
-            if (mDepth != value)
+            if (depthValue != value)
             {
-                mDepth = value;
+                depthValue = value;
                 SetDirty();
             }
         }
     }
 
-    public UIDrawCall.Clipping clipping
-    {
-        get { return mClipping; }
-        set { mClipping = value; }
-    }
+    public UIDrawCall.Clipping clipping { get; set; }
 
     /// <summary>
     /// The clip rectangle in the panel's space: centre (x, y) and size (z, w).
     /// </summary>
     public Vector4 baseClipRegion
     {
-        get { return mClipRange; }
+        get { return clipRegion; }
         set
         {
-            bool moved = mClipRange.x != value.x || mClipRange.y != value.y;
-            mClipRange = value;
+            bool moved = clipRegion.x != value.x || clipRegion.y != value.y;
+            clipRegion = value;
             if (moved)
             {
                 ClipMoved();
@@ -84,22 +56,18 @@ public class UIPanel : MonoBehaviour
 
     public Vector2 clipOffset
     {
-        get { return mClipOffset; }
+        get { return clipShift; }
         set
         {
-            if (mClipOffset != value)
+            if (clipShift != value)
             {
-                mClipOffset = value;
+                clipShift = value;
                 ClipMoved();
             }
         }
     }
 
-    public Vector2 clipSoftness
-    {
-        get { return mClipSoftness; }
-        set { mClipSoftness = value; }
-    }
+    public Vector2 clipSoftness { get; set; }
 
     public void AddWidget(UIWidget w)
     {
@@ -107,9 +75,9 @@ public class UIPanel : MonoBehaviour
         {
             return;
         }
-        if (!widgets.Contains(w))
+        if (!members.Contains(w))
         {
-            widgets.Add(w);
+            members.Add(w);
         }
         w.registeredPanel = this;
         SetDirty();
@@ -121,7 +89,7 @@ public class UIPanel : MonoBehaviour
         {
             return;
         }
-        widgets.Remove(w);
+        members.Remove(w);
         if (w.registeredPanel == this)
         {
             w.registeredPanel = null;
@@ -134,8 +102,8 @@ public class UIPanel : MonoBehaviour
     /// </summary>
     public void SortWidgets()
     {
-        widgets.RemoveAll(w => w == null);
-        widgets.Sort((a, b) =>
+        members.RemoveAll(w => w == null);
+        members.Sort((a, b) =>
         {
             int c = a.depth.CompareTo(b.depth);
             return c != 0 ? c : a.GetInstanceID().CompareTo(b.GetInstanceID());
@@ -147,7 +115,7 @@ public class UIPanel : MonoBehaviour
     /// </summary>
     public void SetDirty()
     {
-        mRebuild = true;
+        dirty = true;
     }
 
     public void RebuildAllDrawCalls()
@@ -162,9 +130,9 @@ public class UIPanel : MonoBehaviour
 
     void Rebuild()
     {
-        mRebuild = false;
+        dirty = false;
         SortWidgets();
-        foreach (UIWidget w in widgets.ToArray())
+        foreach (UIWidget w in members.ToArray())
         {
             w.RefreshDrawCall();
         }
@@ -172,7 +140,7 @@ public class UIPanel : MonoBehaviour
 
     void LateUpdate()
     {
-        if (mRebuild)
+        if (dirty)
         {
             Rebuild();
         }

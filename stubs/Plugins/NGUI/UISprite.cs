@@ -1,31 +1,15 @@
 // Stand-in for NGUI's UISprite: a widget showing one named sprite of an atlas. No drawing: it keeps the
 // atlas and sprite name, draws with the atlas's material, and MakePixelPerfect gives it the sprite's size
 // in the atlas.
-using UnityEngine;
-
 public class UISprite : UIBasicSprite
 {
-    [SerializeField]
-    UIAtlas mAtlas;
+    public UIAtlas atlas { get; set; }
 
-    [SerializeField]
-    string mSpriteName;
+    public string spriteName { get; set; }
 
-    public UIAtlas atlas
+    public UnityEngine.Material material
     {
-        get { return mAtlas; }
-        set { mAtlas = value; }
-    }
-
-    public string spriteName
-    {
-        get { return mSpriteName; }
-        set { mSpriteName = value; }
-    }
-
-    public override Material material
-    {
-        get { return mAtlas != null ? mAtlas.spriteMaterial : null; }
+        get { return atlas != null ? atlas.spriteMaterial : null; }
     }
 
     /// <summary>
@@ -33,16 +17,16 @@ public class UISprite : UIBasicSprite
     /// </summary>
     public void MakePixelPerfect()
     {
-        if (mAtlas == null)
+        if (atlas == null)
         {
             return;
         }
-        UISpriteData sprite = mAtlas.GetSprite(mSpriteName);
+        UISpriteData sprite = atlas.GetSprite(spriteName);
         if (sprite == null)
         {
             return;
         }
-        if (mType == Type.Simple || mType == Type.Filled)
+        if (type == Type.Simple || type == Type.Filled)
         {
             SetSize(sprite.width, sprite.height);
         }

@@ -7,45 +7,30 @@ using UnityEngine;
 
 public class UISpriteAnimation : MonoBehaviour
 {
-    [SerializeField]
-    int mFPS = 30;
-
-    [SerializeField]
-    string mPrefix = "";
-
-    [SerializeField]
-    bool mLoop = true;
-
-    readonly List<string> mSpriteNames = new List<string>();
+    readonly List<string> frames = new List<string>();
+    string prefix;
     UIAtlas builtFor;
-    int mIndex;
-    float mDelta;
-    bool mActive = true;
+    int index;
+    float sinceFrame;
+    bool playing = true;
 
-    public int framesPerSecond
-    {
-        get { return mFPS; }
-        set { mFPS = value; }
-    }
+    public int framesPerSecond { get; set; }
 
     public string namePrefix
     {
-        get { return mPrefix; }
+        get { return prefix; }
         set
         {
-            if (mPrefix != value)
+            if (prefix != value)
             {
-                mPrefix = value;
+                prefix = value;
                 RebuildSpriteList();
             }
         }
     }
 
-    public bool loop
-    {
-        get { return mLoop; }
-        set { mLoop = value; }
-    }
+    // Looping unless told otherwise: the project's obsolete SpriteAnimation component never sets it.
+    public bool loop { get; set; } = true;
 
     void Update()
     {
@@ -54,51 +39,51 @@ public class UISpriteAnimation : MonoBehaviour
         {
             return;
         }
-        if (sprite.atlas != builtFor || mSpriteNames.Count == 0)
+        if (sprite.atlas != builtFor || frames.Count == 0)
         {
             RebuildSpriteList();
         }
-        if (!mActive || mFPS <= 0 || mSpriteNames.Count == 0)
+        if (!playing || framesPerSecond <= 0 || frames.Count == 0)
         {
             return;
         }
 
-        mDelta += Time.deltaTime;
-        float rate = 1f / mFPS;
-        if (mDelta < rate)
+        sinceFrame += Time.deltaTime;
+        float rate = 1f / framesPerSecond;
+        if (sinceFrame < rate)
         {
             return;
         }
-        while (mDelta >= rate)
+        while (sinceFrame >= rate)
         {
-            mDelta -= rate;
-            if (mIndex + 1 >= mSpriteNames.Count)
+            sinceFrame -= rate;
+            if (index + 1 >= frames.Count)
             {
-                if (!mLoop)
+                if (!loop)
                 {
-                    mActive = false;
+                    playing = false;
                     break;
                 }
-                mIndex = 0;
+                index = 0;
             }
             else
             {
-                mIndex++;
+                index++;
             }
         }
-        if (sprite.spriteName != mSpriteNames[mIndex])
+        if (sprite.spriteName != frames[index])
         {
-            sprite.spriteName = mSpriteNames[mIndex];
+            sprite.spriteName = frames[index];
             sprite.MakePixelPerfect();
         }
     }
 
     void RebuildSpriteList()
     {
-        mSpriteNames.Clear();
-        mIndex = -1;
-        mDelta = 0f;
-        mActive = true;
+        frames.Clear();
+        index = -1;
+        sinceFrame = 0f;
+        playing = true;
         UISprite sprite = GetComponent<UISprite>();
         builtFor = sprite != null ? sprite.atlas : null;
         if (builtFor == null)
@@ -107,13 +92,13 @@ public class UISpriteAnimation : MonoBehaviour
         }
         foreach (string name in builtFor.GetListOfSprites())
         {
-            if (name.StartsWith(mPrefix ?? "", StringComparison.Ordinal))
+            if (name.StartsWith(prefix ?? "", StringComparison.Ordinal))
             {
-                mSpriteNames.Add(name);
+                frames.Add(name);
             }
         }
-        mSpriteNames.Sort(StringComparer.Ordinal);
+        frames.Sort(StringComparer.Ordinal);
         // Playing goes on from the frame the sprite shows now, or starts at the first frame.
-        mIndex = mSpriteNames.IndexOf(sprite.spriteName);
+        index = frames.IndexOf(sprite.spriteName);
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for NGUI's UISpriteData: one sprite of an atlas, by name, with its size in pixels.
 public class UISpriteData
 {
-    public string name = "Sprite";
-    public int width = 0;
-    public int height = 0;
+    public string name;
+    public int width;
+    public int height;
 }

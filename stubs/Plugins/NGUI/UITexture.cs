@@ -4,44 +4,22 @@ using UnityEngine;
 
 public class UITexture : UIBasicSprite
 {
-    [SerializeField]
-    Texture mTexture;
-
-    [SerializeField]
-    Material mMat;
-
-    [SerializeField]
-    Shader mShader;
+    Texture ownTexture;
 
     public Texture mainTexture
     {
         get
         {
-            if (mTexture != null)
+            if (ownTexture != null)
             {
-                return mTexture;
+                return ownTexture;
             }
-            return mMat != null ? mMat.mainTexture : null;
+            return material != null ? material.mainTexture : null;
         }
-        set { mTexture = value; }
+        set { ownTexture = value; }
     }
 
-    public override Material material
-    {
-        get { return mMat; }
-        set { mMat = value; }
-    }
+    public Material material { get; set; }
 
-    public Shader shader
-    {
-        get
-        {
-            if (mShader != null)
-            {
-                return mShader;
-            }
-            return mMat != null ? mMat.shader : null;
-        }
-        set { mShader = value; }
-    }
+    public Shader shader { get; set; }
 }

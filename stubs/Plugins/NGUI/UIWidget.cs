@@ -12,62 +12,42 @@ public class UIWidget : MonoBehaviour
     /// </summary>
     public class Sorting
     {
-        public UIWidget widget;
         public string sortingLayerName;
         public int sortingOrder;
 
         public Sorting(UIWidget widget, string sortingLayerName, int sortingOrder)
         {
-            this.widget = widget;
             this.sortingLayerName = sortingLayerName;
             this.sortingOrder = sortingOrder;
         }
     }
 
-    // NGUI's smallest widget size.
-    const int MinSize = 2;
-
-    [SerializeField]
-    protected Color mColor = Color.white;
-
-    [SerializeField]
-    protected int mWidth = 100;
-
-    [SerializeField]
-    protected int mHeight = 100;
-
-    [SerializeField]
-    protected int mDepth = 0;
-
-    [SerializeField]
-    bool mAutoResizeBoxCollider = false;
-
+    int depthValue;
+    int widthValue;
+    int heightValue;
+    bool fitsCollider;
     internal UIPanel registeredPanel;
-    UIDrawCall mDrawCall;
-    Sorting mSorting;
+    UIDrawCall ownDrawCall;
+    Sorting sortingValue;
     BoxCollider seenBox;
     BoxCollider2D seenBox2D;
 
-    public Color color
-    {
-        get { return mColor; }
-        set { mColor = value; }
-    }
+    public Color color { get; set; }
 
     public float alpha
     {
-        get { return mColor.a; }
-        set { mColor.a = Mathf.Clamp01(value); }
+        get { return color.a; }
+        set { color = new Color(color.r, color.g, color.b, Mathf.Clamp01(value)); }
     }
 
     public int depth
     {
-        get { return mDepth; }
+        get { return depthValue; }
         set
         {
-            if (mDepth != value)
+            if (depthValue != value)
             {
-                mDepth = value;
+                depthValue = value;
                 if (registeredPanel != null)
                 {
                     registeredPanel.SetDirty();
@@ -78,14 +58,14 @@ public class UIWidget : MonoBehaviour
 
     public int width
     {
-        get { return mWidth; }
-        set { SetSize(value, mHeight); }
+        get { return widthValue; }
+        set { SetSize(value, heightValue); }
     }
 
     public int height
     {
-        get { return mHeight; }
-        set { SetSize(mWidth, value); }
+        get { return heightValue; }
+        set { SetSize(widthValue, value); }
     }
 
     /// <summary>
@@ -94,27 +74,18 @@ public class UIWidget : MonoBehaviour
     /// </summary>
     public bool autoResizeBoxCollider
     {
-        get { return mAutoResizeBoxCollider; }
+        get { return fitsCollider; }
         set
         {
-            if (mAutoResizeBoxCollider != value)
+            if (fitsCollider != value)
             {
-                mAutoResizeBoxCollider = value;
+                fitsCollider = value;
                 if (value)
                 {
                     ResizeCollider();
                 }
             }
         }
-    }
-
-    /// <summary>
-    /// The material the widget draws with; the kinds of widget that have one override this.
-    /// </summary>
-    public virtual Material material
-    {
-        get { return null; }
-        set { throw new System.NotSupportedException(GetType().Name + " has no settable material."); }
     }
 
     /// <summary>
@@ -161,21 +132,21 @@ public class UIWidget : MonoBehaviour
             {
                 return null;
             }
-            if (mDrawCall == null)
+            if (ownDrawCall == null)
             {
-                mDrawCall = UIDrawCall.Create(this);
+                ownDrawCall = UIDrawCall.Create(this);
                 ApplySorting();
             }
-            return mDrawCall;
+            return ownDrawCall;
         }
     }
 
     public Sorting sorting
     {
-        get { return mSorting; }
+        get { return sortingValue; }
         set
         {
-            mSorting = value;
+            sortingValue = value;
             ApplySorting();
         }
     }
@@ -191,7 +162,7 @@ public class UIWidget : MonoBehaviour
 
     void ApplySorting()
     {
-        if (mSorting == null)
+        if (sortingValue == null)
         {
             return;
         }
@@ -201,21 +172,19 @@ public class UIWidget : MonoBehaviour
             return;
         }
         Renderer r = dc.GetComponent<Renderer>();
-        r.sortingLayerName = mSorting.sortingLayerName;
-        r.sortingOrder = mSorting.sortingOrder;
+        r.sortingLayerName = sortingValue.sortingLayerName;
+        r.sortingOrder = sortingValue.sortingOrder;
     }
 
     protected void SetSize(int w, int h)
     {
-        w = Mathf.Max(w, MinSize);
-        h = Mathf.Max(h, MinSize);
-        if (w == mWidth && h == mHeight)
+        if (w == widthValue && h == heightValue)
         {
             return;
         }
-        mWidth = w;
-        mHeight = h;
-        if (mAutoResizeBoxCollider)
+        widthValue = w;
+        heightValue = h;
+        if (fitsCollider)
         {
             ResizeCollider();
         }
@@ -241,7 +210,7 @@ public class UIWidget : MonoBehaviour
     // (a size other than the engine's default of one unit).
     void Update()
     {
-        if (!mAutoResizeBoxCollider)
+        if (!fitsCollider)
         {
             return;
         }
@@ -272,10 +241,10 @@ public class UIWidget : MonoBehaviour
             registeredPanel.RemoveWidget(this);
             registeredPanel = null;
         }
-        if (mDrawCall != null)
+        if (ownDrawCall != null)
         {
-            Destroy(mDrawCall.gameObject);
-            mDrawCall = null;
+            Destroy(ownDrawCall.gameObject);
+            ownDrawCall = null;
         }
     }
 }
