@@ -7,11 +7,6 @@ public class DragRecognizer : GestureRecognizer
 {
     DragGesture gesture;
 
-    public DragRecognizer()
-    {
-        EventMessageName = "OnDrag";
-    }
-
     internal override void Began()
     {
         gesture = null;

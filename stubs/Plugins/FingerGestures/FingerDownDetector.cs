@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class FingerDownDetector : FingerEventDetector
 {
-    public string MessageName = "OnFingerDown";
+    public string MessageName;
 
     internal override void ProcessFinger(FingerGestures.Finger finger)
     {

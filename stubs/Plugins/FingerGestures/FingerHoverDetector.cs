@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class FingerHoverDetector : FingerEventDetector
 {
-    public string MessageName = "OnFingerHover";
+    public string MessageName;
 
     readonly Dictionary<int, GameObject> hovered = new Dictionary<int, GameObject>();
 

@@ -5,9 +5,9 @@ using UnityEngine;
 
 public class FingerMotionDetector : FingerEventDetector
 {
-    public string MoveMessageName = "OnFingerMove";
+    public string MoveMessageName;
 
-    public string StationaryMessageName = "OnFingerStationary";
+    public string StationaryMessageName;
 
     internal override void ProcessFinger(FingerGestures.Finger finger)
     {

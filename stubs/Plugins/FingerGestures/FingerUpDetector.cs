@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class FingerUpDetector : FingerEventDetector
 {
-    public string MessageName = "OnFingerUp";
+    public string MessageName;
 
     internal override void ProcessFinger(FingerGestures.Finger finger)
     {

@@ -8,11 +8,6 @@ public class LongPressRecognizer : GestureRecognizer
 
     bool waiting;
 
-    public LongPressRecognizer()
-    {
-        EventMessageName = "OnLongPress";
-    }
-
     internal override void Began()
     {
         waiting = true;

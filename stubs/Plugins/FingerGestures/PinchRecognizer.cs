@@ -2,11 +2,6 @@
 // it never recognizes a pinch.
 public class PinchRecognizer : GestureRecognizer
 {
-    public PinchRecognizer()
-    {
-        EventMessageName = "OnPinch";
-    }
-
     internal override void ProcessFingers(FingerGestures.Finger[] fingers)
     {
     }

@@ -8,11 +8,6 @@ public class SwipeRecognizer : GestureRecognizer
 
     const float MaxDuration = 0.5f;
 
-    public SwipeRecognizer()
-    {
-        EventMessageName = "OnSwipe";
-    }
-
     internal override void Ended(FingerGestures.Finger f)
     {
         if (DistanceFromStart(f) >= MinDistance && Time.time - startTime <= MaxDuration)

@@ -8,11 +8,6 @@ public class TapRecognizer : GestureRecognizer
 
     bool moved;
 
-    public TapRecognizer()
-    {
-        EventMessageName = "OnTap";
-    }
-
     internal override void Began()
     {
         moved = false;

@@ -2,11 +2,6 @@
 // it never recognizes a twist.
 public class TwistRecognizer : GestureRecognizer
 {
-    public TwistRecognizer()
-    {
-        EventMessageName = "OnTwist";
-    }
-
     internal override void ProcessFingers(FingerGestures.Finger[] fingers)
     {
     }
