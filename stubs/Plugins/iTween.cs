@@ -60,9 +60,9 @@ public class iTween : MonoBehaviour
     public bool isRunning;
 
     string tweenName;
-    float time = 1f;
-    EaseType easeType = EaseType.easeOutExpo;
-    LoopType loopType = LoopType.none;
+    float time;
+    EaseType easeType;
+    LoopType loopType;
     object from;
     object to;
     string onUpdate;
@@ -72,8 +72,8 @@ public class iTween : MonoBehaviour
     bool disposed;
 
     /// <summary>
-    /// Starts a value tween on target. Keys: "from", "to" (float or Vector3), "time" (seconds, default 1),
-    /// "easetype" (default easeOutExpo), "looptype" (default none), "onupdate", "oncomplete", "name".
+    /// Starts a value tween on target. Keys: "from", "to" (float or Vector3), "time" (seconds), "easetype",
+    /// "looptype", "onupdate", "oncomplete" and, if wanted, "name"; the project always gives all but the name.
     /// </summary>
     public static void ValueTo(GameObject target, Hashtable args)
     {
@@ -93,18 +93,9 @@ public class iTween : MonoBehaviour
         iTween tween = target.AddComponent<iTween>();
         tween.from = from;
         tween.to = to;
-        if (a.ContainsKey("time"))
-        {
-            tween.time = Convert.ToSingle(a["time"]);
-        }
-        if (a.ContainsKey("easetype"))
-        {
-            tween.easeType = (EaseType)a["easetype"];
-        }
-        if (a.ContainsKey("looptype"))
-        {
-            tween.loopType = (LoopType)a["looptype"];
-        }
+        tween.time = Convert.ToSingle(a["time"]);
+        tween.easeType = (EaseType)a["easetype"];
+        tween.loopType = (LoopType)a["looptype"];
         tween.onUpdate = a["onupdate"] as string;
         tween.onComplete = a["oncomplete"] as string;
         tween.tweenName = a["name"] as string;
