@@ -12,9 +12,7 @@ public static class Library_SpriteStudio
     // Which vertices a colour blend key covers. ZennoVik sets OVERALL.
     public enum KindColorBound
     {
-        NON = 0,
         OVERALL,
-        VERTEX,
     }
 
     // The blend of a part colour with its texture. ZennoVik casts its own Anime.ColorBlendMode
@@ -53,26 +51,14 @@ public static class Library_SpriteStudio
     public static class KeyFrame
     {
         // A colour blend key: one colour and one pixel alpha rate for each of the part's four
-        // corners and its centre (5 slots). A new key has no blend, white and full alpha.
+        // corners and its centre (5 slots). A new key has full alpha, which ZennoVik's SetAlpha
+        // multiplies.
         public class ValueColor
         {
             public KindColorBound Bound;
             public KindColorOperation Operation;
-            public Color[] VertexColor;
-            public float[] RatePixelAlpha;
-
-            public ValueColor()
-            {
-                Bound = KindColorBound.NON;
-                Operation = KindColorOperation.NON;
-                VertexColor = new Color[5];
-                RatePixelAlpha = new float[5];
-                for (int i = 0; i < 5; i++)
-                {
-                    VertexColor[i] = new Color(1f, 1f, 1f, 1f);
-                    RatePixelAlpha[i] = 1f;
-                }
-            }
+            public Color[] VertexColor = new Color[5];
+            public float[] RatePixelAlpha = { 1f, 1f, 1f, 1f, 1f };
         }
 
         public static class ValueUser

@@ -8,28 +8,27 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
 {
     public enum PlayStyle
     {
-        NO_CHANGE = -1,
-        NORMAL,
+        NO_CHANGE,
     }
 
     public Script_SpriteStudio_AnimationReferenced SpriteStudioDataReferenced = new Script_SpriteStudio_AnimationReferenced();
 
     // The materials the parts draw with (none for blank animations).
-    public Material[] TableMaterial = new Material[0];
+    public Material[] TableMaterial;
 
     public Library_SpriteStudio.FunctionCallBackPlayEnd FunctionPlayEnd { get; set; }
 
-    private bool playing = false;
-    private bool paused = false;
-    private int playTimes = 0;
-    private int frameNoStart = 0;
-    private int frameNoEnd = 0;
-    private int frameNoNow = 0;
-    private int framePerSecond = 1;
-    private float rateSpeed = 1f;
+    private bool playing;
+    private bool paused;
+    private int playTimes;
+    private int frameNoStart;
+    private int frameNoEnd;
+    private int frameNoNow;
+    private int framePerSecond;
+    private float rateSpeed;
     // Seconds played since the first frame of the current play (double, so that a second of
     // frame steps adds up to a whole second).
-    private double timeElapsed = 0.0;
+    private double timeElapsed;
 
     public Library_SpriteStudio.AnimationInformationPlay[] ListInformationPlay
     {
@@ -74,7 +73,7 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
     // Starts animation No. TimesPlay <= 0 loops for ever. FrameInitial -1 starts at the first frame
     // of the range, otherwise that many frames into it. The range is the animation's own, moved by
     // the offsets and kept inside the animation; blank animations have no labels, so LabelStart and
-    // LabelEnd always name its first and last frames. Only the normal play style exists.
+    // LabelEnd always name its first and last frames. The play style is always left unchanged.
     public bool AnimationPlay(int No, int TimesPlay, int FrameInitial, float RateSpeed, PlayStyle KindStylePlay, string LabelStart, int FrameOffsetStart, string LabelEnd, int FrameOffsetEnd)
     {
         if (No < 0 || ListInformationPlay.Length <= No)
