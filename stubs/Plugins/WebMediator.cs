@@ -1,13 +1,15 @@
 // Stand-in for WebMediator (the web view plug-in: a native web view laid over the game screen). There
-// is no browser: it keeps the view's state (installed, margins, URL, visible), prints each URL it is
-// asked to load, fetches an http(s) page while the network is reachable, and reports a finished load to
-// onLoadComplete on a later frame.
+// is no browser: it prints the margins it is given, each URL it is asked to load and each show and hide,
+// fetches an http(s) page while the network is reachable, and reports a finished load to onLoadComplete
+// on a later frame. The project only ever gives a top margin: 156 for the recommendation page, 140 for
+// the links page and 320 for the menu's movie.
 using System;
 using UnityEngine;
 
 public class WebMediator : MonoBehaviour
 {
-    // Called when a page has finished loading; the game only ever clears it.
+    // Called when a page has finished loading. The menu's movie play button sets it to Show, so the view
+    // shows once the movie's page is in; the movie's close button clears it.
     public static Action onLoadComplete;
 
     private static WebMediator instance;
@@ -15,11 +17,6 @@ public class WebMediator : MonoBehaviour
     private static WWW page;
 
     public static string url { get; private set; }
-    public static bool visible { get; private set; }
-    public static int marginLeft { get; private set; }
-    public static int marginTop { get; private set; }
-    public static int marginRight { get; private set; }
-    public static int marginBottom { get; private set; }
 
     // Makes the web view object once; it lives across scenes.
     public static void Install()
@@ -36,10 +33,7 @@ public class WebMediator : MonoBehaviour
     // Margins in screen pixels between the screen's edges and the view's.
     public static void SetMargin(int left, int top, int right, int bottom)
     {
-        marginLeft = left;
-        marginTop = top;
-        marginRight = right;
-        marginBottom = bottom;
+        Debug.Log("WebMediator: SetMargin " + left + " " + top + " " + right + " " + bottom);
     }
 
     // A web page is fetched while the network is reachable (through the player's --host setting, from the
@@ -58,13 +52,11 @@ public class WebMediator : MonoBehaviour
 
     public static void Show()
     {
-        visible = true;
         Debug.Log("WebMediator: Show");
     }
 
     public static void Hide()
     {
-        visible = false;
         Debug.Log("WebMediator: Hide");
     }
 

@@ -154,13 +154,13 @@ namespace Game.Tests
                 float volume = music.volume;
                 Tap(CentreOf<ButtonMoviePlay>());
                 PassChildLock();
-                Assert.True(WebMediator.visible);
+                Assert.True(WebViewShown());
                 Assert.Equal("https://webview.service.example/ja_JP/common/app/introduction?application_id=104", WebMediator.url);
                 Assert.Equal("104", Field(Requests(server, "/ja_JP/common/app/introduction").Single(), "query", "application_id"));
                 Assert.Equal(0f, music.volume);
                 Assert.NotNull(Find(Menu + "/ItemMovieBackground"));
                 Do("tap " + Menu + "/ButtonMovieClose", "wait 1");
-                Assert.False(WebMediator.visible);
+                Assert.False(WebViewShown());
                 Assert.Equal("about:blank", WebMediator.url);
                 Assert.Equal(volume, music.volume);
                 Assert.Null(Find(Menu + "/ItemMovieBackground"));

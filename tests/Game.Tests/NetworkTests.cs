@@ -450,26 +450,26 @@ namespace Game.Tests
                 // The advertise page opens behind the lock and loads its page from the web view host.
                 Play.Do("tap Root/Camera/ContainerS01_Title/btn_top_recommend");
                 PassChildLock();
-                Assert.True(WebMediator.visible);
+                Assert.True(Play.WebViewShown());
                 Assert.Equal("https://wv.content.example/ja/common/moreApps/pretendLunchBox", WebMediator.url);
-                Assert.Equal(156, WebMediator.marginTop);
+                Assert.Equal(1, Play.Count("WebMediator: SetMargin 0 156 0 0"));
                 Assert.Equal("wv.content.example", Field(Requests(server, "/ja/common/moreApps/pretendLunchBox").Single(), "headers", "Host"));
                 Assert.Equal(1, Play.Count("WebMediator: loaded https://wv.content.example/ja/common/moreApps/pretendLunchBox"));
                 Play.Do("tap Root/Camera/ContainerS00_Advertise/ButtonClose", "wait 2");
-                Assert.False(WebMediator.visible);
+                Assert.False(Play.WebViewShown());
                 Assert.Equal("about:blank", WebMediator.url);
                 Assert.Null(Play.Find("Root/Camera/ContainerS00_Advertise"));
 
                 // The app links page: the web page host's top, under a 140 margin; a missing page still closes.
                 Play.Find("Root").GetComponent<Controller.Pavilion08.Root>().ShowContainer<ZennoVik.UI.CommonLinks.Container>();
                 Play.Do("wait 2");
-                Assert.True(WebMediator.visible);
+                Assert.True(Play.WebViewShown());
                 Assert.Equal("https://www.content.example", WebMediator.url);
-                Assert.Equal(140, WebMediator.marginTop);
+                Assert.Equal(1, Play.Count("WebMediator: SetMargin 0 140 0 0"));
                 Assert.Single(Requests(server, "/"));
                 Assert.Equal(1, Play.Count("WebMediator: loaded https://www.content.example (404 Not Found)"));
                 Play.Do("tap Root/Camera/ContainerCommonLinks/ButtonClose", "wait 2");
-                Assert.False(WebMediator.visible);
+                Assert.False(Play.WebViewShown());
                 Assert.Null(Play.Find("Root/Camera/ContainerCommonLinks"));
             }
         }

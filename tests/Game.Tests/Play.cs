@@ -38,6 +38,12 @@ namespace Game.Tests
             return Log.Count(line => line.Contains(text));
         }
 
+        // Whether the web view stand-in was last told to show rather than hide (it prints each Show and Hide).
+        public static bool WebViewShown()
+        {
+            return Log.LastOrDefault(line => line == "WebMediator: Show" || line == "WebMediator: Hide") == "WebMediator: Show";
+        }
+
         public static GameObject Find(string path)
         {
             return GameObject.Find(path);
