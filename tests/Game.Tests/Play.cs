@@ -38,6 +38,13 @@ namespace Game.Tests
             return Log.Count(line => line.Contains(text));
         }
 
+        // A purchase as the SDK reports it: its IAP check pushed to the callback the game registered (the SDK's
+        // stand-in itself never answers premium).
+        public static void PushPremium()
+        {
+            com.unity3d.player.UnityPlayer.UnitySendMessage("AlvitroGlobal", "OnReceiveAlvitroMessage", "{\"code\":100,\"data\":{\"result\":0}}");
+        }
+
         // Whether the web view stand-in was last told to show rather than hide (it prints each Show and Hide).
         public static bool WebViewShown()
         {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using com.zenvalor.alvitro.sdk.open;
 using Controller.Pavilion08;
 using UnityEngine;
 using ValraDex;
@@ -197,8 +196,7 @@ namespace Game.Tests
             Assert.Null(Play.Find("ContainerS04_Menu/img_pro_bnr_frame"));
             Assert.True(Shown("ContainerS04_Menu"));
 
-            AlvitroUnityAdapter.AnswerPremium(true);
-            AlvitroHelper.Auth();
+            Play.PushPremium();
             Play.Do("wait 0.5");
             Assert.Null(Play.Find("ContainerS04_Menu/img_pro_ma02_bnr/book_lock"));
             Assert.Null(Play.Find("ContainerS04_Menu/img_pro_ma03_bnr/book_lock"));

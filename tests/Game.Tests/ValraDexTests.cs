@@ -1,5 +1,4 @@
 using System.IO;
-using com.zenvalor.alvitro.sdk.open;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -14,7 +13,7 @@ namespace Game.Tests
         [Fact] public void ColdStartPlaysTheIntroThenActivatesTheMainScene() => Isolated.Run(GetType(), nameof(ColdStart));
         [Fact] public void MissingIntroVideoKeepsTheMainSceneHeld() => Isolated.Run(GetType(), nameof(MissingIntro));
         [Fact] public void SignInRunsOnceAndPushesNotPremium() => Isolated.Run(GetType(), nameof(SignIn));
-        [Fact] public void PremiumAuthAnswersAndDropsASecondPendingCall() => Isolated.Run(GetType(), nameof(PremiumAuth));
+        [Fact] public void AuthAnswersOnceForTwoCallsAndAPurchasePushMakesPremium() => Isolated.Run(GetType(), nameof(PremiumAuth));
         [Fact] public void SdkButtonsFollowTheSceneAndReachTheAdapter() => Isolated.Run(GetType(), nameof(SdkButtons));
         [Fact] public void LockComponentsFollowThePremiumState() => Isolated.Run(GetType(), nameof(LockComponents));
         [Fact] public void DebugToolsWorkOnlyInTheEditor() => Isolated.Run(GetType(), nameof(DebugToolsInEditor));
@@ -90,8 +89,7 @@ namespace Game.Tests
             Assert.False(answer);
             Assert.Equal(1, Play.Count("receive alvitro info (auth)"));
 
-            AlvitroUnityAdapter.AnswerPremium(true);
-            AlvitroHelper.Auth();
+            Play.PushPremium();
             Play.Do("wait 0.1");
             Assert.True(answer);
             Assert.True(AlvitroHelper.IsPremiumAccount);
@@ -146,8 +144,8 @@ namespace Game.Tests
             Assert.Equal(1, Play.Count("receive alvitro info (auth)"));
             Assert.True(lockButton.gameObject.activeSelf);
 
-            AlvitroUnityAdapter.AnswerPremium(true);
-            Play.Do("wait 6", "tap LockButton", "wait 0.1");
+            Play.PushPremium();
+            Play.Do("wait 0.1");
             Assert.False(lockButton.gameObject.activeSelf || lockObject.activeSelf);
 
             Object.Destroy(holder);
