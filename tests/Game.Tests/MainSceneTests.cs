@@ -33,7 +33,7 @@ namespace Game.Tests
             Assert.Equal(1, Play.Count("BGM plays BGM_title"));
             Assert.Equal(1, Play.Count("plays VO_01_title"));
             Assert.NotNull(Play.Find("AlvitroGlobal/Canvas/ValraDexUIRoot/ValraDexButtons"));
-            Assert.Empty(UnityEngine.Engine.errors);
+            Assert.Empty(Play.Errors);
         }
 
         static void StartTheGame()

@@ -137,16 +137,15 @@ namespace Game.Tests
                 Do("tap " + Menu + "/Advertise/AdvertiseFrame/AdvertiseImage");
                 PassChildLock();
                 Do("wait 1");
-                Assert.Equal(new[] { "adapp://open", "https://market.example/ad" }, Application.openedURLs);
+                Assert.Equal(new[] { "adapp://open", "https://market.example/ad" }, OpenedURLs());
 
                 // A banner beside the centre does nothing; the centre's opens its app, then its market page.
-                Application.openedURLs.Clear();
                 Tap(Items()[2].GetComponentInChildren<ItemBannerImage>().gameObject);
                 Do("wait 1");
                 Assert.Null(Find("Root/Camera/ContainerChildLock"));
                 Tap(CentreOf<ItemBannerImage>());
                 PassChildLock();
-                Assert.Equal(new[] { "menuapp3://open", "https://market.example/app/3" }, Application.openedURLs);
+                Assert.Equal(new[] { "menuapp3://open", "https://market.example/app/3" }, OpenedURLs().Skip(2));
 
                 // A movie plays in the web view with the music down, and its close button ends it.
                 Do("tap " + Menu + "/ButtonMoveRight", "wait 1");
@@ -165,7 +164,7 @@ namespace Game.Tests
                 Assert.Equal(volume, music.volume);
                 Assert.Null(Find(Menu + "/ItemMovieBackground"));
                 Assert.Null(Find(Menu + "/ButtonMovieClose"));
-                Assert.Equal(2, Application.openedURLs.Count);
+                Assert.Equal(4, OpenedURLs().Length);
 
                 // A pavilion's banner loads its scene, with no lock.
                 List<string> loaded = new List<string>();
@@ -175,7 +174,7 @@ namespace Game.Tests
                 Do("wait 0.1");
                 Assert.Equal(new[] { "Main" }, loaded);
                 Assert.Null(Find(Menu));
-                Assert.Equal(2, Application.openedURLs.Count);
+                Assert.Equal(4, OpenedURLs().Length);
             }
         }
 

@@ -236,7 +236,7 @@ namespace Game.Tests
                 Assert.Equal("1", Field(Requests(server, LinkPath).Single(), "form", "type"));
                 Play.Do("tap " + TitleIcon);
                 PassChildLock();
-                Assert.Equal(new[] { "zennovik-app://open/7" }, Application.openedURLs);
+                Assert.Equal(new[] { "zennovik-app://open/7" }, Play.OpenedURLs());
 
                 // The epilogue's ad: the image of the answer, a tap through the lock to the app link.
                 Put(server, LinkPath, Advertise("zennovik-app://open/9", "https://market.example/app/9"));
@@ -254,7 +254,7 @@ namespace Game.Tests
                 Assert.Equal("", Field(Requests(server, LinkPath).Last(), "form", "type"));
                 Tap(ad.gameObject);
                 PassChildLock();
-                Assert.Equal(new[] { "zennovik-app://open/7", "zennovik-app://open/9" }, Application.openedURLs);
+                Assert.Equal(new[] { "zennovik-app://open/7", "zennovik-app://open/9" }, Play.OpenedURLs());
             }
         }
 
@@ -377,13 +377,13 @@ namespace Game.Tests
                 Assert.Null(Play.Find(News + "/ButtonMoveRight").GetComponent<BoxCollider2D>());
                 Tap(items.itemList[1].itemContent.gameObject);
                 PassChildLock();
-                Assert.Empty(Application.openedURLs);
+                Assert.Empty(Play.OpenedURLs());
 
                 Play.Do("tap " + News + "/ButtonMoveLeft", "wait 2");
                 Assert.Equal(0, items.currentIndex);
                 Tap(items.itemList[0].itemContent.gameObject);
                 PassChildLock();
-                Assert.Equal(new[] { "zennovik-news://1" }, Application.openedURLs);
+                Assert.Equal(new[] { "zennovik-news://1" }, Play.OpenedURLs());
                 Play.Do("tap " + News + "/ButtonClose", "wait 1");
                 Assert.Null(Play.Find(News));
             }
@@ -443,7 +443,7 @@ namespace Game.Tests
                 Assert.Equal(0f, Play.Find(parents).transform.localPosition.y, 1);
                 Play.Do("tap " + parents + "/ButtonAgreement");
                 PassChildLock();
-                Assert.Equal(new[] { "https://www.content.example/ja/app/code0017/agreement/Android" }, Application.openedURLs);
+                Assert.Equal(new[] { "https://www.content.example/ja/app/code0017/agreement/Android" }, Play.OpenedURLs());
                 Play.Do("tap " + parents + "/ButtonClose", "wait 2");
                 Assert.Null(Play.Find(parents));
 

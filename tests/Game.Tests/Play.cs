@@ -14,12 +14,22 @@ namespace Game.Tests
     {
         public static readonly List<string> Log = new List<string>();
 
+        // The errors and exceptions the game logged.
+        public static readonly List<string> Errors = new List<string>();
+
         public static string Data { get; private set; }
 
         public static void Start(Action beforeStart = null, params string[] options)
         {
             Data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-            Application.logMessageReceived += (message, stack, type) => Log.Add(message);
+            Application.logMessageReceived += (message, stack, type) =>
+            {
+                Log.Add(message);
+                if (type == LogType.Error || type == LogType.Exception)
+                {
+                    Errors.Add(message);
+                }
+            };
             Host.Setup(new[] { "--data", Data }.Concat(options).ToArray());
             beforeStart?.Invoke();
             Host.Start();
@@ -43,6 +53,12 @@ namespace Game.Tests
         public static void PushPremium()
         {
             com.unity3d.player.UnityPlayer.UnitySendMessage("AlvitroGlobal", "OnReceiveAlvitroMessage", "{\"code\":100,\"data\":{\"result\":0}}");
+        }
+
+        // The URLs the game opened, oldest first (the engine prints each one it is asked to open).
+        public static string[] OpenedURLs()
+        {
+            return Log.Where(line => line.StartsWith("[OpenURL] ")).Select(line => line.Substring("[OpenURL] ".Length)).ToArray();
         }
 
         // Whether the web view stand-in was last told to show rather than hide (it prints each Show and Hide).

@@ -152,7 +152,7 @@ namespace Game.Tests
             Play.Do("wait 0.1");
             AlvitroHelper.DebugAuthChange(false);
             Assert.False(lockButton.gameObject.activeSelf || lockObject.activeSelf);
-            Assert.DoesNotContain(UnityEngine.Engine.errors, error => error.Contains("AlvitroLock"));
+            Assert.DoesNotContain(Play.Errors, error => error.Contains("AlvitroLock"));
         }
 
         static void DebugToolsInEditor()

@@ -1,6 +1,6 @@
 // Stand-in for the engine's player loop: the object registry, lifecycle messages (Awake, Start, FixedUpdate,
 // Update, LateUpdate, OnDestroy...), coroutines, Invoke, deferred Destroy and the simulated clock.
-// The public members of Engine are the host's side (the player and the tests), not the engine's script API.
+// The public members of Engine are the host's side (the player), not the engine's script API.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,8 +25,6 @@ namespace UnityEngine
         internal static int LoadingSceneIndex;
         internal static bool buildingScene;
 
-        // Errors and exceptions the scripts raised, for the host to read.
-        public static readonly List<string> errors = new List<string>();
         public static bool quitRequested;
 
         internal static void Register(GameObject go)
@@ -445,7 +443,6 @@ namespace UnityEngine
             SceneManagement.SceneManager.Progress();
             Video.VideoPlayer.Progress();
 
-            GUI.drawnTexts.Clear();
             foreach (MonoBehaviour mb in Live())
             {
                 Messages.Send(mb, "OnGUI", null);

@@ -91,12 +91,11 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
         public static string version { get; set; } = "1.0.0";
-        public static readonly List<string> openedURLs = new List<string>();
 
+        // No browser: the URL is printed (through the log, as the stand-ins of the plug-ins print theirs).
         public static void OpenURL(string url)
         {
-            openedURLs.Add(url);
-            Console.WriteLine("[OpenURL] " + url);
+            Debug.Log("[OpenURL] " + url);
         }
 
         public static void Quit()
@@ -141,10 +140,6 @@ namespace UnityEngine
             string text = message == null ? "Null" : message.ToString();
             string prefix = type == LogType.Log ? "" : "[" + type + "] ";
             Console.WriteLine(prefix + text);
-            if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert)
-            {
-                Engine.errors.Add(text);
-            }
             Application.Log(text, "", type);
         }
     }
