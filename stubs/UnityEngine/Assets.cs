@@ -3,7 +3,6 @@
 // their pixels in memory; nothing is drawn.
 using System;
 using System.Collections.Generic;
-using System.Text;
 using BigGustave;
 
 namespace UnityEngine
@@ -90,38 +89,9 @@ namespace UnityEngine
             return true;
         }
 
-        // Coordinates outside the texture are clamped or repeated according to wrapMode.
-        int Index(int x, int y)
-        {
-            if (wrapMode == TextureWrapMode.Clamp)
-            {
-                x = Math.Max(0, Math.Min(pixelWidth - 1, x));
-                y = Math.Max(0, Math.Min(pixelHeight - 1, y));
-            }
-            else
-            {
-                x = ((x % pixelWidth) + pixelWidth) % pixelWidth;
-                y = ((y % pixelHeight) + pixelHeight) % pixelHeight;
-            }
-            return y * pixelWidth + x;
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
-            if (pixels.Length == 0)
-            {
-                return;
-            }
-            pixels[Index(x, y)] = color;
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            if (pixels.Length == 0)
-            {
-                return Color.clear;
-            }
-            return pixels[Index(x, y)];
+            pixels[y * pixelWidth + x] = color;
         }
 
         // The engine uploads the pixels to the graphics card here; without one the pixel buffer is the
@@ -190,11 +160,8 @@ namespace UnityEngine
         {
             pixelWidth = width;
             pixelHeight = height;
-            this.depth = depth;
             pixels = new Color[width * height];
         }
-
-        public int depth { get; set; }
 
         public static RenderTexture active { get; set; }
 
@@ -209,21 +176,16 @@ namespace UnityEngine
         }
     }
 
+    // Nothing is drawn, so a sprite keeps nothing of its texture.
     public sealed class Sprite : Object
     {
         Sprite()
         {
         }
 
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            Sprite sprite = new Sprite();
-            sprite.texture = texture;
-            sprite.rect = rect;
-            return sprite;
+            return new Sprite();
         }
     }
 
@@ -241,21 +203,12 @@ namespace UnityEngine
         }
 
         public string text { get { return content; } }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(content); } }
 
         public override string ToString() { return content; }
     }
 
     public class Font : Object
     {
-        public Font()
-        {
-        }
-
-        public Font(string name)
-        {
-            this.name = name;
-        }
     }
 
     public class Shader : Object
@@ -280,21 +233,10 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public Material(Shader shader)
         {
             this.shader = shader;
-            name = "";
-        }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            textures = new Dictionary<string, Texture>(source.textures);
-            vectors = new Dictionary<string, Vector4>(source.vectors);
-            floats = new Dictionary<string, float>(source.floats);
         }
 
         public Shader shader { get; set; }
@@ -303,16 +245,6 @@ namespace UnityEngine
         {
             get { return GetTexture("_MainTex"); }
             set { SetTexture("_MainTex", value); }
-        }
-
-        public Color color
-        {
-            get
-            {
-                Vector4 v;
-                return vectors.TryGetValue("_Color", out v) ? new Color(v.x, v.y, v.z, v.w) : Color.white;
-            }
-            set { vectors["_Color"] = value; }
         }
 
         // Every material has _MainTex and _Color; the masking shaders (their names say "Mask") also have
@@ -327,7 +259,7 @@ namespace UnityEngine
             {
                 return true;
             }
-            return textures.ContainsKey(name) || vectors.ContainsKey(name) || floats.ContainsKey(name);
+            return textures.ContainsKey(name) || vectors.ContainsKey(name);
         }
 
         public Texture GetTexture(string name)
@@ -345,14 +277,6 @@ namespace UnityEngine
         }
 
         public void SetVector(string name, Vector4 value) { vectors[name] = value; }
-
-        public float GetFloat(string name)
-        {
-            float f;
-            return floats.TryGetValue(name, out f) ? f : 0f;
-        }
-
-        public void SetFloat(string name, float value) { floats[name] = value; }
 
         // As in the engine, a texture's scale and offset live in the vector "<name>_ST" (x, y scale; z, w offset).
         Vector4 GetST(string name)
@@ -373,12 +297,6 @@ namespace UnityEngine
             vectors[name + "_ST"] = new Vector4(st.x, st.y, value.x, value.y);
         }
 
-        public Vector2 GetTextureScale(string name)
-        {
-            Vector4 st = GetST(name);
-            return new Vector2(st.x, st.y);
-        }
-
         public void SetTextureScale(string name, Vector2 value)
         {
             Vector4 st = GetST(name);
@@ -386,29 +304,11 @@ namespace UnityEngine
         }
     }
 
+    // Values for a renderer's shader; nothing is drawn, so it keeps none.
     public sealed class MaterialPropertyBlock
     {
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
-
-        public MaterialPropertyBlock()
-        {
-        }
-
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public void SetVector(string name, Vector4 value) { vectors[name] = value; }
-
-        public float GetFloat(string name)
-        {
-            float f;
-            return floats.TryGetValue(name, out f) ? f : 0f;
-        }
-
-        public Vector4 GetVector(string name)
-        {
-            Vector4 v;
-            return vectors.TryGetValue(name, out v) ? v : Vector4.zero;
-        }
+        public void SetFloat(string name, float value) { }
+        public void SetVector(string name, Vector4 value) { }
     }
 
     public sealed class AudioClip : Object
@@ -472,24 +372,6 @@ namespace UnityEngine
                 return asset;
             }
             return null;
-        }
-
-        // Drops the bundle's contents; with unloadAllLoadedObjects the assets themselves are destroyed too.
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects)
-            {
-                foreach (Object asset in assets.Values)
-                {
-                    DestroyImmediate(asset);
-                }
-                if (main != null && !assets.ContainsValue(main))
-                {
-                    DestroyImmediate(main);
-                }
-            }
-            assets = new Dictionary<string, Object>();
-            main = null;
         }
     }
 }

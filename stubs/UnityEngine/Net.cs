@@ -22,18 +22,14 @@ namespace UnityEngine
         // path and query, and carries the original host in its Host header.
         public static Dictionary<string, string> hostRedirects = new Dictionary<string, string>();
 
-        // Host-side: the number of http(s) requests still in flight, so the player can let them finish
-        // before it runs more frames.
-        public static int pendingCount { get { return Volatile.Read(ref pending); } }
-
-        // Host-side: waits, in real time and at most for the bound, until no http(s) request is in flight.
+        // Waits, in real time and at most for the bound, until no http(s) request is in flight.
         // The frames' clock takes no wall time; the engine calls this before each frame so that a reply of
         // a local server is there in the frame after the one it was asked in, while a server that never
         // answers costs each frame the bound, so the code's own time limits (on DateTime.Now) still run out.
         public static void AwaitPending(TimeSpan bound)
         {
             DateTime end = DateTime.Now + bound;
-            while (pendingCount > 0 && DateTime.Now < end)
+            while (Volatile.Read(ref pending) > 0 && DateTime.Now < end)
             {
                 Thread.Sleep(1);
             }
@@ -311,16 +307,6 @@ namespace UnityEngine
                     builder.Append(HttpUtility.UrlEncode(fieldValues[i]));
                 }
                 return Encoding.ASCII.GetBytes(builder.ToString());
-            }
-        }
-
-        public Dictionary<string, string> headers
-        {
-            get
-            {
-                Dictionary<string, string> h = new Dictionary<string, string>();
-                h["Content-Type"] = "application/x-www-form-urlencoded";
-                return h;
             }
         }
     }

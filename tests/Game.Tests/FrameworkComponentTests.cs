@@ -138,13 +138,13 @@ namespace Game.Tests
             wing.transform.parent = anime.partsRoot.transform;
             wing.SpriteStudioData = new Library_SpriteStudio.AnimationData();
             wing.SpriteStudioData.ArrayDataBodyUser = new[] { new Library_SpriteStudio.KeyFrame.ValueUser.Data { IsNumber = true, NumberInt = 3 } };
-            anime.SetColor(Color.red);
+            anime.SetColor(new Color(1f, 0f, 0f));
             anime.SetColor(Anime.UserData.Number(3), Color.black, Anime.ColorBlendMode.Add);
             anime.SetAlpha("body", 0.5f);
             Library_SpriteStudio.KeyFrame.ValueColor bodyKey = body.SpriteStudioData.DataPlain.AnimationDataColorBlend[29];
             Library_SpriteStudio.KeyFrame.ValueColor wingKey = wing.SpriteStudioData.DataPlain.AnimationDataColorBlend[0];
             Assert.Equal(30, body.SpriteStudioData.DataPlain.AnimationDataColorBlend.Length);
-            Assert.Equal(Color.red, bodyKey.VertexColor[4]);
+            Assert.Equal(new Color(1f, 0f, 0f), bodyKey.VertexColor[4]);
             Assert.Equal(Library_SpriteStudio.KindColorOperation.MUL, bodyKey.Operation);
             Assert.Equal(0.5f, bodyKey.RatePixelAlpha[0]);
             Assert.Equal(Color.black, wingKey.VertexColor[0]);
@@ -335,7 +335,8 @@ namespace Game.Tests
             Play.Do("wait 0.2");
             Material material = texture.texture.material;
             Assert.Equal("ZennoVik/ClippingMasked", material.shader.name);
-            Assert.Equal(new Vector2(0.25f, 0.5f), material.GetTextureScale("_MainTex"));
+            // The engine keeps a texture's scale and offset in "<name>_ST" (scale x, y; offset z, w).
+            Assert.Equal(new Vector4(0.25f, 0.5f, 0f, 0f), material.GetVector("_MainTex_ST"));
 
             clipping.MoveTextureOffset(128, 64);
             Assert.Equal(new Vector2(0.25f, 0.25f), material.GetTextureOffset("_MainTex"));
@@ -355,6 +356,13 @@ namespace Game.Tests
             Play.Do("wait 0.1");
             Assert.Equal("ZennoVik/AlphaChannelMask", material.shader.name);
             Assert.Equal(Vector2.zero, material.GetTextureOffset("_MainTex"));
+        }
+
+        // The red of a pixel of the texture (origin bottom-left), as the texture encodes it.
+        static float Red(Texture2D texture, int x, int y)
+        {
+            BigGustave.Png png = BigGustave.Png.Open(texture.EncodeToPNG());
+            return png.GetPixel(x, texture.height - 1 - y).R / 255f;
         }
 
         static void Scratch()
@@ -379,17 +387,17 @@ namespace Game.Tests
             Assert.Equal(new Vector2(40, 40), new Vector2(mask.width, mask.height));
 
             Play.Do(At("down", 986, 618), At("move", 1036, 618), "wait 0.1", At("up", 1036, 618));
-            Assert.Equal(0f, mask.GetPixel(5, 5).r);
+            Assert.Equal(0f, Red(mask, 5, 5));
             scratch.Activate();
             // The two lower rows, cell by cell: the bottom-left corner of the card is at (936, 568).
             Play.Do(At("down", 986, 618), At("move", 1036, 618), At("move", 1136, 618), At("move", 1236, 618), At("move", 1286, 618),
                 At("move", 1286, 718), At("move", 1186, 718), At("move", 1086, 718));
-            Assert.Equal(1f, mask.GetPixel(5, 5).r);
-            Assert.Equal(0f, mask.GetPixel(5, 35).r);
+            Assert.Equal(1f, Red(mask, 5, 5));
+            Assert.Equal(0f, Red(mask, 5, 35));
             Assert.Equal(0, done);
             Play.Do(At("move", 986, 718), At("up", 986, 718));
             Assert.Equal(1, done);
-            Assert.Equal(1f, mask.GetPixel(35, 15).r);
+            Assert.Equal(1f, Red(mask, 35, 15));
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Game.Tests
             Play.Do("wait 1");
             Assert.Null(root.GetContainer<ZennoVik.UI.Overlay.Container>());
 
-            ZennoVik.UI.Overlay.Container plain = ZennoVik.Utility.UI.Overlay(0.5f, Color.red, false);
+            ZennoVik.UI.Overlay.Container plain = ZennoVik.Utility.UI.Overlay(0.5f, new Color(1f, 0f, 0f), false);
             Play.Do("wait 0.5");
             Assert.Equal(ZennoVik.UI.Overlay.Container.Mode.WithoutLoading, plain.mode);
             Assert.Equal(new Color(1f, 0f, 0f, 0.5f), Play.Find("Root/Camera/ContainerOverlay/Background").GetComponent<UITexture>().color);

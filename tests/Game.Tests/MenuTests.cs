@@ -168,7 +168,7 @@ namespace Game.Tests
 
                 // A pavilion's banner loads its scene, with no lock.
                 List<string> loaded = new List<string>();
-                UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+                UnityEngine.SceneManagement.SceneManager.activeSceneChanged += (previous, scene) => loaded.Add(scene.name);
                 Do("tap " + Menu + "/ButtonMoveRight", "wait 1");
                 Tap(CentreOf<ItemBannerImage>());
                 Do("wait 0.1");

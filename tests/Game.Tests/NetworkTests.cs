@@ -205,7 +205,7 @@ namespace Game.Tests
                 Play.Do("wait 2");
                 Slack.PostMessage("https://hooks.slack.com/services/T1/B1/hook", "ビルド完了");
                 Play.Do("wait 0.1");
-                Slack.PostAttachment("https://hooks.slack.com/services/T1/B1/hook", new Slack.Attachment { title = "Build 12", text = "ok", color = Color.red });
+                Slack.PostAttachment("https://hooks.slack.com/services/T1/B1/hook", new Slack.Attachment { title = "Build 12", text = "ok", color = new Color(1f, 0f, 0f) });
                 Slack.PostMessageToBuild("build");
                 Play.Do("wait 0.1");
 

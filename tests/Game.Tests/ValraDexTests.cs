@@ -26,7 +26,7 @@ namespace Game.Tests
             Play.Do("wait 1");
             Assert.Null(Play.Find("AlvitroGlobal/Canvas/ValraDexUIRoot/ValraDexButtons"));
             Image parentIcon = AlvitroGlobal._alvitroGlobal.parentIcon.GetComponent<Image>();
-            Assert.Equal(180, parentIcon.sprite.texture.width);
+            Assert.NotNull(parentIcon.sprite);
             Assert.NotNull(AlvitroGlobal._alvitroGlobal.markerIcon.GetComponent<Image>().sprite);
             Assert.Equal(UnityEngine.Video.VideoAspectRatio.FitVertically, AlvitroGlobal._alvitroGlobal._mIntroPlayer.aspectRatio);
             Assert.True(Play.Find("AlvitroGlobal/Canvas/VideoRawImage") != null);

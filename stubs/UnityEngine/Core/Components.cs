@@ -4,43 +4,22 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        Material mat;
-
-        public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
 
-        public Material material
-        {
-            get { return mat ?? (mat = new Material((Shader)null)); }
-            set { mat = value; }
-        }
-
-        internal MaterialPropertyBlock propertyBlock;
-
-        public void SetPropertyBlock(MaterialPropertyBlock block) { propertyBlock = block; }
+        public void SetPropertyBlock(MaterialPropertyBlock block) { }
     }
 
     public class MeshRenderer : Renderer
     {
     }
 
-    public class Mesh : Object
-    {
-    }
-
     public class MeshFilter : Component
     {
-        public Mesh mesh { get; set; }
     }
 
     public class ParticleSystem : Component
     {
-        bool playing;
-
-        public bool isPlaying { get { return playing; } }
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
     }
 
     // The renderer the engine keeps beside every ParticleSystem (a particle prefab holds both).
@@ -69,8 +48,6 @@ namespace UnityEngine
             }
         }
 
-        public float time { get { return startedAt < 0f ? 0f : Time.time - startedAt - delay; } }
-
         public void Play() { PlayDelayed(0f); }
 
         public void PlayDelayed(float seconds)
@@ -84,6 +61,5 @@ namespace UnityEngine
         }
 
         public void Stop() { startedAt = -1f; }
-        public void Pause() { startedAt = -1f; }
     }
 }

@@ -263,17 +263,6 @@ namespace UnityEngine
             coroutines.Remove(co);
         }
 
-        internal static void StopRoutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.ToArray())
-            {
-                if (co.owner == owner && co.stack.Count > 0 && co.stack.Last() == routine)
-                {
-                    Stop(co);
-                }
-            }
-        }
-
         // Runs a coroutine until its next yield and records what it waits for.
         static void Resume(Coroutine co)
         {
@@ -360,11 +349,11 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
+            invokes.RemoveAll(i => i.owner == owner && i.method == method);
         }
 
-        // Runs once at the end of the current frame (the host's hook, used for scene loads and replies).
-        public static void AtEndOfFrame(Action action)
+        // Runs once at the end of the current frame (the Java side's replies).
+        internal static void AtEndOfFrame(Action action)
         {
             endOfFrame.Add(action);
         }
@@ -534,20 +523,9 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                Engine.Stop(routine);
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine) { Engine.StopRoutine(this, routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
     }
 
     public class YieldInstruction

@@ -208,7 +208,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics
@@ -217,8 +216,6 @@ namespace UnityEngine
         {
             return Engine.AllGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>());
         }
-
-        public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity); }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
         {
@@ -246,11 +243,6 @@ namespace UnityEngine
         public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end)
         {
             return LinecastAll(start, end, ~0, float.NegativeInfinity, float.PositiveInfinity);
-        }
-
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask)
-        {
-            return LinecastAll(start, end, layerMask, float.NegativeInfinity, float.PositiveInfinity);
         }
 
         // Points along the line (a single point when start equals end) tested against every live 2D collider

@@ -29,12 +29,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get { return index; } }
     }
 
-    public enum LoadSceneMode
-    {
-        Single = 0,
-        Additive = 1
-    }
-
     public static class SceneManager
     {
         internal static readonly List<(string name, Action build)> buildList = new List<(string, Action)>();
@@ -43,7 +37,6 @@ namespace UnityEngine.SceneManagement
         static bool initialized;
 
         public static event UnityAction<Scene, Scene> activeSceneChanged;
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         // Host side: adds a scene to the build list; build creates its objects.
         public static void AddToBuild(string name, Action build)
@@ -63,8 +56,6 @@ namespace UnityEngine.SceneManagement
             op.framesLeft = 0;
             loads.Add((sceneBuildIndex, op));
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(IndexOf(sceneName)); }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
@@ -144,10 +135,6 @@ namespace UnityEngine.SceneManagement
             if (notify && activeSceneChanged != null)
             {
                 activeSceneChanged(previous, GetActiveScene());
-            }
-            if (sceneLoaded != null)
-            {
-                sceneLoaded(GetActiveScene(), LoadSceneMode.Single);
             }
         }
     }

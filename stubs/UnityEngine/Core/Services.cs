@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; private set; }
 
@@ -26,7 +25,6 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
             unscaledTime += step;
             deltaTime = step * scale;
             time += deltaTime;
@@ -90,7 +88,6 @@ namespace UnityEngine
         public static string dataPath { get; set; } = "Assets";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
-        public static string version { get; set; } = "1.0.0";
 
         // No browser: the URL is printed (through the log, as the stand-ins of the plug-ins print theirs).
         public static void OpenURL(string url)
@@ -124,11 +121,8 @@ namespace UnityEngine
         public static bool isDebugBuild { get; set; }
 
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 
         public static void LogException(Exception exception)
         {

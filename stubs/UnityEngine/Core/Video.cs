@@ -31,10 +31,8 @@ namespace UnityEngine.Video
         public RenderTexture targetTexture { get; set; }
         public VideoAspectRatio aspectRatio { get; set; } = VideoAspectRatio.FitInside;
         public ushort controlledAudioTrackCount { get; set; }
-        public bool isPlaying { get { return playing.Contains(this); } }
-        internal AudioSource targetAudioSource;
 
-        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { targetAudioSource = source; }
+        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { }
 
         public void Play()
         {
@@ -52,7 +50,6 @@ namespace UnityEngine.Video
             }
         }
 
-        public void Stop() { playing.Remove(this); }
 
         internal static void Progress()
         {
