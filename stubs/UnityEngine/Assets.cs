@@ -9,22 +9,19 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGB24,
+        RGBA32,
+        ARGB32
     }
 
     public enum FilterMode
     {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
+        Point
     }
 
     public enum TextureWrapMode
     {
-        Repeat = 0,
-        Clamp = 1
+        Clamp
     }
 
     public class Texture : Object
@@ -34,9 +31,9 @@ namespace UnityEngine
 
         public int width { get { return pixelWidth; } }
         public int height { get { return pixelHeight; } }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; } = 1;
-        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
+        public FilterMode filterMode { get; set; }
+        public int anisoLevel { get; set; }
+        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture

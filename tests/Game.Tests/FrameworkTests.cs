@@ -432,22 +432,25 @@ namespace Game.Tests
             Sprite lower = NewSprite("lower", 100, 100);
             Sprite upper = NewSprite("upper", 200, 100);
             List<string> calls = new List<string>();
-            keys.RegisterKeyDownEvent(lower, KeyCode.Return, () => { calls.Add("lower"); return true; });
-            keys.RegisterKeyDownEvent(upper, KeyCode.Return, () => { calls.Add("upper"); return false; });
-            keys.RegisterKeyUpEvent(upper, KeyCode.Space, () => { calls.Add("space"); return true; });
-            Play.Do("key Return");
+            // Keys the game itself never names, by their codes (the player's key command takes a code too).
+            KeyCode enter = (KeyCode)13;
+            KeyCode space = (KeyCode)32;
+            keys.RegisterKeyDownEvent(lower, enter, () => { calls.Add("lower"); return true; });
+            keys.RegisterKeyDownEvent(upper, enter, () => { calls.Add("upper"); return false; });
+            keys.RegisterKeyUpEvent(upper, space, () => { calls.Add("space"); return true; });
+            Play.Do("key 13");
             Assert.Equal(new[] { "upper", "lower" }, calls);
             Assert.Equal("ContainerS01_Title", Title().name);
 
             Object.Destroy(upper);
-            Play.Do("wait 0.1", "key Return");
+            Play.Do("wait 0.1", "key 13");
             Assert.Equal(new[] { "upper", "lower", "lower" }, calls);
-            Assert.True(keys.ExistsKeyUpEventHandler(KeyCode.Space));
+            Assert.True(keys.ExistsKeyUpEventHandler(space));
             keys.RemoveKeyEventHandlersByComponent(upper);
-            Assert.False(keys.ExistsKeyUpEventHandler(KeyCode.Space));
+            Assert.False(keys.ExistsKeyUpEventHandler(space));
             keys.RemoveKeyEventHandlersByComponent(lower);
-            Assert.False(keys.ExistsKeyDownEventHandler(KeyCode.Return));
-            Play.Do("key Return");
+            Assert.False(keys.ExistsKeyDownEventHandler(enter));
+            Play.Do("key 13");
             Assert.Equal(3, calls.Count);
         }
 
@@ -496,7 +499,7 @@ namespace Game.Tests
             Assert.Equal(2, ZennoVik.SceneProperties.instance.GetInt("count"));
             Assert.Equal(1.25f, ZennoVik.SceneProperties.instance.GetFloat("ratio", 1.25f));
             Assert.True(ZennoVik.SceneProperties.instance.Has("ratio"));
-            Assert.Equal(SystemLanguage.Korean, ZennoVik.SceneProperties.instance.GetEnum("lang", SystemLanguage.Korean));
+            Assert.Equal(SystemLanguage.Unknown, ZennoVik.SceneProperties.instance.GetEnum("lang", SystemLanguage.Unknown));
             ZennoVik.MemoryStats stats = ZennoVik.MemoryStats.instance;
             Play.Do("wait 0.1");
             Assert.True(stats.currentAlloc > 0 && stats.peakAlloc >= stats.currentAlloc);

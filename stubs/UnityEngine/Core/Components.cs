@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public string sortingLayerName { get; set; } = "Default";
+        public string sortingLayerName { get; set; }
         public int sortingOrder { get; set; }
 
         public void SetPropertyBlock(MaterialPropertyBlock block) { }
@@ -34,7 +34,7 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
+        public float volume { get; set; }
 
         public bool isPlaying
         {

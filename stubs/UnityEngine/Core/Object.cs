@@ -147,8 +147,8 @@ namespace UnityEngine
 
     public enum SendMessageOptions
     {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
+        RequireReceiver,
+        DontRequireReceiver
     }
 
     public sealed class GameObject : Object
@@ -180,7 +180,7 @@ namespace UnityEngine
 
         public Transform transform { get { return transformValue; } }
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
+        public string tag { get; set; }
         public bool activeSelf { get { return activeSelfValue; } }
 
         public bool activeInHierarchy

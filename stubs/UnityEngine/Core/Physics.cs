@@ -9,25 +9,24 @@ namespace UnityEngine
 {
     public enum CameraClearFlags
     {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        Skybox
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
-        public float orthographicSize { get; set; } = 1f;
-        public float aspect { get; set; } = -1f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public int cullingMask { get; set; } = ~0;
-        public Color backgroundColor { get; set; } = Color.black;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        // Always orthographic; the scripts and the host set these, and none reads them back.
+        public bool orthographic { get; set; }
+        public float farClipPlane { get; set; }
+        public int cullingMask { get; set; }
+        public CameraClearFlags clearFlags { get; set; }
+
+        public float orthographicSize { get; set; }
+        public float aspect { get; set; }
+        public float nearClipPlane { get; set; }
+        public Color backgroundColor { get; set; }
         public RenderTexture targetTexture { get; set; }
 
+        // The screen's, unless an aspect was set.
         float Aspect { get { return aspect > 0f ? aspect : (float)Screen.width / Screen.height; } }
 
         // Screen pixels (origin bottom-left) to world space through the orthographic view.
@@ -73,12 +72,10 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        bool isEnabled = true;
-
-        public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
+        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
-        internal bool Live { get { return isEnabled && !destroyed && gameObject.activeInHierarchy; } }
+        internal bool Live { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
 
         // Distance along the ray to this collider, or -1 when it misses.
         internal virtual float Hit(Ray ray) { return -1f; }

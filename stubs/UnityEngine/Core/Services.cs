@@ -33,41 +33,31 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        Android,
+        IPhonePlayer,
+        WindowsEditor
     }
 
     public enum NetworkReachability
     {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
+        NotReachable,
+        ReachableViaLocalAreaNetwork
     }
 
+    // The languages the scripts name. The localization settings asset stores Japanese by number (22).
     public enum SystemLanguage
     {
-        Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7,
-        Danish = 8, Dutch = 9, English = 10, Estonian = 11, Faroese = 12, Finnish = 13, French = 14, German = 15,
-        Greek = 16, Hebrew = 17, Icelandic = 19, Indonesian = 20, Italian = 21, Japanese = 22, Korean = 23,
-        Latvian = 24, Lithuanian = 25, Norwegian = 26, Polish = 27, Portuguese = 28, Romanian = 29, Russian = 30,
-        SerboCroatian = 31, Slovak = 32, Slovenian = 33, Spanish = 34, Swedish = 35, Thai = 36, Turkish = 37,
-        Ukrainian = 38, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42,
-        Hungarian = 18
+        English,
+        Japanese = 22,
+        Unknown
     }
 
     public enum LogType
     {
-        Error = 0,
-        Assert = 1,
-        Warning = 2,
-        Log = 3,
-        Exception = 4
+        Error,
+        Warning,
+        Log,
+        Exception
     }
 
     public static class Application
@@ -77,16 +67,17 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         // Set by the host: the player runs as the Android player; only a test sets another platform.
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor
-        {
-            get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; }
-        }
+        public static RuntimePlatform platform { get; set; }
+        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor; } }
         public static bool isPlaying { get { return true; } }
-        public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "persistent");
-        public static string streamingAssetsPath { get; set; } = "StreamingAssets";
+        // Set by the host, as are the streaming assets'.
+        public static string persistentDataPath { get; set; }
+        public static string streamingAssetsPath { get; set; }
+        // The project's Assets folder, which the scripts' editor-time paths are built on.
         public static string dataPath { get; set; } = "Assets";
+        // The device's language unless the host's --language says another.
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
+        // Unreachable unless the host's --host gives a server.
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
 
         // No browser: the URL is printed (through the log, as the stand-ins of the plug-ins print theirs).
@@ -140,22 +131,19 @@ namespace UnityEngine
 
     public enum ScreenOrientation
     {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
-        Landscape = 3
+        LandscapeLeft,
+        LandscapeRight,
+        AutoRotation
     }
 
     public static class Screen
     {
-        public static int width { get; set; } = 2048;
-        public static int height { get; set; } = 1536;
+        // Set by the host.
+        public static int width { get; set; }
+        public static int height { get; set; }
         static ScreenOrientation current = ScreenOrientation.LandscapeLeft;
 
-        // Reads the device's current orientation; AutoRotation lets the device keep or turn to an allowed one.
+        // The device is held landscape left. AutoRotation keeps it so: the scripts allow both landscapes.
         public static ScreenOrientation orientation
         {
             get { return current; }
@@ -165,18 +153,13 @@ namespace UnityEngine
                 {
                     current = value;
                 }
-                else if (IsPortrait(current) ? !autorotateToPortrait && !autorotateToPortraitUpsideDown : !autorotateToLandscapeLeft && !autorotateToLandscapeRight)
-                {
-                    current = IsPortrait(current) ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait;
-                }
             }
         }
 
-        static bool IsPortrait(ScreenOrientation o) { return o == ScreenOrientation.Portrait || o == ScreenOrientation.PortraitUpsideDown; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+        public static bool autorotateToLandscapeLeft { get; set; }
+        public static bool autorotateToLandscapeRight { get; set; }
+        public static bool autorotateToPortrait { get; set; }
+        public static bool autorotateToPortraitUpsideDown { get; set; }
     }
 
     public static class SystemInfo
@@ -200,15 +183,10 @@ namespace UnityEngine
         }
     }
 
+    // The key the scripts name. They take (KeyCode)0 for every key, so no key is 0; a key is its ASCII code.
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55,
-        Alpha8 = 56, Alpha9 = 57,
-        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108,
-        M = 109, N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120,
-        Y = 121, Z = 122,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319, Mouse0 = 323
+        Escape = 27
     }
 
     public static class Input

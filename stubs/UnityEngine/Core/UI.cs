@@ -49,7 +49,7 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        public string text { get; set; } = "";
+        public string text { get; set; }
     }
 
     public class Button : EventSystems.UIBehaviour

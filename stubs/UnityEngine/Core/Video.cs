@@ -7,12 +7,8 @@ namespace UnityEngine.Video
 {
     public enum VideoAspectRatio
     {
-        NoScaling = 0,
-        FitVertically = 1,
-        FitHorizontally = 2,
-        FitInside = 3,
-        FitOutside = 4,
-        Stretch = 5
+        FitVertically,
+        FitHorizontally
     }
 
     public sealed class VideoPlayer : Behaviour
@@ -29,7 +25,7 @@ namespace UnityEngine.Video
 
         public string url { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public VideoAspectRatio aspectRatio { get; set; } = VideoAspectRatio.FitInside;
+        public VideoAspectRatio aspectRatio { get; set; }
         public ushort controlledAudioTrackCount { get; set; }
 
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { }
