@@ -182,8 +182,6 @@ namespace UnityEngine
         }
 
         public Vector3 MultiplyVector(Vector3 v) { return rotation * Vector3.Scale(scale, v); }
-
-        public static Matrix4x4 identity { get { return TRS(Vector3.zero, Quaternion.identity, Vector3.one); } }
     }
 
     public struct Color
