@@ -35,8 +35,6 @@ namespace Server
 
         public int port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
 
-        public string dataFolder { get { return data; } }
-
         // One JSON object a line: method, path, query, form, headers.
         public string logFile { get { return Path.Combine(data, LogName); } }
 

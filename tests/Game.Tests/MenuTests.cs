@@ -77,7 +77,7 @@ namespace Game.Tests
         {
             using (ContentServer server = Serve())
             {
-                Put(server, MenuPath, MenuJson(5, true, Path.Combine(server.dataFolder, "img")));
+                Put(server, MenuPath, MenuJson(5, true, Path.Combine(Folder(server), "img")));
                 Start(null, "--host", "127.0.0.1:" + server.port);
                 Do("wait 12", MenuButton, "wait 3");
 
@@ -86,7 +86,7 @@ namespace Game.Tests
                 Assert.Equal("api.appmenu.example", Field(request, "headers", "Host"));
                 Assert.Equal(new[] { "0", "0", "-1" }, new[] { "application_id", "last_retrieve_timestamp", "last_retrieve_application_menu_id" }.Select(name => Field(request, "query", name)));
                 string folder = Path.Combine(Data, "ZennoVikMenu", "0000000005");
-                Assert.Equal(File.ReadAllText(Path.Combine(server.dataFolder, MenuPath.TrimStart('/'))), File.ReadAllText(Path.Combine(folder, "data.json")));
+                Assert.Equal(File.ReadAllText(Path.Combine(Folder(server), MenuPath.TrimStart('/'))), File.ReadAllText(Path.Combine(folder, "data.json")));
                 Assert.Equal(11, Directory.GetFiles(Path.Combine(folder, "image")).Length);
                 Assert.Equal(5, ZennoVik.PlayerPrefs.GetInt("ZennoVikMenu_LastRetrieve_ApplicationMenuID", -1));
                 Assert.True(ZennoVik.PlayerPrefs.GetInt("ZennoVikMenu_LastRetrieve_Timestamp", 0) > 0);
@@ -123,7 +123,7 @@ namespace Game.Tests
         {
             using (ContentServer server = Serve())
             {
-                Put(server, MenuPath, MenuJson(5, true, Path.Combine(server.dataFolder, "img")));
+                Put(server, MenuPath, MenuJson(5, true, Path.Combine(Folder(server), "img")));
                 Put(server, LinkPath, "{\"found_count\":1,\"application_link\":{\"destination_application_map\":{\"code\":\"adapp://open\"},"
                     + "\"failover_url\":\"https://market.example/ad\",\"image\":\"data:image/png;base64," + Convert.ToBase64String(new Texture2D(8, 6).EncodeToPNG()) + "\"}}");
                 Put(server, "/ja_JP/common/app/introduction", "<html>movie</html>");
@@ -205,10 +205,10 @@ namespace Game.Tests
                 Do("tap " + Menu + "/ButtonBack", "wait 1");
 
                 // A new menu arrives while the bundled one shows; that one's folder stays until it is closed.
-                Put(server, MenuPath, MenuJson(6, true, Path.Combine(server.dataFolder, "img")).Replace("img/banner", "img/wide"));
+                Put(server, MenuPath, MenuJson(6, true, Path.Combine(Folder(server), "img")).Replace("img/banner", "img/wide"));
                 for (int i = 0; i < 8; i++)
                 {
-                    Png(Path.Combine(server.dataFolder, "img", "wide" + i + ".png"), 20 + i);
+                    Png(Path.Combine(Folder(server), "img", "wide" + i + ".png"), 20 + i);
                 }
                 Do(MenuButton, "wait 3");
                 JsonElement request = Requests(server, MenuPath).Last();

@@ -188,7 +188,7 @@ namespace Game.Tests
                 Assert.Equal("3", Field(Requests(server, "/ja/pretendLand/set/count/play").Single(), "form", "type"));
 
                 // A failed call reaches the failure callback and the log; the device stays as stored.
-                File.Delete(Path.Combine(server.dataFolder, "ja_JP/common/get/application/link"));
+                File.Delete(Path.Combine(Play.Folder(server), "ja_JP/common/get/application/link"));
                 bool failed = false;
                 ZennoVik.Utility.APIBase.GetAdvertise(json => advertise = null, () => failed = true);
                 Play.Do("wait 0.1");
@@ -410,7 +410,7 @@ namespace Game.Tests
                 Play.Do("wait 4.5");
                 Assert.Null(Play.Find(News));
 
-                File.Delete(Path.Combine(server.dataFolder, NewsPath.TrimStart('/')));
+                File.Delete(Path.Combine(Play.Folder(server), NewsPath.TrimStart('/')));
                 Play.Do("tap Root/Camera/ContainerS01_Title/btn_top_info", "wait 2");
                 Assert.Equal("お知らせの取得に失敗しました", NewsMessage());
                 Play.Do("wait 4.5");

@@ -78,9 +78,15 @@ namespace Game.Tests
             return new ContentServer(0, Path.Combine(Path.GetTempPath(), "game-tests", "server-" + Guid.NewGuid().ToString("N")));
         }
 
+        // The server's data folder: the one its request log is in.
+        public static string Folder(ContentServer server)
+        {
+            return Path.GetDirectoryName(server.logFile);
+        }
+
         public static void Put(ContentServer server, string path, string text)
         {
-            string file = Path.Combine(server.dataFolder, path.TrimStart('/'));
+            string file = Path.Combine(Folder(server), path.TrimStart('/'));
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, text);
         }
