@@ -35,20 +35,17 @@ namespace Player
             root.AddComponent<UIRoot>();
             root.AddComponent<Controller.Pavilion08.Root>();
             Camera camera = Child(root, "Camera").AddComponent<Camera>();
-            camera.orthographic = true;
             camera.orthographicSize = 1f;
-            // NGUI's 2D UI camera sees from z -10 to 10, so rays start in front of the widgets.
+            // Its rays start at z -10, in front of every widget.
             camera.nearClipPlane = -10f;
-            camera.farClipPlane = 10f;
             Child(root, "Event");
             Child(root, "FingerGestures").AddComponent<FingerGestures>();
         }
 
+        // The SDK's art is not here, and nothing is drawn: a sprite is its name.
         static Sprite BlankSprite(string name)
         {
-            Texture2D texture = new Texture2D(180, 180);
-            texture.name = name;
-            Sprite sprite = Sprite.Create(texture, new UnityEngine.Rect(0, 0, 180, 180), Vector2.zero);
+            Sprite sprite = Sprite.Create(null, new UnityEngine.Rect(), Vector2.zero);
             sprite.name = name;
             return sprite;
         }
