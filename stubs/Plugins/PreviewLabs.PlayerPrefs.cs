@@ -15,9 +15,9 @@ namespace PreviewLabs
     {
         private const string FileName = "PlayerPrefs.txt";
 
-        private static Dictionary<string, object> values = new Dictionary<string, object>();
+        private static Dictionary<string, object> values;
         // The file the values were read from; another persistentDataPath means another file.
-        private static string loadedPath = null;
+        private static string loadedPath;
 
         public static bool HasKey(string key)
         {
