@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        // Always orthographic; the scripts and the host set these, and none reads them back.
+        // Always orthographic; the scripts set these, and nothing reads them back.
         public bool orthographic { get; set; }
         public float farClipPlane { get; set; }
         public int cullingMask { get; set; }
