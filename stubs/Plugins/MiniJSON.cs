@@ -1,9 +1,7 @@
 // Stand-in for MiniJSON (namespace MiniJSON, static class Json): JSON text to and from plain objects.
 // Parsing and writing are done by System.Text.Json.
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -35,8 +33,8 @@ namespace MiniJSON
             }
         }
 
-        // Writes dictionaries as objects, other collections as arrays, strings, booleans, numbers
-        // and null as such; anything else is written as its ToString() text.
+        // Writes dictionaries as objects, other collections as arrays, and anything else as its text (the
+        // game sends dictionaries and lists of strings).
         public static string Serialize(object obj)
         {
             using (MemoryStream stream = new MemoryStream())
@@ -90,19 +88,7 @@ namespace MiniJSON
 
         private static void Write(Utf8JsonWriter writer, object value)
         {
-            if (null == value)
-            {
-                writer.WriteNullValue();
-            }
-            else if (value is string || value is char || value is Enum)
-            {
-                writer.WriteStringValue(value.ToString());
-            }
-            else if (value is bool)
-            {
-                writer.WriteBooleanValue((bool)value);
-            }
-            else if (value is IDictionary)
+            if (value is IDictionary)
             {
                 writer.WriteStartObject();
                 foreach (DictionaryEntry entry in (IDictionary)value)
@@ -112,7 +98,7 @@ namespace MiniJSON
                 }
                 writer.WriteEndObject();
             }
-            else if (value is IEnumerable)
+            else if (value is IEnumerable && !(value is string))
             {
                 writer.WriteStartArray();
                 foreach (object item in (IEnumerable)value)
@@ -121,21 +107,9 @@ namespace MiniJSON
                 }
                 writer.WriteEndArray();
             }
-            else if (value is float)
-            {
-                writer.WriteNumberValue((float)value);
-            }
-            else if (value is double)
-            {
-                writer.WriteNumberValue((double)value);
-            }
-            else if (value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint || value is long)
-            {
-                writer.WriteNumberValue(Convert.ToInt64(value, CultureInfo.InvariantCulture));
-            }
             else
             {
-                writer.WriteStringValue(value.ToString());
+                writer.WriteStringValue(value == null ? null : value.ToString());
             }
         }
     }
