@@ -15,7 +15,7 @@ public class UIDrawCall : MonoBehaviour
     {
         // Kept out of the widget's hierarchy (the scripts walk their children) and inactive (it takes
         // no part in finds, hit tests or the frame).
-        GameObject go = new GameObject("_UIDrawCall [" + widget.name + "]");
+        GameObject go = new GameObject("draw call of " + widget.name);
         go.SetActive(false);
         go.AddComponent<MeshRenderer>();
         return go.AddComponent<UIDrawCall>();
