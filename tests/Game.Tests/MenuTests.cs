@@ -77,7 +77,7 @@ namespace Game.Tests
         {
             using (ContentServer server = Serve())
             {
-                Put(server, MenuPath, MenuJson(5, true, Path.Combine(server.dataFolder, "img")));
+                Put(server, MenuPath, MenuJson(5, true, Path.Combine(Folder(server), "img")));
                 Start(null, "--host", "127.0.0.1:" + server.port);
                 Do("wait 12", MenuButton, "wait 3");
 
@@ -86,7 +86,7 @@ namespace Game.Tests
                 Assert.Equal("api.appmenu.example", Field(request, "headers", "Host"));
                 Assert.Equal(new[] { "0", "0", "-1" }, new[] { "application_id", "last_retrieve_timestamp", "last_retrieve_application_menu_id" }.Select(name => Field(request, "query", name)));
                 string folder = Path.Combine(Data, "ZennoVikMenu", "0000000005");
-                Assert.Equal(File.ReadAllText(Path.Combine(server.dataFolder, MenuPath.TrimStart('/'))), File.ReadAllText(Path.Combine(folder, "data.json")));
+                Assert.Equal(File.ReadAllText(Path.Combine(Folder(server), MenuPath.TrimStart('/'))), File.ReadAllText(Path.Combine(folder, "data.json")));
                 Assert.Equal(11, Directory.GetFiles(Path.Combine(folder, "image")).Length);
                 Assert.Equal(5, ZennoVik.PlayerPrefs.GetInt("ZennoVikMenu_LastRetrieve_ApplicationMenuID", -1));
                 Assert.True(ZennoVik.PlayerPrefs.GetInt("ZennoVikMenu_LastRetrieve_Timestamp", 0) > 0);
@@ -123,7 +123,7 @@ namespace Game.Tests
         {
             using (ContentServer server = Serve())
             {
-                Put(server, MenuPath, MenuJson(5, true, Path.Combine(server.dataFolder, "img")));
+                Put(server, MenuPath, MenuJson(5, true, Path.Combine(Folder(server), "img")));
                 Put(server, LinkPath, "{\"found_count\":1,\"application_link\":{\"destination_application_map\":{\"code\":\"adapp://open\"},"
                     + "\"failover_url\":\"https://market.example/ad\",\"image\":\"data:image/png;base64," + Convert.ToBase64String(new Texture2D(8, 6).EncodeToPNG()) + "\"}}");
                 Put(server, "/ja_JP/common/app/introduction", "<html>movie</html>");
@@ -137,16 +137,15 @@ namespace Game.Tests
                 Do("tap " + Menu + "/Advertise/AdvertiseFrame/AdvertiseImage");
                 PassChildLock();
                 Do("wait 1");
-                Assert.Equal(new[] { "adapp://open", "https://market.example/ad" }, Application.openedURLs);
+                Assert.Equal(new[] { "adapp://open", "https://market.example/ad" }, OpenedURLs());
 
                 // A banner beside the centre does nothing; the centre's opens its app, then its market page.
-                Application.openedURLs.Clear();
                 Tap(Items()[2].GetComponentInChildren<ItemBannerImage>().gameObject);
                 Do("wait 1");
                 Assert.Null(Find("Root/Camera/ContainerChildLock"));
                 Tap(CentreOf<ItemBannerImage>());
                 PassChildLock();
-                Assert.Equal(new[] { "menuapp3://open", "https://market.example/app/3" }, Application.openedURLs);
+                Assert.Equal(new[] { "menuapp3://open", "https://market.example/app/3" }, OpenedURLs().Skip(2));
 
                 // A movie plays in the web view with the music down, and its close button ends it.
                 Do("tap " + Menu + "/ButtonMoveRight", "wait 1");
@@ -154,28 +153,28 @@ namespace Game.Tests
                 float volume = music.volume;
                 Tap(CentreOf<ButtonMoviePlay>());
                 PassChildLock();
-                Assert.True(WebMediator.visible);
+                Assert.True(WebViewShown());
                 Assert.Equal("https://webview.service.example/ja_JP/common/app/introduction?application_id=104", WebMediator.url);
                 Assert.Equal("104", Field(Requests(server, "/ja_JP/common/app/introduction").Single(), "query", "application_id"));
                 Assert.Equal(0f, music.volume);
                 Assert.NotNull(Find(Menu + "/ItemMovieBackground"));
                 Do("tap " + Menu + "/ButtonMovieClose", "wait 1");
-                Assert.False(WebMediator.visible);
+                Assert.False(WebViewShown());
                 Assert.Equal("about:blank", WebMediator.url);
                 Assert.Equal(volume, music.volume);
                 Assert.Null(Find(Menu + "/ItemMovieBackground"));
                 Assert.Null(Find(Menu + "/ButtonMovieClose"));
-                Assert.Equal(2, Application.openedURLs.Count);
+                Assert.Equal(4, OpenedURLs().Length);
 
                 // A pavilion's banner loads its scene, with no lock.
                 List<string> loaded = new List<string>();
-                UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+                UnityEngine.SceneManagement.SceneManager.activeSceneChanged += (previous, scene) => loaded.Add(scene.name);
                 Do("tap " + Menu + "/ButtonMoveRight", "wait 1");
                 Tap(CentreOf<ItemBannerImage>());
                 Do("wait 0.1");
                 Assert.Equal(new[] { "Main" }, loaded);
                 Assert.Null(Find(Menu));
-                Assert.Equal(2, Application.openedURLs.Count);
+                Assert.Equal(4, OpenedURLs().Length);
             }
         }
 
@@ -206,10 +205,10 @@ namespace Game.Tests
                 Do("tap " + Menu + "/ButtonBack", "wait 1");
 
                 // A new menu arrives while the bundled one shows; that one's folder stays until it is closed.
-                Put(server, MenuPath, MenuJson(6, true, Path.Combine(server.dataFolder, "img")).Replace("img/banner", "img/wide"));
+                Put(server, MenuPath, MenuJson(6, true, Path.Combine(Folder(server), "img")).Replace("img/banner", "img/wide"));
                 for (int i = 0; i < 8; i++)
                 {
-                    Png(Path.Combine(server.dataFolder, "img", "wide" + i + ".png"), 20 + i);
+                    Png(Path.Combine(Folder(server), "img", "wide" + i + ".png"), 20 + i);
                 }
                 Do(MenuButton, "wait 3");
                 JsonElement request = Requests(server, MenuPath).Last();

@@ -188,7 +188,7 @@ namespace Game.Tests
                 Assert.Equal("3", Field(Requests(server, "/ja/pretendLand/set/count/play").Single(), "form", "type"));
 
                 // A failed call reaches the failure callback and the log; the device stays as stored.
-                File.Delete(Path.Combine(server.dataFolder, "ja_JP/common/get/application/link"));
+                File.Delete(Path.Combine(Play.Folder(server), "ja_JP/common/get/application/link"));
                 bool failed = false;
                 ZennoVik.Utility.APIBase.GetAdvertise(json => advertise = null, () => failed = true);
                 Play.Do("wait 0.1");
@@ -205,7 +205,7 @@ namespace Game.Tests
                 Play.Do("wait 2");
                 Slack.PostMessage("https://hooks.slack.com/services/T1/B1/hook", "ビルド完了");
                 Play.Do("wait 0.1");
-                Slack.PostAttachment("https://hooks.slack.com/services/T1/B1/hook", new Slack.Attachment { title = "Build 12", text = "ok", color = Color.red });
+                Slack.PostAttachment("https://hooks.slack.com/services/T1/B1/hook", new Slack.Attachment { title = "Build 12", text = "ok", color = new Color(1f, 0f, 0f) });
                 Slack.PostMessageToBuild("build");
                 Play.Do("wait 0.1");
 
@@ -236,7 +236,7 @@ namespace Game.Tests
                 Assert.Equal("1", Field(Requests(server, LinkPath).Single(), "form", "type"));
                 Play.Do("tap " + TitleIcon);
                 PassChildLock();
-                Assert.Equal(new[] { "zennovik-app://open/7" }, Application.openedURLs);
+                Assert.Equal(new[] { "zennovik-app://open/7" }, Play.OpenedURLs());
 
                 // The epilogue's ad: the image of the answer, a tap through the lock to the app link.
                 Put(server, LinkPath, Advertise("zennovik-app://open/9", "https://market.example/app/9"));
@@ -254,7 +254,7 @@ namespace Game.Tests
                 Assert.Equal("", Field(Requests(server, LinkPath).Last(), "form", "type"));
                 Tap(ad.gameObject);
                 PassChildLock();
-                Assert.Equal(new[] { "zennovik-app://open/7", "zennovik-app://open/9" }, Application.openedURLs);
+                Assert.Equal(new[] { "zennovik-app://open/7", "zennovik-app://open/9" }, Play.OpenedURLs());
             }
         }
 
@@ -383,13 +383,13 @@ namespace Game.Tests
                 Assert.Null(Play.Find(News + "/ButtonMoveRight").GetComponent<BoxCollider2D>());
                 Tap(items.itemList[1].itemContent.gameObject);
                 PassChildLock();
-                Assert.Empty(Application.openedURLs);
+                Assert.Empty(Play.OpenedURLs());
 
                 Play.Do("tap " + News + "/ButtonMoveLeft", "wait 2");
                 Assert.Equal(0, items.currentIndex);
                 Tap(items.itemList[0].itemContent.gameObject);
                 PassChildLock();
-                Assert.Equal(new[] { "zennovik-news://1" }, Application.openedURLs);
+                Assert.Equal(new[] { "zennovik-news://1" }, Play.OpenedURLs());
                 Play.Do("tap " + News + "/ButtonClose", "wait 1");
                 Assert.Null(Play.Find(News));
             }
@@ -416,7 +416,7 @@ namespace Game.Tests
                 Play.Do("wait 4.5");
                 Assert.Null(Play.Find(News));
 
-                File.Delete(Path.Combine(server.dataFolder, NewsPath.TrimStart('/')));
+                File.Delete(Path.Combine(Play.Folder(server), NewsPath.TrimStart('/')));
                 Play.Do("tap Root/Camera/ContainerS01_Title/btn_top_info", "wait 2");
                 Assert.Equal("お知らせの取得に失敗しました", NewsMessage());
                 Play.Do("wait 4.5");
@@ -449,33 +449,33 @@ namespace Game.Tests
                 Assert.Equal(0f, Play.Find(parents).transform.localPosition.y, 1);
                 Play.Do("tap " + parents + "/ButtonAgreement");
                 PassChildLock();
-                Assert.Equal(new[] { "https://www.content.example/ja/app/code0017/agreement/Android" }, Application.openedURLs);
+                Assert.Equal(new[] { "https://www.content.example/ja/app/code0017/agreement/Android" }, Play.OpenedURLs());
                 Play.Do("tap " + parents + "/ButtonClose", "wait 2");
                 Assert.Null(Play.Find(parents));
 
                 // The advertise page opens behind the lock and loads its page from the web view host.
                 Play.Do("tap Root/Camera/ContainerS01_Title/btn_top_recommend");
                 PassChildLock();
-                Assert.True(WebMediator.visible);
+                Assert.True(Play.WebViewShown());
                 Assert.Equal("https://wv.content.example/ja/common/moreApps/pretendLunchBox", WebMediator.url);
-                Assert.Equal(156, WebMediator.marginTop);
+                Assert.Equal(1, Play.Count("WebMediator: SetMargin 0 156 0 0"));
                 Assert.Equal("wv.content.example", Field(Requests(server, "/ja/common/moreApps/pretendLunchBox").Single(), "headers", "Host"));
                 Assert.Equal(1, Play.Count("WebMediator: loaded https://wv.content.example/ja/common/moreApps/pretendLunchBox"));
                 Play.Do("tap Root/Camera/ContainerS00_Advertise/ButtonClose", "wait 2");
-                Assert.False(WebMediator.visible);
+                Assert.False(Play.WebViewShown());
                 Assert.Equal("about:blank", WebMediator.url);
                 Assert.Null(Play.Find("Root/Camera/ContainerS00_Advertise"));
 
                 // The app links page: the web page host's top, under a 140 margin; a missing page still closes.
                 Play.Find("Root").GetComponent<Controller.Pavilion08.Root>().ShowContainer<ZennoVik.UI.CommonLinks.Container>();
                 Play.Do("wait 2");
-                Assert.True(WebMediator.visible);
+                Assert.True(Play.WebViewShown());
                 Assert.Equal("https://www.content.example", WebMediator.url);
-                Assert.Equal(140, WebMediator.marginTop);
+                Assert.Equal(1, Play.Count("WebMediator: SetMargin 0 140 0 0"));
                 Assert.Single(Requests(server, "/"));
                 Assert.Equal(1, Play.Count("WebMediator: loaded https://www.content.example (404 Not Found)"));
                 Play.Do("tap Root/Camera/ContainerCommonLinks/ButtonClose", "wait 2");
-                Assert.False(WebMediator.visible);
+                Assert.False(Play.WebViewShown());
                 Assert.Null(Play.Find("Root/Camera/ContainerCommonLinks"));
             }
         }

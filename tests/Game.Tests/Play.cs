@@ -14,12 +14,22 @@ namespace Game.Tests
     {
         public static readonly List<string> Log = new List<string>();
 
+        // The errors and exceptions the game logged.
+        public static readonly List<string> Errors = new List<string>();
+
         public static string Data { get; private set; }
 
         public static void Start(Action beforeStart = null, params string[] options)
         {
             Data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-            Application.logMessageReceived += (message, stack, type) => Log.Add(message);
+            Application.logMessageReceived += (message, stack, type) =>
+            {
+                Log.Add(message);
+                if (type == LogType.Error || type == LogType.Exception)
+                {
+                    Errors.Add(message);
+                }
+            };
             Host.Setup(new[] { "--data", Data }.Concat(options).ToArray());
             beforeStart?.Invoke();
             Host.Start();
@@ -38,6 +48,25 @@ namespace Game.Tests
             return Log.Count(line => line.Contains(text));
         }
 
+        // A purchase as the SDK reports it: its IAP check pushed to the callback the game registered (the SDK's
+        // stand-in itself never answers premium).
+        public static void PushPremium()
+        {
+            com.unity3d.player.UnityPlayer.UnitySendMessage("AlvitroGlobal", "OnReceiveAlvitroMessage", "{\"code\":100,\"data\":{\"result\":0}}");
+        }
+
+        // The URLs the game opened, oldest first (the engine prints each one it is asked to open).
+        public static string[] OpenedURLs()
+        {
+            return Log.Where(line => line.StartsWith("[OpenURL] ")).Select(line => line.Substring("[OpenURL] ".Length)).ToArray();
+        }
+
+        // Whether the web view stand-in was last told to show rather than hide (it prints each Show and Hide).
+        public static bool WebViewShown()
+        {
+            return Log.LastOrDefault(line => line == "WebMediator: Show" || line == "WebMediator: Hide") == "WebMediator: Show";
+        }
+
         public static GameObject Find(string path)
         {
             return GameObject.Find(path);
@@ -49,9 +78,15 @@ namespace Game.Tests
             return new ContentServer(0, Path.Combine(Path.GetTempPath(), "game-tests", "server-" + Guid.NewGuid().ToString("N")));
         }
 
+        // The server's data folder: the one its request log is in.
+        public static string Folder(ContentServer server)
+        {
+            return Path.GetDirectoryName(server.logFile);
+        }
+
         public static void Put(ContentServer server, string path, string text)
         {
-            string file = Path.Combine(server.dataFolder, path.TrimStart('/'));
+            string file = Path.Combine(Folder(server), path.TrimStart('/'));
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, text);
         }

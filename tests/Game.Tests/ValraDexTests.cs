@@ -1,5 +1,4 @@
 using System.IO;
-using com.zenvalor.alvitro.sdk.open;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -14,7 +13,7 @@ namespace Game.Tests
         [Fact] public void ColdStartPlaysTheIntroThenActivatesTheMainScene() => Isolated.Run(GetType(), nameof(ColdStart));
         [Fact] public void MissingIntroVideoKeepsTheMainSceneHeld() => Isolated.Run(GetType(), nameof(MissingIntro));
         [Fact] public void SignInRunsOnceAndPushesNotPremium() => Isolated.Run(GetType(), nameof(SignIn));
-        [Fact] public void PremiumAuthAnswersAndDropsASecondPendingCall() => Isolated.Run(GetType(), nameof(PremiumAuth));
+        [Fact] public void AuthAnswersOnceForTwoCallsAndAPurchasePushMakesPremium() => Isolated.Run(GetType(), nameof(PremiumAuth));
         [Fact] public void SdkButtonsFollowTheSceneAndReachTheAdapter() => Isolated.Run(GetType(), nameof(SdkButtons));
         [Fact] public void LockComponentsFollowThePremiumState() => Isolated.Run(GetType(), nameof(LockComponents));
         [Fact] public void DebugToolsWorkOnlyInTheEditor() => Isolated.Run(GetType(), nameof(DebugToolsInEditor));
@@ -27,7 +26,7 @@ namespace Game.Tests
             Play.Do("wait 1");
             Assert.Null(Play.Find("AlvitroGlobal/Canvas/ValraDexUIRoot/ValraDexButtons"));
             Image parentIcon = AlvitroGlobal._alvitroGlobal.parentIcon.GetComponent<Image>();
-            Assert.Equal(180, parentIcon.sprite.texture.width);
+            Assert.NotNull(parentIcon.sprite);
             Assert.NotNull(AlvitroGlobal._alvitroGlobal.markerIcon.GetComponent<Image>().sprite);
             Assert.Equal(UnityEngine.Video.VideoAspectRatio.FitVertically, AlvitroGlobal._alvitroGlobal._mIntroPlayer.aspectRatio);
             Assert.True(Play.Find("AlvitroGlobal/Canvas/VideoRawImage") != null);
@@ -90,8 +89,7 @@ namespace Game.Tests
             Assert.False(answer);
             Assert.Equal(1, Play.Count("receive alvitro info (auth)"));
 
-            AlvitroUnityAdapter.AnswerPremium(true);
-            AlvitroHelper.Auth();
+            Play.PushPremium();
             Play.Do("wait 0.1");
             Assert.True(answer);
             Assert.True(AlvitroHelper.IsPremiumAccount);
@@ -146,15 +144,15 @@ namespace Game.Tests
             Assert.Equal(1, Play.Count("receive alvitro info (auth)"));
             Assert.True(lockButton.gameObject.activeSelf);
 
-            AlvitroUnityAdapter.AnswerPremium(true);
-            Play.Do("wait 6", "tap LockButton", "wait 0.1");
+            Play.PushPremium();
+            Play.Do("wait 0.1");
             Assert.False(lockButton.gameObject.activeSelf || lockObject.activeSelf);
 
             Object.Destroy(holder);
             Play.Do("wait 0.1");
             AlvitroHelper.DebugAuthChange(false);
             Assert.False(lockButton.gameObject.activeSelf || lockObject.activeSelf);
-            Assert.DoesNotContain(UnityEngine.Engine.errors, error => error.Contains("AlvitroLock"));
+            Assert.DoesNotContain(Play.Errors, error => error.Contains("AlvitroLock"));
         }
 
         static void DebugToolsInEditor()

@@ -4,43 +4,22 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        Material mat;
-
-        public bool enabled { get; set; } = true;
-        public string sortingLayerName { get; set; } = "Default";
+        public string sortingLayerName { get; set; }
         public int sortingOrder { get; set; }
 
-        public Material material
-        {
-            get { return mat ?? (mat = new Material((Shader)null)); }
-            set { mat = value; }
-        }
-
-        internal MaterialPropertyBlock propertyBlock;
-
-        public void SetPropertyBlock(MaterialPropertyBlock block) { propertyBlock = block; }
+        public void SetPropertyBlock(MaterialPropertyBlock block) { }
     }
 
     public class MeshRenderer : Renderer
     {
     }
 
-    public class Mesh : Object
-    {
-    }
-
     public class MeshFilter : Component
     {
-        public Mesh mesh { get; set; }
     }
 
     public class ParticleSystem : Component
     {
-        bool playing;
-
-        public bool isPlaying { get { return playing; } }
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
     }
 
     // The renderer the engine keeps beside every ParticleSystem (a particle prefab holds both).
@@ -55,7 +34,7 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
+        public float volume { get; set; }
 
         public bool isPlaying
         {
@@ -68,8 +47,6 @@ namespace UnityEngine
                 return loop || Time.time < startedAt + delay + clip.length;
             }
         }
-
-        public float time { get { return startedAt < 0f ? 0f : Time.time - startedAt - delay; } }
 
         public void Play() { PlayDelayed(0f); }
 
@@ -84,6 +61,5 @@ namespace UnityEngine
         }
 
         public void Stop() { startedAt = -1f; }
-        public void Pause() { startedAt = -1f; }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the engine's player loop: the object registry, lifecycle messages (Awake, Start, FixedUpdate,
 // Update, LateUpdate, OnDestroy...), coroutines, Invoke, deferred Destroy and the simulated clock.
-// The public members of Engine are the host's side (the player and the tests), not the engine's script API.
+// The public members of Engine are the host's side (the player), not the engine's script API.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,8 +25,6 @@ namespace UnityEngine
         internal static int LoadingSceneIndex;
         internal static bool buildingScene;
 
-        // Errors and exceptions the scripts raised, for the host to read.
-        public static readonly List<string> errors = new List<string>();
         public static bool quitRequested;
 
         internal static void Register(GameObject go)
@@ -265,17 +263,6 @@ namespace UnityEngine
             coroutines.Remove(co);
         }
 
-        internal static void StopRoutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.ToArray())
-            {
-                if (co.owner == owner && co.stack.Count > 0 && co.stack.Last() == routine)
-                {
-                    Stop(co);
-                }
-            }
-        }
-
         // Runs a coroutine until its next yield and records what it waits for.
         static void Resume(Coroutine co)
         {
@@ -362,11 +349,11 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
+            invokes.RemoveAll(i => i.owner == owner && i.method == method);
         }
 
-        // Runs once at the end of the current frame (the host's hook, used for scene loads and replies).
-        public static void AtEndOfFrame(Action action)
+        // Runs once at the end of the current frame (the Java side's replies).
+        internal static void AtEndOfFrame(Action action)
         {
             endOfFrame.Add(action);
         }
@@ -445,7 +432,6 @@ namespace UnityEngine
             SceneManagement.SceneManager.Progress();
             Video.VideoPlayer.Progress();
 
-            GUI.drawnTexts.Clear();
             foreach (MonoBehaviour mb in Live())
             {
                 Messages.Send(mb, "OnGUI", null);
@@ -537,20 +523,9 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                Engine.Stop(routine);
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine) { Engine.StopRoutine(this, routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
     }
 
     public class YieldInstruction
@@ -587,12 +562,9 @@ namespace UnityEngine
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
     }
 
     public class WaitForSecondsRealtime : CustomYieldInstruction

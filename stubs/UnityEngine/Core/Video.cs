@@ -7,12 +7,8 @@ namespace UnityEngine.Video
 {
     public enum VideoAspectRatio
     {
-        NoScaling = 0,
-        FitVertically = 1,
-        FitHorizontally = 2,
-        FitInside = 3,
-        FitOutside = 4,
-        Stretch = 5
+        FitVertically,
+        FitHorizontally
     }
 
     public sealed class VideoPlayer : Behaviour
@@ -29,12 +25,10 @@ namespace UnityEngine.Video
 
         public string url { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public VideoAspectRatio aspectRatio { get; set; } = VideoAspectRatio.FitInside;
+        public VideoAspectRatio aspectRatio { get; set; }
         public ushort controlledAudioTrackCount { get; set; }
-        public bool isPlaying { get { return playing.Contains(this); } }
-        internal AudioSource targetAudioSource;
 
-        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { targetAudioSource = source; }
+        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { }
 
         public void Play()
         {
@@ -52,7 +46,6 @@ namespace UnityEngine.Video
             }
         }
 
-        public void Stop() { playing.Remove(this); }
 
         internal static void Progress()
         {
