@@ -77,7 +77,7 @@ namespace Game.Tests
             Play.Do("wait 0.5", "tap ContainerS01_Title/btn_top_menu", "wait 0.5", "tap ContainerMenu/ButtonBack", "wait 1");
             Assert.Equal(1, Play.Count("plays tap_button_back"));
             Assert.Null(Root().GetContainer<ZennoVik.UI.Menu.Container>());
-            Assert.DoesNotContain(UnityEngine.Engine.errors, error => error.Contains("Exception"));
+            Assert.DoesNotContain(Play.Errors, error => error.Contains("Exception"));
 
             Play.Do("wait 0.5", "tap ContainerS01_Title/btn_top_recommend", "wait 0.5");
             Assert.Equal(1, Play.Count("logEvent Action:Tap:Pavilion08:Recommend"));

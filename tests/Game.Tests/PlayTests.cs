@@ -319,7 +319,7 @@ namespace Game.Tests
             Assert.False(Shown("ContainerAlert"));
             Assert.False(Shown("ContainerS03_Apron"));
             Assert.True(Shown("ContainerS01_Title"));
-            Assert.DoesNotContain(UnityEngine.Engine.errors, error => error.Contains("Exception"));
+            Assert.DoesNotContain(Play.Errors, error => error.Contains("Exception"));
             Play.Do("tap ContainerS01_Title/btn_top_start", "wait 4");
             Assert.True(Shown("ContainerS02_Prologue"));
         }
