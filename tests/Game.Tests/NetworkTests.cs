@@ -285,16 +285,22 @@ namespace Game.Tests
             return new[] { "--host", "127.0.0.1:" + server.port, "--resources", resources, "--data", Path.Combine(dir, data) };
         }
 
+        // The server holds the first count of the five bundles; the game starts and its start button is tapped.
+        static void StartDownload(ContentServer server, int count, string data, string wait)
+        {
+            for (int i = 1; i <= count; i++)
+            {
+                Put(server, BundleFolder + "Atlas@Pavilion08@Download@Pack0" + i + ".unity3d", "Pack0" + i + " Atlases/Pavilion08/Download/Pack0" + i + "\n");
+            }
+            Play.Start(null, DownloadOptions(server, data));
+            Play.Do("wait 12", "tap " + StartButton, wait);
+        }
+
         static void Download()
         {
             using (ContentServer server = Serve())
             {
-                for (int i = 1; i <= 5; i++)
-                {
-                    Put(server, BundleFolder + "Atlas@Pavilion08@Download@Pack0" + i + ".unity3d", "Pack0" + i + " Atlases/Pavilion08/Download/Pack0" + i + "\n");
-                }
-                Play.Start(null, DownloadOptions(server, "data"));
-                Play.Do("wait 12", "tap " + StartButton, "wait 1");
+                StartDownload(server, 5, "data", "wait 1");
 
                 // One bundle is asked for a frame, and the bar's clip grows by a fifth as each one arrives.
                 List<float> bar = new List<float>();
@@ -341,12 +347,7 @@ namespace Game.Tests
         {
             using (ContentServer server = Serve())
             {
-                for (int i = 1; i <= 4; i++)
-                {
-                    Put(server, BundleFolder + "Atlas@Pavilion08@Download@Pack0" + i + ".unity3d", "Pack0" + i + " Atlases/Pavilion08/Download/Pack0" + i + "\n");
-                }
-                Play.Start(null, DownloadOptions(server, "data-fail"));
-                Play.Do("wait 12", "tap " + StartButton, "wait 2");
+                StartDownload(server, 4, "data-fail", "wait 2");
                 Assert.False(Play.Find(StartButton).GetComponent<Collider2D>().enabled);
                 Assert.Contains("网络异常", Play.Find("Root/Camera/ContainerAlert/Content/ContentTitle").GetComponent<UILabel>().text);
                 Play.Do("tap Root/Camera/ContainerAlert/Content/Button", "wait 1");
