@@ -1,5 +1,8 @@
 // Stand-in for the engine's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, RectOffset), as the debug
-// panel uses it. Nothing is drawn and nothing clicks a button: a Button answers that it was not clicked.
+// panel uses it. Nothing is drawn; a Button reports a click that a test's own call gave with GUILayout.Click (the
+// player never runs a debug build, so only tests show the panel).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class GUI
@@ -14,6 +17,14 @@ namespace UnityEngine
 
     public static class GUILayout
     {
+        static readonly List<string> clicks = new List<string>();
+
+        // The next Button with this text reports one click.
+        public static void Click(string text)
+        {
+            clicks.Add(text);
+        }
+
         // Layout groups only place what is drawn; with no drawing there is nothing for them to do.
         public static void BeginArea(Rect screenRect)
         {
@@ -45,7 +56,7 @@ namespace UnityEngine
 
         public static bool Button(string text, params GUILayoutOption[] options)
         {
-            return false;
+            return clicks.Remove(text);
         }
 
         public static void Label(string text, params GUILayoutOption[] options)

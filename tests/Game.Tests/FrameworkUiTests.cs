@@ -15,7 +15,7 @@ namespace Game.Tests
 
         [Fact] public void AlertSizesFromItsTextRunsItsDelegatesAndClosesOnEscape() => Isolated.Run(GetType(), nameof(Alert));
 
-        [Fact] public void DebugPanelShowsInADebugBuild() => Isolated.Run(GetType(), nameof(DebugPanel));
+        [Fact] public void DebugPanelResetsPrefsAndClearsTheCache() => Isolated.Run(GetType(), nameof(DebugPanel));
         [Fact] public void SkeletonScreensShowEmpty() => Isolated.Run(GetType(), nameof(Skeletons));
 
         static ZennoVik.Component.Root Root()
@@ -168,18 +168,21 @@ namespace Game.Tests
             Assert.Null(Root().GetContainer<ZennoVik.UI.Alert.Container>());
         }
     
-        // The panel draws through the engine's immediate-mode GUI, which draws nothing and whose buttons no
-        // one can press: what shows is that the panel is there in a debug build and runs its OnGUI cleanly.
         static void DebugPanel()
         {
             Play.Start(() => Debug.isDebugBuild = true);
             Play.Do("wait 8");
             Assert.NotNull(Play.Find("Root/Camera/ContainerS01_Title/DebugPanel"));
             PreviewLabs.PlayerPrefs.SetInt("userDeviceId", 42);
-            int errors = Play.Errors.Count;
+            string cache = System.IO.Path.Combine(Play.Data, "AssetBundleCache");
+            System.IO.Directory.CreateDirectory(cache);
             Play.Do("wait 0.1");
-            Assert.Equal(errors, Play.Errors.Count);
             Assert.Equal(42, PreviewLabs.PlayerPrefs.GetInt("userDeviceId"));
+            GUILayout.Click("Reset PlayerPrefs");
+            GUILayout.Click("Clear AssetBundle Cache");
+            Play.Do("wait 0.02");
+            Assert.False(PreviewLabs.PlayerPrefs.HasKey("userDeviceId"));
+            Assert.False(System.IO.Directory.Exists(cache));
         }
 
         static void Skeletons()
