@@ -73,8 +73,10 @@ namespace Game.Tests
             Assert.NotNull(Root().GetContainer<Controller.Pavilion08.S00_ForParent.Container>());
             Root().HideContainer<Controller.Pavilion08.S00_ForParent.Container>();
 
-            // Offline, the menu opens from the bundled data and its back button closes it.
-            Play.Do("wait 0.5", "tap ContainerS01_Title/btn_top_menu", "wait 0.5", "tap ContainerMenu/ButtonBack", "wait 1");
+            // Offline, the menu opens from the bundled data, its arrow moves the carousel and its back button closes it.
+            Play.Do("wait 0.5", "tap ContainerS01_Title/btn_top_menu", "wait 0.5", "tap ContainerMenu/ButtonMoveLeft", "wait 1");
+            Assert.Equal(7, Root().GetContainer<ZennoVik.UI.Menu.Container>().GetComponentsInChildren<ZennoVik.UI.Menu.Item>().Length);
+            Play.Do("tap ContainerMenu/ButtonBack", "wait 1");
             Assert.Equal(1, Play.Count("plays tap_button_back"));
             Assert.Null(Root().GetContainer<ZennoVik.UI.Menu.Container>());
             Assert.DoesNotContain(Play.Errors, error => error.Contains("Exception"));

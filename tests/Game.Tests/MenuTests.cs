@@ -180,27 +180,19 @@ namespace Game.Tests
 
         static void Fallback()
         {
-            // The player's streaming assets with a bundled menu beside them.
-            string bundled = Path.Combine(Path.GetTempPath(), "game-tests", "streaming-" + Guid.NewGuid().ToString("N"));
-            string shipped = Path.Combine(Player.Host.RepoRoot(), "001_ValraDex", "StreamingAssets");
-            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(bundled, Path.GetRelativePath(shipped, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            File.WriteAllText(Path.Combine(bundled, "ZennoVikMenu", "0000000000", "data.json"), MenuJson(0, false, Path.Combine(bundled, "ZennoVikMenu", "0000000000", "image")));
             using (ContentServer server = Serve())
             {
                 // The server has no menu and no advertisement: the bundled copy is kept as menu 0 and shown.
-                Start(() => Application.streamingAssetsPath = bundled, "--host", "127.0.0.1:" + server.port);
+                Start(null, "--host", "127.0.0.1:" + server.port);
                 Do("wait 12", MenuButton, "wait 3");
                 Assert.Equal(1, Count("[ServerError] 404 Not Found"));
+                string bundled = Path.Combine(Player.Host.RepoRoot(), "001_ValraDex", "StreamingAssets", "ZennoVikMenu", "0000000000");
                 string saved = Path.Combine(Data, "ZennoVikMenu");
-                Assert.Equal(File.ReadAllText(Path.Combine(bundled, "ZennoVikMenu", "0000000000", "data.json")), File.ReadAllText(Path.Combine(saved, "0000000000", "data.json")));
-                Assert.Equal(11, Directory.GetFiles(Path.Combine(saved, "0000000000", "image")).Length);
+                Assert.Equal(File.ReadAllText(Path.Combine(bundled, "data.json")), File.ReadAllText(Path.Combine(saved, "0000000000", "data.json")));
+                Assert.Equal(new[] { "blank.png" }, Directory.GetFiles(Path.Combine(saved, "0000000000", "image")).Select(Path.GetFileName));
                 Assert.Equal(0, ZennoVik.PlayerPrefs.GetInt("ZennoVikMenu_LastRetrieve_ApplicationMenuID", -1));
-                Assert.Equal(new[] { 10, 11, 12, 13, 14, 15, 16 }, Banners());
+                // Seven entries, each with the blank 180-pixel placeholder.
+                Assert.Equal(Enumerable.Repeat(180, 7), Banners());
                 Assert.Null(Find(Menu + "/Advertise"));
                 Do("tap " + Menu + "/ButtonBack", "wait 1");
 
@@ -213,7 +205,7 @@ namespace Game.Tests
                 Do(MenuButton, "wait 3");
                 JsonElement request = Requests(server, MenuPath).Last();
                 Assert.Equal(new[] { "0", "0" }, new[] { "last_retrieve_timestamp", "last_retrieve_application_menu_id" }.Select(name => Field(request, "query", name)));
-                Assert.Equal(new[] { 10, 11, 12, 13, 14, 15, 16 }, Banners());
+                Assert.Equal(Enumerable.Repeat(180, 7), Banners());
                 Assert.Equal(6, ZennoVik.PlayerPrefs.GetInt("ZennoVikMenu_LastRetrieve_ApplicationMenuID", -1));
                 Assert.Equal(new[] { "0000000000", "0000000006" }, Directory.GetDirectories(saved).Select(Path.GetFileName).OrderBy(name => name));
                 Do("tap " + Menu + "/ButtonBack", "wait 1");
