@@ -247,6 +247,10 @@ namespace Game.Tests
             Play.Do("drag ContainerS07_Lunchbox/icn_lb_box05 ContainerS07_Lunchbox/img_lb_box01", "wait 2");
             Assert.Equal(Pav08Storage.LunchBoxTypeEnum.Box5, Pav08Storage.Instance.LunchBox);
             Assert.Equal("img_lb_box05", Play.Find("ContainerS07_Lunchbox/img_lb_box01").GetComponent<UISprite>().spriteName);
+            // An icon dragged before can be dragged again.
+            Play.Do("drag ContainerS07_Lunchbox/icn_lb_box03 ContainerS07_Lunchbox/img_lb_box01", "wait 2",
+                "drag ContainerS07_Lunchbox/icn_lb_box05 ContainerS07_Lunchbox/img_lb_box01", "wait 2");
+            Assert.Equal(Pav08Storage.LunchBoxTypeEnum.Box5, Pav08Storage.Instance.LunchBox);
             Play.Do("tap ContainerS07_Lunchbox/img_nav_next", "wait 8");
             Assert.True(Shown("ContainerS09_Arrange"));
             Assert.Contains(Play.Find("Root/Camera/ContainerS09_Arrange").GetComponentsInChildren<UITexture>(), t => t.mainTexture != null && t.mainTexture.name == "img_lb_box05_l");
@@ -280,6 +284,11 @@ namespace Game.Tests
             Assert.StartsWith(Path.Combine(Application.persistentDataPath, "DCIM", "ZennoVik", "PretendLunchbox-"), path);
             Assert.True(Shown("ContainerS10_Epilogue"));
             Assert.False(Shown("ContainerS09_Arrange"));
+            // Music stopped and asked for again by the same name plays again.
+            Pav08Sound.StopBGM();
+            Pav08Sound.PlayBGM("BGM_kitchen", 0.4f);
+            Play.Do("wait 0.1");
+            Assert.True(ZennoVik.ResourceLoader.instance.audioSourceBGM.isPlaying);
         }
 
         static void Epilogue()

@@ -116,6 +116,7 @@ namespace Controller.Pavilion08 {
 		public static void StopBGM() {
 			if (USE_SOUND) {
 				ResourceLoader.instance.StopBGM();
+				_bgmAudioClipName = string.Empty;
 			}
 		}
 		

@@ -254,8 +254,8 @@ namespace Controller.Pavilion08 {
 
 		public void DidFingerDown( FingerDownEvent ev ) {
 			if (DidFingerDownCallback != null) {
-				// After one press inside the lunchbox container, downFlag stays set and all later
-				// touch callbacks are dropped; nothing shown clears it.
+				// Inside the lunchbox container, the sprite's own callbacks are dropped while the
+				// finger is on it; the hover exit clears downFlag.
 				if(!downFlag){
 					DidFingerDownCallback.Invoke( ev, this );
 				}
@@ -278,6 +278,10 @@ namespace Controller.Pavilion08 {
 				if(!downFlag){
 					DidFingerHoverCallback( ev, this );
 				}
+			}
+			// 指がスプライトから離れたら（指を上げた時も）押下フラグを戻す
+			if (ev.Phase == FingerHoverPhase.Exit) {
+				downFlag = false;
 			}
 		}
 
