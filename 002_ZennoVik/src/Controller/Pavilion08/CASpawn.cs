@@ -7,6 +7,8 @@ namespace Controller.Pavilion08 {
 		
 		// 並列させるアクションのリスト
 		private List<CABase> _actionList = new List<CABase>();
+		// 終了処理を済ませたアクションのリスト
+		private List<CABase> _endedList = new List<CABase>();
 		
 	    public CASpawn() : base() {
 	    }
@@ -21,6 +23,7 @@ namespace Controller.Pavilion08 {
 			foreach (CABase action in _actionList) {
 				action.Reset(gameObject);				
 			}			
+			_endedList.Clear();
 		}
 		
 		public override void ProcInit(GameObject gameObject) {
@@ -41,8 +44,8 @@ namespace Controller.Pavilion08 {
 			
 			// Actionを１つずつ実行する
 			int finishedActionCount = 0;
-			// Children run side by side each frame; a child already finished is stepped again, so
-			// ProcDo on a finished action must stay harmless and keep IsFinished set.
+			// Children run side by side each frame; a child whose ProcDo has returned false is not
+			// stepped again, and its ProcEnd runs once.
 			foreach (CABase action in _actionList) {
 				
 				// 初期化していなければ、初期化メソッドを呼び出す
@@ -50,11 +53,11 @@ namespace Controller.Pavilion08 {
 					action.ProcInit(gameObject);
 				}
 				
-				// Actionを実行する
-				if (!action.ProcDo(gameObject)) {
+				// Actionを実行する（終了処理を済ませたActionは実行しない）
+				if (!_endedList.Contains(action) && !action.ProcDo(gameObject)) {
 					// Actionが終わったら終了メソッドを呼び出す
 					action.ProcEnd(gameObject);
-					
+					_endedList.Add(action);
 				}
 			
 				// Only IsFinished is counted, so a child that returns false without setting it

@@ -237,7 +237,7 @@ namespace  Controller.Pavilion08{
 		/// </summary>
 		/// <returns><c>true</c> if this instance is ready; otherwise, <c>false</c>.</returns>
 		public bool IsReady(){
-			return ZennoVik.ResourceLoader.instance.IsReadyTexture ("Pavilion06/" + name);
+			return ZennoVik.ResourceLoader.instance.IsReadyTexture (_path + name);
 		}
 
 		// --------------------
