@@ -342,6 +342,8 @@ namespace Controller.Pavilion08.S05_Mix
 		public void DidFingerUpGhostDelete(FingerEvent ev, Pav08Sprite self)
 		{
 			DeleteGhost();
+			// 離したマットの番号を忘れる（ボウルでは DidFingerUpBowl の後に呼ばれる）
+			_currentMatIndex = -1;
 		}
 		public void DidFingerUpBowl(FingerUpEvent ev, Pav08Sprite self)
 		{

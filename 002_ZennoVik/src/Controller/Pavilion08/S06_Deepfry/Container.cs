@@ -429,11 +429,11 @@ namespace Controller.Pavilion08.S06_Deepfry
                 {
                     if (_step == StepEnum.Salvage)
                     {
-                        // Only the x difference from the touch-down point is tested. Any move
-                        // whose x rises by less than 100 (including moving left) counts as a
-                        // swipe. Repeated move events can start SalvageAction more than once until
-                        // its first line changes _step.
-                        if ((ev.Position - _lastPosition).x < 100f)
+                        // Only the x difference from the touch-down point is tested. A move of
+                        // more than 100 to the left of it counts as a swipe. Repeated move events
+                        // can start SalvageAction more than once until its first line changes
+                        // _step.
+                        if ((ev.Position - _lastPosition).x < -100f)
                         {
                             StartCoroutine("SalvageAction");
                         }
