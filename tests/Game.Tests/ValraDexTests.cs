@@ -46,6 +46,8 @@ namespace Game.Tests
             Play.Do("wait 0.1");
             Assert.Single(GameObject.FindGameObjectsWithTag("alvitro"));
             Assert.True(first != null);
+            AlvitroGlobal.ShowSDKUI(true);
+            Assert.NotNull(Play.Find("AlvitroGlobal/Canvas/ValraDexUIRoot/ValraDexButtons"));
         }
 
         static void MissingIntro()

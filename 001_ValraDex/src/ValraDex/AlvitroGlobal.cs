@@ -21,8 +21,7 @@ namespace ValraDex
 public class AlvitroGlobal : MonoBehaviour
 {
 	/// <summary>
-	/// Set in every Awake, so a duplicate that later destroys itself still overwrites this
-	/// reference first.
+	/// Set in Awake by the copy that stays; a duplicate that destroys itself leaves it alone.
 	/// </summary>
 	public static AlvitroGlobal _alvitroGlobal = null;
     public ValraDexUIRoot valraDexUI;
@@ -102,13 +101,11 @@ public class AlvitroGlobal : MonoBehaviour
     #endregion
     public void Awake() 
 	{
-        // The icon loads and the scene hook run before the duplicate check, so a copy that is
-        // about to be destroyed still starts both.
+        // The icon loads run before the duplicate check, so a copy that is about to be destroyed
+        // still starts them.
         StartCoroutine(LoadSDKButtonIcon(GetFilePath("Alvitro/Icon","AlvitroIconParent",".png"),parentIcon));
         StartCoroutine(LoadSDKButtonIcon(GetFilePath("Alvitro/Icon","AlvitroIconApp",".png"),markerIcon));
-		_alvitroGlobal = this;
 		valraDexUI.ShowSDKUI(false);
-		SceneManager.activeSceneChanged += ChangedActiveScene;
 
 		// Relies on this object being tagged "alvitro"; a second tagged object means this one is the
 		// extra copy.
@@ -119,6 +116,8 @@ public class AlvitroGlobal : MonoBehaviour
 			return;
 		}
 
+		_alvitroGlobal = this;
+		SceneManager.activeSceneChanged += ChangedActiveScene;
 		DontDestroyOnLoad(gameObject);
 
 		if (saveLog) {
