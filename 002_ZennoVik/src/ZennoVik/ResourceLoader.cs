@@ -723,7 +723,7 @@ namespace ZennoVik
 
     /// <summary>
     /// Downloads the image each time, with no cache. On a network error it only logs and leaves the
-    /// target unchanged. The null check runs before the download, but the target may be destroyed
+    /// target unchanged. The target is checked again after the download, as it may be destroyed
     /// while the download is in flight.
     /// </summary>
     IEnumerator LoadImageFromURLCoroutine(GameObject go, string url)
@@ -737,12 +737,19 @@ namespace ZennoVik
       if (!string.IsNullOrEmpty(www.error))
       {
         Debug.LogError(www.error);
+        www.Dispose();
+        yield break;
+      }
+      if (null == go)
+      {
+        www.Dispose();
         yield break;
       }
       UITexture t = go.GetComponent<UITexture>();
       if (null == t)
       {
         Debug.LogError("GameObject does not contain UITexture.");
+        www.Dispose();
         yield break;
       }
 
@@ -759,6 +766,7 @@ namespace ZennoVik
       }
 
       t.mainTexture = www.texture;
+      www.Dispose();
       if (go.HasComponent<ZennoVik.Component.Texture>() && go.GetComponent<ZennoVik.Component.Texture>().colorOverrideLuminance)
       {
         t.shader = Shader.Find("ZennoVik/LuminanceColored");
@@ -1064,7 +1072,7 @@ namespace ZennoVik
     {
       if (!audioSources.ContainsKey(audioSourceName) || null == audioSources[audioSourceName])
       {
-        return false;
+        return hasPreparePlay.ContainsKey(audioSourceName) && hasPreparePlay[audioSourceName];
       }
       return (hasPreparePlay[audioSourceName] || audioSources[audioSourceName].isPlaying);
     }
@@ -1144,11 +1152,11 @@ namespace ZennoVik
           audioSources[audioSourceName].clip = null;
         }
 
-        // The clip can be unloaded during the delay. In that case nothing plays, and
-        // hasPreparePlay stays true for this channel.
-        if (!audioClips.ContainsKey(ri.key))
+        // The clip can be unloaded during the delay, for example by an earlier play of it
+        // finishing. In that case it is loaded again before it plays.
+        while (!IsReadyAudioClip(ri))
         {
-          yield break;
+          yield return new WaitForSeconds(0.01f);
         }
         audioSources[audioSourceName].clip = audioClips[ri.key];
         audioSources[audioSourceName].loop = loop;

@@ -274,6 +274,12 @@ namespace ZennoVik
             this.onFinishCapture = onFinishCapture;
 
             Init(size, center);
+            // Init makes no camera for a zero width or height, so the save fails at once.
+            if (size.x == 0 || size.y == 0)
+            {
+                if (onFinishCapture != null) onFinishCapture(false, path);
+                yield break;
+            }
 
             // Waits frame by frame until the temporary camera and its target texture can be found
             // by path.
