@@ -116,14 +116,12 @@ namespace ZennoVik.Utility {
 		/// <param name="seqenceName">Seqence name.</param>
 		/// <param name="loop">If set to <c>true</c> loop.</param>
 		public SequenceContainer InitOrLoad(string seqenceName, bool loop) {
-			// When the queue already exists and is idle, skipForRun makes the builder calls that
-			// follow do nothing, so the same chain in repeated code does not append its steps
+			// When the queue already exists, idle or running, skipForRun makes the builder calls
+			// that follow do nothing, so the same chain in repeated code does not append its steps
 			// twice. Run clears the flag.
 			if ( Exists(seqenceName) ) {
 				SequenceContainer sequenceContainer = Load(seqenceName);
-				if ( !sequenceContainer.running ) {
-					sequenceContainer.skipForRun = true;
-				}
+				sequenceContainer.skipForRun = true;
 				return sequenceContainer;
 			}
 			return Init(seqenceName, loop);
@@ -177,7 +175,7 @@ namespace ZennoVik.Utility {
 						sequenceContainer.running = false;
 						if ( !sequenceContainer.keep ) {
 							sequenceContainer.Clear();
-							sequenceMap.Remove( sequenceContainer.name );
+							if ( Exists(sequenceContainer.name) && sequenceMap[ sequenceContainer.name ] == sequenceContainer ) sequenceMap.Remove( sequenceContainer.name );
 						}
 						yield break;
 					}
@@ -230,7 +228,7 @@ namespace ZennoVik.Utility {
 					sequenceContainer.running = false;
 					if ( !sequenceContainer.keep ) {
 						sequenceContainer.Clear();
-						sequenceMap.Remove( sequenceContainer.name );
+						if ( Exists(sequenceContainer.name) && sequenceMap[ sequenceContainer.name ] == sequenceContainer ) sequenceMap.Remove( sequenceContainer.name );
 					}
 					yield break;
 				}
@@ -244,7 +242,7 @@ namespace ZennoVik.Utility {
 				// pass, so Load on its name then throws.
 				if ( !sequenceContainer.loop && !sequenceContainer.keep ) {
 					sequenceContainer.Clear();
-					sequenceMap.Remove( sequenceContainer.name );
+					if ( Exists(sequenceContainer.name) && sequenceMap[ sequenceContainer.name ] == sequenceContainer ) sequenceMap.Remove( sequenceContainer.name );
 				}
 			} else {
 				// An empty queue finishes at once and, unless kept, is removed like a completed
@@ -252,7 +250,7 @@ namespace ZennoVik.Utility {
 				sequenceContainer.running = false;
 				if ( !sequenceContainer.keep ) {
 					sequenceContainer.Clear();
-					sequenceMap.Remove( sequenceContainer.name );
+					if ( Exists(sequenceContainer.name) && sequenceMap[ sequenceContainer.name ] == sequenceContainer ) sequenceMap.Remove( sequenceContainer.name );
 				}
 			}
 			yield break;
@@ -270,6 +268,7 @@ namespace ZennoVik.Utility {
 			private bool   _skipForRun;
 			public	Sequence						sequence;
 			public	List<SequenceDelegate>			cachedSequenceDelegate	= new List<SequenceDelegate>();
+			private	List<KeyValuePair<SequenceCallbackDelegate, SequenceDelegate>>	addedCallbackList	= new List<KeyValuePair<SequenceCallbackDelegate, SequenceDelegate>>();
 
 			public SequenceContainer(string name, Sequence sequence) {
 				this.name						= name;
@@ -412,6 +411,7 @@ namespace ZennoVik.Utility {
 					};
 					sequenceDelegate += sequenceDelegateAdded;
 					cachedSequenceDelegate.Add(sequenceDelegateAdded);
+					addedCallbackList.Add(new KeyValuePair<SequenceCallbackDelegate, SequenceDelegate>(callback, sequenceDelegateAdded));
 				}
 				return this;
 			}
@@ -553,12 +553,13 @@ namespace ZennoVik.Utility {
 			/// <param name="callback">Callback.</param>
 			public SequenceContainer Remove(SequenceCallbackDelegate callback) {
 				if ( !skipForRun ) {
-					// This unsubscribes a freshly made wrapper that is never equal to the one Add
-					// stored, so the earlier step stays queued.
-					sequenceDelegate -= delegate() {
-						callback();
-						return 0f;
-					};
+					// Unsubscribes the wrapper that Add made for this callback, the latest first; a
+					// freshly made wrapper would never equal it.
+					int index = addedCallbackList.FindLastIndex(added => added.Key == callback);
+					if ( 0 <= index ) {
+						sequenceDelegate -= addedCallbackList[index].Value;
+						addedCallbackList.RemoveAt(index);
+					}
 				}
 				return this;
 			}
@@ -824,6 +825,7 @@ namespace ZennoVik.Utility {
 				}
 				sequenceDelegate = null;
 				cachedSequenceDelegate.Clear();
+				addedCallbackList.Clear();
 				// Forces a full collection on every Clear, including each time a non-kept queue
 				// finishes, which can cause a frame hitch.
 				System.GC.Collect();
