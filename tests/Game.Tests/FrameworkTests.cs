@@ -320,7 +320,9 @@ namespace Game.Tests
             int loops = 0;
             sequence.InitOrLoad("loop", true).Add(() => loops++).Wait(0.1f);
             sequence.InitOrLoad("loop", true).Add(() => loops += 100).Run(true);
-            Play.Do("wait 0.55");
+            Play.Do("wait 0.05");
+            sequence.InitOrLoad("loop", true).Add(() => loops += 100).Run(true);
+            Play.Do("wait 0.5");
             Assert.InRange(loops, 4, 6);
             sequence.Load("loop").Stop();
             Play.Do("wait 0.3");
@@ -331,6 +333,12 @@ namespace Game.Tests
             sequence.Remove("loop");
             Assert.False(sequence.Exists("loop"));
             Assert.Throws<ZennoVikException>(() => sequence.Load("loop"));
+
+            ZennoVik.Utility.Sequence.SequenceCallbackDelegate dropped = () => steps.Add("dropped");
+            sequence.Init("removed").Add(dropped).Add(() => steps.Add("kept")).Remove(dropped).Run();
+            Play.Do("wait 0.1");
+            Assert.Equal("kept", steps[steps.Count - 1]);
+            Assert.DoesNotContain("dropped", steps);
 
             sequence.Init("now").Add(() => steps.Add("x")).Wait(0.2f).Add(() => steps.Add("y")).Run();
             sequence.Load("now").StopImmediately();
@@ -452,11 +460,19 @@ namespace Game.Tests
             Assert.False(keys.ExistsKeyDownEventHandler(enter));
             Play.Do("key 13");
             Assert.Equal(3, calls.Count);
+
+            // A handler that opens a modal on its own key and lets the key go on down the stack.
+            keys.RegisterKeyDownEvent(lower, enter, () => { calls.Add("below"); return true; });
+            keys.RegisterKeyDownEvent(lower, enter, () => { keys.RegisterKeyDownEvent(lower, enter, () => { calls.Add("modal"); return true; }); return false; });
+            Play.Do("key 13", "key 13");
+            Assert.Equal(new[] { "upper", "lower", "lower", "below", "modal" }, calls);
         }
 
         static void Services()
         {
-            Play.Start(null, "--language", "English");
+            string resources = ResourcesWith(null, "");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(resources, "Localizations", "Japanese.float"), "KEY0000000000 = 2.5\n");
+            Play.Start(null, "--language", "English", "--resources", resources);
             Play.Do("wait 8");
             Assert.Equal(SystemLanguage.Japanese, ZennoVik.I18N.currentLanguage);
             Assert.Equal(ZennoVik.I18N.Locale.ja_JP, ZennoVik.I18N.currentLocale);
@@ -469,6 +485,13 @@ namespace Game.Tests
             Assert.Equal(0.5f, ZennoVik.I18N.GetFloat("Missing", 0.5f));
             Assert.True(ZennoVik.I18N.GetBool("Missing", true));
             Assert.Equal("", ZennoVik.I18N.GetString("Missing"));
+            // The value files write floats with a dot, whatever the device's culture.
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            ZennoVik.Setting.LocalizationSetting.instance.localizeFloatKeyList = new[] { "Ratio" };
+            ZennoVik.LocalizationManager.instance.Reload();
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+            Assert.Equal(2.5f, ZennoVik.I18N.GetFloat("Ratio"));
             ZennoVik.I18N.SwitchLanguage(SystemLanguage.English);
             Assert.Equal("en_US", ZennoVik.I18N.currentLocale.ToString());
             Assert.Equal("OK", ZennoVik.I18N.GetString("Alert.ButtonPositive", "OK"));
@@ -515,6 +538,14 @@ namespace Game.Tests
             Assert.Empty(ZennoVik.Setting.VolumeSetting.instance.volumeCustomMap);
             Assert.Equal(SystemLanguage.Japanese, ZennoVik.Setting.LocalizationSetting.instance.defaultLanguage);
             Assert.Equal(ZennoVik.Component.DimensionMode.Unity2D, ZennoVik.Setting.MiscSetting.instance.defaultDimensionMode);
+
+            // The resource list catalogues assets by their path under a project folder whose name holds parentheses.
+            Application.dataPath = "/home/dev/Game (2)/Assets";
+            ZennoVik.ResourceInformationList list = new ZennoVik.ResourceInformationList();
+            list.AddByAssetPath(Application.dataPath + "/Resources/Textures/Title/Logo.png");
+            list.AddByAssetPath(Application.dataPath + "/Supporting Files/AssetBundles/000003/Android/Font@Title@Main.unity3d");
+            Assert.Equal(ZennoVik.ResourceInformation.LoadType.Resource, list.Find(ZennoVik.ResourceInformation.ResourceType.Texture, "Title/Logo").loadType);
+            Assert.Equal(3, list.Find(ZennoVik.ResourceInformation.ResourceType.Font, "Title/Main").version);
         }
     }
 }

@@ -387,7 +387,9 @@ namespace ZennoVik
 			KeyCode keyCode)
 		{
 			if (ExistsKeyEventHandler (keyEventType, keyCode)) {
-				foreach (KeyEventHandler keyEventHandler in keyEventHandlerListMap[CreateHashKey (keyEventType, keyCode)]) {
+				// A copy is iterated because a callback may register or remove handlers for the
+				// same key, e.g. when it opens or closes a modal.
+				foreach (KeyEventHandler keyEventHandler in new List<KeyEventHandler> (keyEventHandlerListMap[CreateHashKey (keyEventType, keyCode)])) {
 					// Handlers whose component has been destroyed are skipped, not removed;
 					// Unity's overloaded == treats a destroyed component as null.
 					if (null == keyEventHandler.component) {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using UnityEngine;
@@ -275,14 +276,14 @@ namespace ZennoVik
 					break;
 				case "System.Int32":
 					int intValue = 0;
-					// A failed parse gives 0, 0f or false instead of throwing; float parsing uses
-					// the current culture.
+					// A failed parse gives 0, 0f or false instead of throwing; floats are written
+					// with a dot, so they are parsed without the device's culture.
 					int.TryParse (value, out intValue);
 					localizeIntList.Add (intValue);
 					break;
 				case "System.Single":
 					float floatValue = 0;
-					float.TryParse (value, out floatValue);
+					float.TryParse (value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatValue);
 					localizeFloatList.Add (floatValue);
 					break;
 				case "System.Boolean":

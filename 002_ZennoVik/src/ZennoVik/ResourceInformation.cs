@@ -173,8 +173,8 @@ namespace ZennoVik
 			string match         = path;
 			match                = match.Replace("\\", "/");
 			// Paths are made relative to the project's Assets folder, with backslashes turned into
-			// slashes first so Windows paths match too.
-			match                = Regex.Replace(match, @"^{0}/".Sprintf(Application.dataPath.Replace("\\", "/")), string.Empty);
+			// slashes first so Windows paths match too; the folder is matched literally.
+			match                = Regex.Replace(match, @"^{0}/".Sprintf(Regex.Escape(Application.dataPath.Replace("\\", "/"))), string.Empty);
 			if(Regex.IsMatch(match, @"^(ZennoVik/|Plugins/)?Supporting Files/AssetBundles/")) {
 				match                = Regex.Replace(match, @"^(ZennoVik/|Plugins/)?Supporting Files/AssetBundles/", string.Empty);
 				loadType             = LoadType.AssetBundle;
@@ -197,7 +197,7 @@ namespace ZennoVik
 			bool   hasMask          = false;
 			switch(loadType) {
 				case LoadType.AssetBundle:
-					matchInformation    = Regex.Match(match, @"([0-9]{6})/(Editor|Android|iOS)/(?:(Atlas|Texture|AudioClip|Particle|Animation)(?:@(BGM|SE|Voice|Custom))?)@(.+?)(\.masked)?\.unity3d$");
+					matchInformation    = Regex.Match(match, @"([0-9]{6})/(Editor|Android|iOS)/(?:(Atlas|Texture|AudioClip|Font|Particle|Animation)(?:@(BGM|SE|Voice|Custom))?)@(.+?)(\.masked)?\.unity3d$");
 					version             = matchInformation.Groups[1].Value;
 					resourceTypeName    = matchInformation.Groups[3].Value;
 					audioClipTypeName   = matchInformation.Groups[4].Value;
