@@ -294,6 +294,12 @@ namespace UnityEngine
             vectors[name + "_ST"] = new Vector4(st.x, st.y, value.x, value.y);
         }
 
+        public Vector2 GetTextureScale(string name)
+        {
+            Vector4 st = GetST(name);
+            return new Vector2(st.x, st.y);
+        }
+
         public void SetTextureScale(string name, Vector2 value)
         {
             Vector4 st = GetST(name);
