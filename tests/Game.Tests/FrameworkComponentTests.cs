@@ -150,12 +150,23 @@ namespace Game.Tests
             Assert.Equal(Color.black, wingKey.VertexColor[0]);
             Assert.Equal(Library_SpriteStudio.KindColorOperation.ADD, wingKey.Operation);
             Assert.Equal(1f, wingKey.RatePixelAlpha[0]);
+            // Data holding more animations, each after the one before, than the parts' keys were made for.
+            anime.partsRoot.AnimationGetIndexNo("pigeon_walk");
+            anime.SetColor(new Color(0f, 0f, 1f));
+            anime.partsRoot.AnimationGetIndexNo("pigeon_fly");
+            anime.SetAlpha(0.5f);
+            Assert.Equal(90, body.SpriteStudioData.DataPlain.AnimationDataColorBlend.Length);
+            Assert.Equal(new Color(0f, 0f, 1f), body.SpriteStudioData.DataPlain.AnimationDataColorBlend[59].VertexColor[0]);
+            Assert.Equal(0.5f, body.SpriteStudioData.DataPlain.AnimationDataColorBlend[89].RatePixelAlpha[0]);
 
             anime.playCount = 0;
             anime.Play();
             Play.Do("wait 2.5");
             Assert.False(anime.IsFinished());
             Assert.Equal(new[] { "start", "finish", "start" }, events);
+            anime.Play(1);
+            Play.Do("wait 1.2");
+            Assert.True(anime.IsFinished());
         }
 
         static void ParticleLabelPanel()
@@ -189,6 +200,8 @@ namespace Game.Tests
             Assert.Equal(60, label.label.fontSize);
             Assert.Equal("rounded-w9", label.label.trueTypeFont.name);
             Assert.Equal(0.8f, label.label.alpha);
+            label.alpha = 0.5f;
+            Assert.Equal(0.5f, label.label.alpha);
             Assert.Equal(-5f, label.transform.localPosition.z);
             Assert.Equal("Farther", label.label.drawCall.GetComponent<Renderer>().sortingLayerName);
             label.text = "Bye";
@@ -286,7 +299,14 @@ namespace Game.Tests
             Play.Do(At("tap", 1900, 300), "wait 0.6");
             Assert.Equal("front", taps[4]);
             Assert.Equal(5, taps.Count);
+            // Between them, a plain collider with no component of the framework.
+            GameObject plain = new GameObject("plain");
+            plain.transform.SetParent(back.transform.parent, false);
+            plain.transform.localPosition = back.transform.localPosition + new Vector3(0, 0, -25);
+            plain.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
+            plain.GetComponent<BoxCollider2D>().isTrigger = true;
             GameObject.Find("Root").GetComponent<ZennoVik.Component.Root>().isPenetrableTap = true;
+            GameObject.Find("Root").GetComponent<ZennoVik.Component.Root>().isFingerEventPenetrable = true;
             Play.Do(At("tap", 1900, 300), "wait 0.6");
             Assert.Equal(new[] { "front", "back" }, taps.GetRange(5, 2));
             front.colliderIsTrigger = false;
@@ -303,6 +323,16 @@ namespace Game.Tests
             Assert.Equal(8, taps.Count);
             Assert.Null(box.GetComponent<Collider>());
             Assert.NotNull(sphere.GetComponent<SphereCollider>());
+
+            // Behind a trigger in 3D, a plain collider with no component of the framework.
+            sphere.GetComponent<SphereCollider>().isTrigger = true;
+            GameObject plain3D = new GameObject("plain3D");
+            plain3D.transform.SetParent(sphere.transform.parent, false);
+            plain3D.transform.localPosition = sphere.transform.localPosition + new Vector3(0, 0, 50);
+            plain3D.AddComponent<BoxCollider>().size = new Vector3(100, 100, 10);
+            Play.Do(At("tap", 700, 300), "wait 0.6");
+            Assert.Equal("sphere", taps[8]);
+            Assert.DoesNotContain(Play.Errors, e => e.Contains("NullReferenceException"));
         }
 
         // The game's Resources with a masked texture of the given size (its mask maskWidth x maskHeight) listed
@@ -356,6 +386,7 @@ namespace Game.Tests
             Play.Do("wait 0.1");
             Assert.Equal("ZennoVik/AlphaChannelMask", material.shader.name);
             Assert.Equal(Vector2.zero, material.GetTextureOffset("_MainTex"));
+            Assert.Equal(Vector2.one, material.GetTextureScale("_MainTex"));
         }
 
         // The red of a pixel of the texture (origin bottom-left), as the texture encodes it.
@@ -376,10 +407,10 @@ namespace Game.Tests
             card.shader = Shader.Find("ZennoVik/Scratchable");
             Play.Do("wait 0.2");
             card.AddBoxCollider2D();
-            card.boxColliderSize = new Vector3(400, 400, 0);
+            card.boxColliderSize = new Vector3(440, 440, 0);
             Assert.Throws<ZennoVikException>(() => ScratchableContent.AddComponentTo(card, null, ScratchableContent.DetectionMode.Texture, 0.5f, new Vector2(200, 4), 10, 10, false, 0f));
             int done = 0;
-            ScratchableContent scratch = ScratchableContent.AddComponentTo(card, () => done++, ScratchableContent.DetectionMode.Texture, 0.5f, new Vector2(4, 4), 10, 10, false, 0f);
+            ScratchableContent scratch = ScratchableContent.AddComponentTo(card, () => done++, ScratchableContent.DetectionMode.Texture, 0.5f, new Vector2(4, 4), null, 10, false, 0f);
             Play.Do("wait 0.1");
             Material material = card.texture.material;
             Texture2D mask = (Texture2D)material.GetTexture("_MaskTex");
@@ -395,9 +426,13 @@ namespace Game.Tests
             Assert.Equal(1f, Red(mask, 5, 5));
             Assert.Equal(0f, Red(mask, 5, 35));
             Assert.Equal(0, done);
-            Play.Do(At("move", 986, 718), At("up", 986, 718));
+            // On the collider, a little larger than the card, but off the card, then the last cell.
+            Play.Do(At("move", 916, 718), At("move", 986, 718), At("up", 986, 718));
+            Assert.DoesNotContain(Play.Errors, e => e.Contains("IndexOutOfRangeException"));
             Assert.Equal(1, done);
             Assert.Equal(1f, Red(mask, 35, 15));
+            // Next to a scratched cell the mask fades out over the default distance.
+            Assert.InRange(Red(mask, 5, 25), 0.4f, 0.6f);
         }
     }
 }

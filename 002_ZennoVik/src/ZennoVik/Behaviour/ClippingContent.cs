@@ -52,6 +52,11 @@ namespace ZennoVik.Behaviour {
 		private Vector2 originalOffset;
 
 		/// <summary>
+		/// Stores an original scale of its target material's texture.
+		/// </summary>
+		private Vector2 originalScale;
+
+		/// <summary>
 		/// Stores an original shader of its target material.
 		/// </summary>
 		private Shader originalShader;
@@ -109,7 +114,8 @@ namespace ZennoVik.Behaviour {
 
 				// Store its original state.
 				originalOffset = targetMaterial.GetTextureOffset("_MainTex");
-				// The original shader and offset are kept so OnDestroy can put the material back.
+				originalScale = targetMaterial.GetTextureScale("_MainTex");
+				// The original shader, offset and scale are kept so OnDestroy can put the material back.
 				originalShader = targetMaterial.shader;
 
 				// Changes the material's shader to the clipping one.
@@ -172,7 +178,9 @@ namespace ZennoVik.Behaviour {
 
 			// An action from here is performed by a custom function every frame, since ZennoVik.Behaviour.Slide doesn't support to change a texture's offset.
 			Hashtable args = new Hashtable();
-			// Every call starts another ValueTo on this object.
+			// Each call stops the scroll started before, by its name, and starts another ValueTo on
+			// this object.
+			args.Add("name", "ClippingContent:ScrollTextureOffset");
 			args.Add("time", duration);
 			args.Add("easetype", (iTween.EaseType)easeType);
 			args.Add("looptype", (iTween.LoopType)loopType);
@@ -192,6 +200,7 @@ namespace ZennoVik.Behaviour {
 					args.Add("to", -0.5F);
 					break;
 			}
+			iTween.StopByName(this.gameObject, "ClippingContent:ScrollTextureOffset");
 			// The value tween calls OnScrollTextureOffsetUpdate by name each frame, so that
 			// method's name and float parameter must stay as they are.
 			iTween.ValueTo(this.gameObject, args);
@@ -315,9 +324,10 @@ namespace ZennoVik.Behaviour {
 		/// In addition, you don't have to release it manually when an instance variable of 'ZennoVik.Behaviour.ClippingContent' type is a member.
 		/// </summary>
 		public void OnDestroy() {
-			// The offset and shader are restored only if a material was ever found.
+			// The offset, scale and shader are restored only if a material was ever found.
 			if(null != targetMaterial) {
 				targetMaterial.SetTextureOffset("_MainTex", originalOffset);
+				targetMaterial.SetTextureScale("_MainTex", originalScale);
 				targetMaterial.shader = originalShader;
 			}
 		}

@@ -79,7 +79,7 @@ namespace ZennoVik.Behaviour {
 			}
 		}
 	}
-	int _distance;
+	int _distance = 10;
 
 	public int blur {
 		get {
@@ -410,10 +410,14 @@ namespace ZennoVik.Behaviour {
 
 	private void CalculateBit(Vector2 position) {
 		int x, y;
-		// Ceil minus one maps [0, textureSize] onto cells 0 to resolutions-1. A point at exactly 0
-		// gives -1, and points off the texture fall outside the array.
-		x = (int)Mathf.Ceil(position.x / textureSize.x * resolutions.x) - 1;
-		y = (int)Mathf.Ceil(position.y / textureSize.y * resolutions.y) - 1;
+		// Points off the texture scratch nothing.
+		if (position.x < 0 || position.y < 0 || position.x > textureSize.x || position.y > textureSize.y) {
+			return;
+		}
+		// Ceil minus one maps [0, textureSize] onto cells 0 to resolutions-1, a point at exactly 0
+		// falling in the first cell.
+		x = Mathf.Max(0, (int)Mathf.Ceil(position.x / textureSize.x * resolutions.x) - 1);
+		y = Mathf.Max(0, (int)Mathf.Ceil(position.y / textureSize.y * resolutions.y) - 1);
 		// hasChanged is set only when the cell flips from its starting state to scratched.
 		if (flags[y, x] == erase) {
 			hasChanged = true;

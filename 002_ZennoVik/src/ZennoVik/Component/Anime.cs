@@ -6,13 +6,13 @@ namespace ZennoVik.Component {
 	public class Anime : Rect {
 		public class UserData {
 			public int? number;
-			public UnityEngine.Rect rectangle;
-			public Vector2 coordinate;
+			public UnityEngine.Rect? rectangle;
+			public Vector2? coordinate;
 			public string text;
 
 			/// <summary>
-			/// Each factory sets one field and leaves the others at their defaults. Matching then
-			/// relies on the kind stored on the part, not on which field was set.
+			/// Each factory sets one field and leaves the others unset (null), so a part matches only
+			/// on the field that was set, compared with the kind stored on the part.
 			/// </summary>
 			public static UserData Number(int number) {
 				return new UserData {
@@ -147,6 +147,9 @@ namespace ZennoVik.Component {
 
 		public Dictionary<string, GameObject> animeMap = new Dictionary<string, GameObject>();
 
+		// The count the last Play used, given or serialized, which IsFinished reads.
+		private int playingCount = 0;
+
 		public override void Prepare() {
 			// The mesh components are added before the draw manager view, in the same delegate, so
 			// the view finds them on the same object.
@@ -229,12 +232,16 @@ namespace ZennoVik.Component {
 		}
 		public void Play(string animeName, int? playCount) {
 			this.Activate(animeName);
+			if (null == partsRoot) {
+				return;
+			}
 
 			// A null count falls back to the serialized playCount; an explicit 0 is passed through
 			// as is.
 			if (null == playCount) {
 				playCount = this.playCount;
 			}
+			playingCount = playCount.Value;
 
 			// The before-start event fires before AnimationPlay, so handlers can still change
 			// state the playback reads.
@@ -300,9 +307,8 @@ namespace ZennoVik.Component {
 				return false;
 			}
 
-			// A play count of 0 is reported as never finished, so callers polling this will wait
-			// indefinitely for such animations.
-			if (0 == this.playCount) {
+			// A play count of 0 loops for ever, so a play started with it is never finished.
+			if (0 == this.playingCount) {
 				return false;
 			}
 
@@ -444,12 +450,16 @@ namespace ZennoVik.Component {
 		}
 		
 		private void SetColorAllFrame(Library_SpriteStudio.AnimationData data, Color color, ColorBlendMode colorBlendMode, int frameStart, int frameEnd) {
-			if (data.DataPlain.AnimationDataColorBlend.Length == 0) {
-				// The blend array is sized frameEnd + 1 so it can be indexed by absolute frame
-				// number. Only slots from frameStart to frameEnd get a new entry here. A later
-				// call with a wider range writes into whatever array already exists.
-				data.DataPlain.AnimationDataColorBlend = new Library_SpriteStudio.KeyFrame.ValueColor[frameEnd + 1];
-				for (int i = frameStart; i <= frameEnd; i++) {
+			if (data.DataPlain.AnimationDataColorBlend.Length <= frameEnd) {
+				// The blend array is grown to frameEnd + 1 so it can be indexed by absolute frame
+				// number, keeping the entries of the ranges set before.
+				Library_SpriteStudio.KeyFrame.ValueColor[] colorBlend = data.DataPlain.AnimationDataColorBlend;
+				System.Array.Resize(ref colorBlend, frameEnd + 1);
+				data.DataPlain.AnimationDataColorBlend = colorBlend;
+			}
+			// Slots from frameStart to frameEnd that have no entry yet get a new one.
+			for (int i = frameStart; i <= frameEnd; i++) {
+				if (null == data.DataPlain.AnimationDataColorBlend[i]) {
 					data.DataPlain.AnimationDataColorBlend[i] = new Library_SpriteStudio.KeyFrame.ValueColor();
 				}
 			}
@@ -577,9 +587,13 @@ namespace ZennoVik.Component {
 		}
 		
 		private void SetAlphaAllFrame(Library_SpriteStudio.AnimationData data, float alpha, ColorBlendMode colorBlendMode, int frameStart, int frameEnd) {
-			if (data.DataPlain.AnimationDataColorBlend.Length == 0) {
-				data.DataPlain.AnimationDataColorBlend = new Library_SpriteStudio.KeyFrame.ValueColor[frameEnd + 1];
-				for (int i = frameStart; i <= frameEnd; i++) {
+			if (data.DataPlain.AnimationDataColorBlend.Length <= frameEnd) {
+				Library_SpriteStudio.KeyFrame.ValueColor[] colorBlend = data.DataPlain.AnimationDataColorBlend;
+				System.Array.Resize(ref colorBlend, frameEnd + 1);
+				data.DataPlain.AnimationDataColorBlend = colorBlend;
+			}
+			for (int i = frameStart; i <= frameEnd; i++) {
+				if (null == data.DataPlain.AnimationDataColorBlend[i]) {
 					data.DataPlain.AnimationDataColorBlend[i] = new Library_SpriteStudio.KeyFrame.ValueColor();
 				}
 			}
@@ -619,8 +633,8 @@ namespace ZennoVik.Component {
 				Library_SpriteStudio.KeyFrame.ValueUser.Data userDataCache 
 					= userDataHaystack[0];
 				
-				// The needle's number is nullable, so a needle without a number never equals an
-				// integer entry.
+				// The needle's fields are nullable, so a field it leaves unset never equals an
+				// entry.
 				if (
 					userDataCache.IsNumber 
 					&& userDataCache.NumberInt == userDataNeedle.number

@@ -1473,9 +1473,13 @@ namespace ZennoVik.Component
                 foreach (var hit2d in hit2dList)
                 {
                     hit2d.transform.gameObject.SendMessage(methodName, ge, SendMessageOptions.RequireReceiver);
-                    // GetComponent may return null here when the hit object has no Base; the
-                    // callbacks read component members without checking.
-                    raycastCallback(hit2d.transform.gameObject.GetComponent<Base>());
+                    // A hit object without a Base, such as a plain background collider, gets
+                    // the message but no callback.
+                    Base hitComponent = hit2d.transform.gameObject.GetComponent<Base>();
+                    if (null != hitComponent)
+                    {
+                        raycastCallback(hitComponent);
+                    }
                     // Delivery goes down the sorted hits and stops at the first non-trigger
                     // collider, so triggers let the event reach objects behind them.
                     if (null != hit2d.collider && !hit2d.collider.isTrigger)
@@ -1498,7 +1502,11 @@ namespace ZennoVik.Component
                 foreach (var hit in hitList)
                 {
                     hit.transform.gameObject.SendMessage(methodName, ge, SendMessageOptions.RequireReceiver);
-                    raycastCallback(hit.transform.gameObject.GetComponent<Base>());
+                    Base hitComponent = hit.transform.gameObject.GetComponent<Base>();
+                    if (null != hitComponent)
+                    {
+                        raycastCallback(hitComponent);
+                    }
                     if (null != hit.collider && !hit.collider.isTrigger)
                     {
                         // コライダー情報が取れて、かつ物理演算の計算に含めるコライダーならここでやめる
@@ -1544,7 +1552,11 @@ namespace ZennoVik.Component
                 foreach (var hit2d in hit2dList)
                 {
                     hit2d.transform.gameObject.SendMessage(methodName, ev, SendMessageOptions.RequireReceiver);
-                    raycastCallback(hit2d.transform.gameObject.GetComponent<Base>());
+                    Base hitComponent = hit2d.transform.gameObject.GetComponent<Base>();
+                    if (null != hitComponent)
+                    {
+                        raycastCallback(hitComponent);
+                    }
                     if (null != hit2d.collider && !hit2d.collider.isTrigger)
                     {
                         // コライダー情報が取れて、かつ物理演算の計算に含めるコライダーならここでやめる
@@ -1564,7 +1576,11 @@ namespace ZennoVik.Component
                 foreach (var hit in hitList)
                 {
                     hit.transform.gameObject.SendMessage(methodName, ev, SendMessageOptions.RequireReceiver);
-                    raycastCallback(hit.transform.gameObject.GetComponent<Base>());
+                    Base hitComponent = hit.transform.gameObject.GetComponent<Base>();
+                    if (null != hitComponent)
+                    {
+                        raycastCallback(hitComponent);
+                    }
                     if (null != hit.collider && !hit.collider.isTrigger)
                     {
                         // コライダー情報が取れて、かつ物理演算の計算に含めるコライダーならここでやめる

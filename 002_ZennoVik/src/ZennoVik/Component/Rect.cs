@@ -27,9 +27,9 @@ public class Rect : ZennoVik.Component.Base {
     }
 
     /// <summary>
-    /// Setting alpha also rescales every Rect below, itself included, as its own alpha times the
-    /// new value; e.g. a child at 0.5 under a parent set to 0.4 shows at 0.2. Only the immediate
-    /// value is multiplied, not the full chain of ancestors.
+    /// Setting alpha also rescales every Rect below it as its own alpha times the new value; e.g.
+    /// a child at 0.5 under a parent set to 0.4 shows at 0.2. Only the immediate value is
+    /// multiplied, not the full chain of ancestors.
     /// </summary>
     public float alpha {
         get {
@@ -45,6 +45,7 @@ public class Rect : ZennoVik.Component.Base {
 
             ZennoVik.Component.Rect[] rects = gameObject.GetComponentsInChildren<ZennoVik.Component.Rect>();
             foreach (ZennoVik.Component.Rect rect in rects) {
+                if (rect == this) { continue; }
                 if (rect is ZennoVik.Component.Panel)   { ((ZennoVik.Component.Panel)rect).panel.alpha      = rect.alpha * value; }
                 if (rect is ZennoVik.Component.Sprite)  { ((ZennoVik.Component.Sprite)rect).sprite.alpha    = rect.alpha * value; }
                 if (rect is ZennoVik.Component.Texture) { ((ZennoVik.Component.Texture)rect).texture.alpha  = rect.alpha * value; }

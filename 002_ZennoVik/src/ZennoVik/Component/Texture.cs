@@ -60,6 +60,7 @@ namespace ZennoVik.Component {
 			set {
 				if (_imageURL != value) {
 					_imageURL = value;
+					if (hasLoadImage) { ChangeImage (); }
 				}
 			}
 		}
@@ -72,6 +73,7 @@ namespace ZennoVik.Component {
 			set {
 				if (_texture2D != value) {
 					_texture2D = value;
+					if (hasLoadImage) { ChangeImage (); }
 				}
 			}
 		}
