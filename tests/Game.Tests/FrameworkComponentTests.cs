@@ -70,6 +70,14 @@ namespace Game.Tests
             Assert.Empty(calls);
             Play.Do("wait 1");
             Assert.Equal(new[] { "btn_a" }, calls);
+            // A child of a spawn that ends before its sibling is not stepped again.
+            int beats = 0;
+            CASpawn uneven = new CASpawn();
+            uneven.Add(new CARepeat(new CAInvoke(() => beats++, 0f), 2));
+            uneven.Add(new CADelayTime(0.3f));
+            sprite.ExecAction(uneven);
+            Play.Do("wait 0.5");
+            Assert.Equal(2, beats);
 
             texture.ExecAction(new CARepeat(new CASequence(new CAFadeOut(0.2f), new CAFadeIn(0.2f)), 0));
             Play.Do("wait 2.1");
