@@ -24,13 +24,13 @@ namespace Game.Tests
         const string Menu = "Root/Camera/ContainerMenu";
         const string MenuButton = "tap Root/Camera/ContainerS01_Title/btn_top_menu";
 
-        // A menu of eight entries whose banners are 10 to 17 pixels wide (so a banner tells its entry): apps,
+        // A menu of eight (or count) entries whose banners are 10 to 17 pixels wide (so a banner tells its entry): apps,
         // but a pavilion (scene "Main") at 5 and a bundle at 6; the even ones have a movie. The images its
         // URLs name (the server's /img folder) are made in folder when one is given.
-        static string MenuJson(int id, bool updated, string folder = null)
+        static string MenuJson(int id, bool updated, string folder = null, int count = 8)
         {
             List<string> items = new List<string>();
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < count; i++)
             {
                 items.Add("{\"id\":" + (i + 1) + ",\"application_id\":" + (100 + i) + ",\"type\":" + (i == 5 ? 3 : i == 6 ? 2 : 1) + ",\"code\":\"Main\","
                     + "\"url_market\":\"https://market.example/app/" + i + "\",\"url_scheme\":\"menuapp" + i + "://open\","
@@ -111,6 +111,13 @@ namespace Game.Tests
 
                 Do("tap " + Menu + "/ButtonBack", "wait 1");
                 Assert.Null(Find(Menu));
+
+                // A menu of two entries repeats them around the carousel, and moves both ways.
+                Put(server, MenuPath, MenuJson(7, true, Path.Combine(Folder(server), "img"), 2));
+                Do(MenuButton, "wait 3", "tap " + Menu + "/ButtonBack", "wait 1", MenuButton, "wait 3");
+                Assert.Equal(new[] { 10, 11, 10, 11, 10, 11, 10 }, Banners());
+                Do("tap " + Menu + "/ButtonMoveRight", "wait 1", "tap " + Menu + "/ButtonMoveRight", "wait 1", "tap " + Menu + "/ButtonMoveLeft", "wait 1");
+                Assert.Equal(new[] { 11, 10, 11, 10, 11, 10, 11 }, Banners());
             }
         }
 
@@ -195,6 +202,10 @@ namespace Game.Tests
                 Assert.Equal(Enumerable.Repeat(180, 7), Banners());
                 Assert.Null(Find(Menu + "/Advertise"));
                 Do("tap " + Menu + "/ButtonBack", "wait 1");
+                // A failed request answers its callback once, and no later request answers it again.
+                List<bool> results = new List<bool>();
+                ZennoVik.Coroutiner.instance.StartCoroutine(Container.Retrieve(results.Add));
+                Do("wait 1");
 
                 // A new menu arrives while the bundled one shows; that one's folder stays until it is closed.
                 Put(server, MenuPath, MenuJson(6, true, Path.Combine(Folder(server), "img")).Replace("img/banner", "img/wide"));
@@ -208,6 +219,7 @@ namespace Game.Tests
                 Assert.Equal(Enumerable.Repeat(180, 7), Banners());
                 Assert.Equal(6, ZennoVik.PlayerPrefs.GetInt("ZennoVikMenu_LastRetrieve_ApplicationMenuID", -1));
                 Assert.Equal(new[] { "0000000000", "0000000006" }, Directory.GetDirectories(saved).Select(Path.GetFileName).OrderBy(name => name));
+                Assert.Equal(new[] { true }, results);
                 Do("tap " + Menu + "/ButtonBack", "wait 1");
 
                 // Unchanged on the server, the stored menu shows with nothing fetched, and the old one goes.
@@ -220,6 +232,14 @@ namespace Game.Tests
                 Assert.Equal(new[] { 20, 21, 22, 23, 24, 25, 26 }, Banners());
                 Assert.Equal(images, Requests(server, "/img/wide0.png").Count);
                 Assert.Equal(new[] { "0000000006" }, Directory.GetDirectories(saved).Select(Path.GetFileName));
+
+                // With nothing stored, a new menu with an image the server lacks is not kept: the bundled one shows.
+                Do("tap " + Menu + "/ButtonBack", "wait 1");
+                Container.Clear();
+                Put(server, MenuPath, MenuJson(8, true).Replace("img/banner", "img/none"));
+                Do(MenuButton, "wait 3");
+                Assert.Equal(Enumerable.Repeat(180, 7), Banners());
+                Assert.Equal(0, ZennoVik.PlayerPrefs.GetInt("ZennoVikMenu_LastRetrieve_ApplicationMenuID", -1));
             }
         }
     }

@@ -478,6 +478,11 @@ namespace Game.Tests
                 Play.Do("tap Root/Camera/ContainerCommonLinks/ButtonClose", "wait 2");
                 Assert.False(Play.WebViewShown());
                 Assert.Null(Play.Find("Root/Camera/ContainerCommonLinks"));
+                // The back key closes it with its web view too.
+                Play.Find("Root").GetComponent<Controller.Pavilion08.Root>().ShowContainer<ZennoVik.UI.CommonLinks.Container>();
+                Play.Do("wait 2", "key Escape", "wait 1");
+                Assert.False(Play.WebViewShown());
+                Assert.Null(Play.Find("Root/Camera/ContainerCommonLinks"));
             }
         }
     }

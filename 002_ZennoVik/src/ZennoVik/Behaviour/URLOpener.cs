@@ -89,7 +89,7 @@ namespace ZennoVik.Behaviour
             Application.OpenURL(_urlFailover);
           }
         }
-        else
+        else if (!_succeedOpenURL)
         {
           Utility.UI.AlertNetworkError();
         }

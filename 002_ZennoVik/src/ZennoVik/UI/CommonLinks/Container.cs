@@ -6,7 +6,7 @@ namespace ZennoVik.UI.CommonLinks
 {
     /// <summary>
     /// Screen that slides in from below, builds its children, then opens the web view; Escape
-    /// slides it back down and hides it.
+    /// hides the web view, slides the screen back down and hides it.
     /// </summary>
     public class Container : global::ZennoVik.Component.Container, IBase
     {
@@ -28,6 +28,7 @@ namespace ZennoVik.UI.CommonLinks
                     sequence.InitOrLoad("Hide")
                                 .Add(delegate()
                     {
+                        main.Hide();
                         MoveToY(-1536, 0.25f);
                     }).Wait(0.5f).Add(delegate()
                     {

@@ -282,12 +282,9 @@ namespace ZennoVik.UI.Menu
 
             // 取得開始(リクエスト試行中)
             _countDownloading = 0;
-            // Both counts are reset before the observer starts. The observer waits until
-            // _countDownloading is above zero, which happens just below.
+            // Both counts are reset before the request. The observer starts only once a new menu
+            // is to be saved, so a failed or unchanged request leaves none behind.
             _countDownloaded = 0;
-
-            // DL完了監視
-            Coroutiner.instance.StartCoroutine(ObserveCompleteRetrieve(callback));
 
             // Request
             _countDownloading++;
@@ -318,10 +315,11 @@ namespace ZennoVik.UI.Menu
                      {
                          callback(PlayerPrefs.GetInt(PPKEY_LAST_RETRIEVE_APPLICATION_MENU_ID, -1) >= 0);
                      }
-                     // This early return never increments _countDownloaded. The observer started
-                     // above then keeps waiting with 1 started and 0 finished.
                      return;
                  }
+
+                 // DL完了監視
+                 Coroutiner.instance.StartCoroutine(ObserveCompleteRetrieve(callback));
 
                  // JSON文字列保存
                  var savePath = IO.Path.CombineAll(Application.persistentDataPath, BASE_DIRECTORY_PATH, string.Format(JSON_FILE_PATH, json["application_menu_id"]));
@@ -365,8 +363,7 @@ namespace ZennoVik.UI.Menu
                  // [Failure]
                  Debug.LogError(string.Format("[{0}] {1}", errorCode, errorMessage));
 
-                 // A failed request does not increment _countDownloaded, so the observer started
-                 // above keeps polling.
+                 // No observer was started for a failed request, so the callback is answered here.
                  if (null != callback)
                  {
                      // 有効期限内、かつ、画像が最低1つ取得できていたら表示可とする
@@ -488,15 +485,16 @@ namespace ZennoVik.UI.Menu
         // 画像ダウンロード
         private static IEnumerator RetrieveImage(int applicationMenuID, string url)
         {
+            // The unit is counted as started before it waits, so the counts cannot match while it
+            // waits; a file already on disk still counts and is finished below.
+            var countStartedBefore = _countDownloading++;
+
             // 同時ダウンロード調整
-            while (_countDownloading - _countDownloaded > MAX_PARALELL_DOWNLOAD_COUNT)
+            while (countStartedBefore - _countDownloaded > MAX_PARALELL_DOWNLOAD_COUNT)
             {
-                // Polls each frame while more than three units are started but not finished.
+                // Polls each frame while more than three units started before it are not finished.
                 yield return null;
             }
-            // The unit is counted as started before the existence check, so a file already on disk
-            // still counts and is finished below.
-            _countDownloading++;
 
             // 保存先
             var absolutePath = IO.Path.CombineAll(Application.persistentDataPath, BASE_DIRECTORY_PATH, string.Format(IMAGE_FILE_PATH, applicationMenuID, Path.GetFileName(url)));
@@ -511,7 +509,10 @@ namespace ZennoVik.UI.Menu
                 if (!string.IsNullOrEmpty(www.error))
                 {
                     Debug.LogError(www.error);
-                    // This error path exits without incrementing _countDownloaded.
+                    www.Dispose();
+                    // The menu lacks this image, so it is not stored; the unit still finishes.
+                    _retrievingApplicationMenuId = -1;
+                    _countDownloaded++;
                     yield break;
                 }
 
@@ -561,6 +562,7 @@ namespace ZennoVik.UI.Menu
                     if (!string.IsNullOrEmpty(www.error))
                     {
                         Debug.LogError(www.error);
+                        www.Dispose();
                         yield break;
                     }
 
@@ -594,18 +596,22 @@ namespace ZennoVik.UI.Menu
             }
 
             // 取得完了
-            PlayerPrefs.SetInt(PPKEY_LAST_RETRIEVE_TIMESTAMP, ZennoVik.Utility.DateTime.currentTimestamp);
-            // The id and timestamp are stored only after all images exist, so Load never reads a
-            // menu with missing images.
-            PlayerPrefs.SetInt(PPKEY_LAST_RETRIEVE_APPLICATION_MENU_ID, _retrievingApplicationMenuId);
+            if (_retrievingApplicationMenuId >= 0)
+            {
+                PlayerPrefs.SetInt(PPKEY_LAST_RETRIEVE_TIMESTAMP, ZennoVik.Utility.DateTime.currentTimestamp);
+                // The id and timestamp are stored only after all images exist, so Load never reads
+                // a menu with missing images; a failed image leaves the stored menu as it was.
+                PlayerPrefs.SetInt(PPKEY_LAST_RETRIEVE_APPLICATION_MENU_ID, _retrievingApplicationMenuId);
+            }
             if (null != callback)
             {
                 // 有効期限内、かつ、画像が最低1つ取得できていたら表示可とする
-                callback(true);
+                callback(PlayerPrefs.GetInt(PPKEY_LAST_RETRIEVE_APPLICATION_MENU_ID, -1) >= 0);
             }
 
-            // Runs after the new id is stored, so that id's folder is kept.
-            CleanUp();
+            // Runs after the new id is stored, so that id's folder is kept; with none stored it
+            // would take the bundled copy that the callback may be saving.
+            if (_retrievingApplicationMenuId >= 0) CleanUp();
         }
 
         /// <summary>
@@ -641,8 +647,8 @@ namespace ZennoVik.UI.Menu
         }
 
         /// <summary>
-        /// Creates the seven visible slots, Left3 to Right3, from the first seven data entries. At
-        /// least seven entries are needed, otherwise indexing throws.
+        /// Creates the seven visible slots, Left3 to Right3, from the first seven data entries. A
+        /// menu of fewer entries repeats them around the carousel.
         /// </summary>
         public void RenderItems()
         {
@@ -652,12 +658,12 @@ namespace ZennoVik.UI.Menu
                 var item = Instantiate<Item>();
                 // index 0 maps to -3 (Left3), index 3 to 0 (Center), and index 6 to +3 (Right3).
                 item.relativePosition = (Item.RelativePosition)(index - 3);
-                item.data = itemDataList[index];
+                item.data = itemDataList[index % itemDataList.Count];
                 itemList.AddLast(item);
             }
 
             // 現在の表示位置を中央にする
-            currentIndex = 3;
+            currentIndex = 3 % itemDataList.Count;
         }
 
         // 指定した領域に画像を読み込み
@@ -727,11 +733,11 @@ namespace ZennoVik.UI.Menu
             var nextIndex = currentIndex + 3 * (int)moveDirection;
             if (nextIndex < 0)
             {
-                nextIndex = itemDataList.Count + nextIndex;
+                nextIndex = (itemDataList.Count + nextIndex % itemDataList.Count) % itemDataList.Count;
             }
             else if (nextIndex >= itemDataList.Count)
             {
-                nextIndex -= itemDataList.Count;
+                nextIndex %= itemDataList.Count;
             }
 
             // Item追加

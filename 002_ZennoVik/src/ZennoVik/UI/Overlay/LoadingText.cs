@@ -12,7 +12,7 @@ namespace ZennoVik.UI.Overlay
 		{
 			this.prepareDelegate += () => {
 				this.sortingLayerType = this.Container().sortingLayerType;
-				this.sortingOrder = this.Container().sortingOrder;
+				this.sortingOrder = this.Container().sortingOrder + 1; // 背景から見て手前なので、プラス1
 				this.atlasName = this.Container().atlasName;
 				this.imageName = this.Container().imageNameText;
 				return true;
