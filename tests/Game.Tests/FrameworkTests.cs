@@ -87,6 +87,16 @@ namespace Game.Tests
             animation.StartAnimation();
             Play.Do("wait 0.5");
             Assert.Equal("anim_03", anime.sprite.spriteName);
+
+            // On sprites whose image, and so whose atlas, is not there yet, animations wait for it without failing.
+            Sprite late = NewSprite("", 1800, 300);
+            SpriteAnimation.AddComponentTo(late, "anim_", 10, false);
+            SpriteAnimation.AddComponentTo(NewSprite("", 1800, 700), "anim_", 10, true);
+            Play.Do("wait 0.3");
+            late.imageName = "anim_01";
+            Play.Do("wait 0.5");
+            Assert.Equal("anim_03", late.sprite.spriteName);
+            Assert.DoesNotContain(Play.Errors, error => error.Contains("Exception"));
         }
     
         static void Drags()
@@ -102,8 +112,18 @@ namespace Game.Tests
             int right = 0;
             recorder.triggerDelegateThresholdPositiveX = 100;
             recorder.onExceedThresholdPositiveX = () => right++;
+            Sprite deep = NewSprite("piece", 700, 200);
+            DraggableContent.AddComponentTo(deep, 5);
+            Sprite pad2 = NewSprite("pad", 1600, 400);
+            DeltaRecorder kept = DeltaRecorder.AddComponentTo(pad2, false);
+            Sprite wheel = NewSprite("wheel", 400, 300);
+            ScrollableContent.AddComponentTo(wheel, ScrollableContent.ScrollAxis.Vertical, new Vector2(128, 400), new Vector2(128, 800), null, true);
+            ZennoVik.Component.Panel near = wheel.Instantiate<ZennoVik.Component.Panel>();
+            wheel.Instantiate<ZennoVik.Component.Panel>().position = new Vector3(0, -200, 0);
             Play.Do("wait 0.2");
             pad.AddBoxCollider2D();
+            pad2.AddBoxCollider2D();
+            Assert.Equal(piece.boxColliderSize, deep.boxColliderSize);
             Assert.Equal("SpriteOuter", list.transform.parent.name);
             Assert.NotNull(list.transform.parent.GetComponent<UIPanel>());
 
@@ -128,6 +148,17 @@ namespace Game.Tests
             Assert.Equal(10f, recorder.y, 1);
             Play.Do("up 1655 810");
             Assert.Equal(0f, recorder.x);
+
+            // Without the reset on hover, a new touch counts from where it starts.
+            Play.Do("down 1540 400", "move 1560 400", "up 1560 400", "down 1600 400", "move 1610 400", "up 1610 400");
+            Assert.Equal(30f, kept.x, 1);
+
+            // Scaled up at the centre, the nearest child grows evenly, and its depth is the same each time it is back.
+            Play.Do("down 400 300", "move 400 350");
+            Assert.Equal(1.375f, near.scale.x, 3);
+            int depth = near.panel.depth;
+            Play.Do("move 400 500", "move 400 350", "up 400 350");
+            Assert.Equal(depth, near.panel.depth);
         }
     
         static void PagerPages()
@@ -165,6 +196,14 @@ namespace Game.Tests
             Assert.Equal(0f, pages[0].position.x, 1);
             Assert.Equal("pointer_on", pointers[1].spriteName);
             Assert.Equal(new[] { Pager.Vector.Negative, Pager.Vector.Canceled, Pager.Vector.Positive }, turns);
+
+            // On both axes a diagonal drag springs back on each, and a long vertical one turns the page.
+            pager.axis = Pager.Axis.Both;
+            Play.Do("drag 1100 600 1000 500", "wait 1");
+            Assert.Equal(0f, pages[0].position.x, 1);
+            Assert.Equal(0f, pages[0].position.y, 1);
+            Play.Do("drag 1100 750 1080 350", "wait 1");
+            Assert.Equal(1, pager.currentIndex);
         }
 
         static void EllipseProgress()
@@ -176,11 +215,16 @@ namespace Game.Tests
                 new Ellipse.AngleMap(ZennoVik.Utility.Angle.Degree(0), ZennoVik.Utility.Angle.Degree(90)), ZennoVik.Utility.Angle.Degree(0),
                 1f, ZennoVik.Tween.EaseType.linear, ZennoVik.Tween.LoopType.none);
             ellipse.Run();
+            Sprite moon = NewSprite("moon", 0, 0);
+            Ellipse.AddComponentTo(moon, new Vector2(100, 50), new Vector2(200, 100), ellipse.angleMap, ZennoVik.Utility.Angle.Degree(90),
+                1f, ZennoVik.Tween.EaseType.linear, ZennoVik.Tween.LoopType.none).Run();
             Play.Do("wait 0.05");
             Assert.Equal(200f, planet.position.x, 0);
             Play.Do("wait 1.2");
             Assert.Equal(0f, planet.position.x, 1);
             Assert.Equal(100f, planet.position.y, 1);
+            Assert.Equal(0f, moon.position.x, 1);
+            Assert.Equal(50f, moon.position.y, 1);
 
             Sprite bar = NewSprite("bar", 1136, 200);
             ProgressBar progress = ProgressBar.AddComponentTo(bar, ProgressBar.ProgressVector.LeftToRight);

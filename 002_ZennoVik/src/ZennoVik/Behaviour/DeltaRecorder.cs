@@ -242,10 +242,10 @@ namespace ZennoVik.Behaviour {
 		/// <param name="ev">Finger hover event</param>
 		private void DidFingerHoverCallback(FingerHoverEvent ev) {
 
-			// Any hover phase except None zeroes the total and moves the base point, so the
-			// distance counts from where the finger entered.
-			if(this.resetOnHover && FingerHoverPhase.None != ev.Phase) {
-				this.Reset();
+			// Any hover phase except None moves the base point, so the distance counts from where
+			// the finger entered; with reset on hover it also zeroes the total.
+			if(FingerHoverPhase.None != ev.Phase) {
+				if(this.resetOnHover) this.Reset();
 			 	this.previousPosition = this.component.WorldPointToLocalPoint(ev);
 			}
 

@@ -170,8 +170,7 @@ namespace ZennoVik.Behaviour {
 		/// <param name="depth">A value to set a draggable component's depth.</param>
 		/// <returns>The draggable component itself.</returns>
 		public static DraggableContent AddComponentTo(ZennoVik.Component.Base component, int? depth) {
-			// This forwards the depth as the collider scale ratio, and the depth field stays null.
-			return AddComponentTo(component, null, null, (null != depth) ? (float)depth : (float?)null);
+			return AddComponentTo(component, null, depth, null);
 		}
 		
 		/// <summary>

@@ -252,15 +252,14 @@ namespace ZennoVik.Behaviour {
 			Vector2 vector = Vector2.zero;
 			
 			float hypotenuseX, hypotenuseY;
-			// A point on the untilted ellipse, for example theta of 0 gives center.x plus
+			// A point on the untilted ellipse relative to its center, for example theta of 0 gives
 			// radius.x.
-			hypotenuseX = this.center.x + this.radius.x * Mathf.Cos(theta);
-			hypotenuseY = this.center.y + this.radius.y * Mathf.Sin(theta);
+			hypotenuseX = this.radius.x * Mathf.Cos(theta);
+			hypotenuseY = this.radius.y * Mathf.Sin(theta);
 			
-			// The point is rotated about the origin by the tilt, so a non-zero center is rotated
-			// along with it.
-			vector.x = hypotenuseX * Mathf.Cos(this.tilt.ToRadian()) - hypotenuseY * Mathf.Sin(this.tilt.ToRadian());
-			vector.y = hypotenuseX * Mathf.Sin(this.tilt.ToRadian()) + hypotenuseY * Mathf.Cos(this.tilt.ToRadian());
+			// The point is rotated about the center by the tilt.
+			vector.x = this.center.x + hypotenuseX * Mathf.Cos(this.tilt.ToRadian()) - hypotenuseY * Mathf.Sin(this.tilt.ToRadian());
+			vector.y = this.center.y + hypotenuseX * Mathf.Sin(this.tilt.ToRadian()) + hypotenuseY * Mathf.Cos(this.tilt.ToRadian());
 			
 			this.component.position = vector;
 

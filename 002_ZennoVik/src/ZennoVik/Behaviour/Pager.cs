@@ -551,15 +551,17 @@ namespace ZennoVik.Behaviour
 		private void DidFingerUpCallback(FingerUpEvent ev) {
 			this.InvokeMoveDelegate(Pager.Phase.After);
 			// Axis Both runs both the horizontal and vertical checks, so one lift can start two
-			// transitions; the second one returns at once because moving is already set.
+			// transitions; the vertical one reads the drag as it was on lift and is not held back
+			// by the horizontal one having set moving.
+			Vector2 moveDistance = this.totalMoveDistance;
+			bool wasMoving = this.moving;
 			if(Pager.Axis.Horizontal == this.axis || Pager.Axis.Both == this.axis) {
 				// A drag shorter than the threshold springs back, e.g. with the 300 default a drag
-				// of 250 is cancelled. A drag exactly at the threshold matches none of the
-				// branches and does nothing.
+				// of 250 is cancelled and one of 300 turns the page.
 				if(this.togglePageThresholdX > Mathf.Abs(this.totalMoveDistance.x)) {
 					this.MoveCancel(Pager.Axis.Horizontal);
 				} else {
-					if(0 < this.totalMoveDistance.x && this.togglePageThresholdX < this.totalMoveDistance.x) {
+					if(0 < this.totalMoveDistance.x && this.togglePageThresholdX <= this.totalMoveDistance.x) {
 						// At the first or last page a long drag springs back rather than leaving
 						// the page range.
 						if(0 < this.currentIndex) {
@@ -567,7 +569,7 @@ namespace ZennoVik.Behaviour
 						} else {
 							this.MoveCancel(Pager.Axis.Horizontal);
 						}
-					} else if(0 > this.totalMoveDistance.x && -1 * this.togglePageThresholdX > this.totalMoveDistance.x) {
+					} else if(0 > this.totalMoveDistance.x && -1 * this.togglePageThresholdX >= this.totalMoveDistance.x) {
 						if(this.currentIndex < this.pageList.Count - 1) {
 							this.MoveNext(Pager.Axis.Horizontal);
 						} else {
@@ -577,16 +579,17 @@ namespace ZennoVik.Behaviour
 				}
 			}
 			if(Pager.Axis.Vertical == this.axis || Pager.Axis.Both == this.axis) {
-				if(this.togglePageThresholdY > Mathf.Abs(this.totalMoveDistance.y)) {
+				this.moving = wasMoving;
+				if(this.togglePageThresholdY > Mathf.Abs(moveDistance.y)) {
 					this.MoveCancel(Pager.Axis.Vertical);
 				} else {
-					if(0 < this.totalMoveDistance.y && this.togglePageThresholdY < this.totalMoveDistance.y) {
+					if(0 < moveDistance.y && this.togglePageThresholdY <= moveDistance.y) {
 						if(0 < this.currentIndex) {
 							this.MovePrevious(Pager.Axis.Vertical);
 						} else {
 							this.MoveCancel(Pager.Axis.Vertical);
 						}
-					} else if(0 > this.totalMoveDistance.y && -1 * this.togglePageThresholdY > this.totalMoveDistance.y) {
+					} else if(0 > moveDistance.y && -1 * this.togglePageThresholdY >= moveDistance.y) {
 						if(this.currentIndex < this.pageList.Count - 1) {
 							this.MoveNext(Pager.Axis.Vertical);
 						} else {

@@ -103,6 +103,9 @@ namespace ZennoVik.Behaviour {
 		/// and removed here to keep the loop from running on after destruction.
 		/// </summary>
 		public void OnDestroy() {
+			if (null == component) {
+				return;
+			}
 			if (component.sequence.Exists("Behaviour:Pump")) {
 				component.sequence.Load("Behaviour:Pump").StopImmediately();
 				component.sequence.Remove("Behaviour:Pump");

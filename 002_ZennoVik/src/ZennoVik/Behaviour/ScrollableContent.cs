@@ -267,19 +267,20 @@ namespace ZennoVik.Behaviour
     /// </summary>
     private Vector4 CalculateClipRegion()
     {
+      // The panel's clip region holds its centre (x, y) and size (z, w).
       Vector2 localTopLeftPosition = new Vector2(
-        panel.baseClipRegion.x, panel.baseClipRegion.y
+        panel.baseClipRegion.x - panel.baseClipRegion.z / 2f, panel.baseClipRegion.y + panel.baseClipRegion.w / 2f
       );
       
       Vector2 localBottomRightPosition = new Vector2(
-        panel.baseClipRegion.z, panel.baseClipRegion.w
+        panel.baseClipRegion.x + panel.baseClipRegion.z / 2f, panel.baseClipRegion.y - panel.baseClipRegion.w / 2f
       );
       
       Vector2 worldTopLeftPosition = panel.transform.TransformPoint(
         localTopLeftPosition
       );
       
-      Vector2 worldBottomRightPosition = cachedCamera.transform.TransformPoint(
+      Vector2 worldBottomRightPosition = panel.transform.TransformPoint(
         localBottomRightPosition
       );
 
@@ -329,7 +330,7 @@ namespace ZennoVik.Behaviour
           case ScrollAxis.Vertical:
 
             child.scale = new Vector3(
-              Mathf.Max(0.75f, 1f - Mathf.Abs(position.y + child.position.y) / 400f),
+              Mathf.Max(0.75f, 1.5f - Mathf.Abs(position.y + child.position.y) / 400f),
               Mathf.Max(0.75f, 1.5f - Mathf.Abs(position.y + child.position.y) / 400f),
               1f
             );
@@ -346,6 +347,11 @@ namespace ZennoVik.Behaviour
             // Ties go to the child found first.
             if (child.scale.x > preservedChild.scale.x)
             {
+              // The replaced child's depth boost follows its scale down to 0.75.
+              if (preservedChild is Panel)
+              {
+                ((Panel) preservedChild).panel.depth -= (int) (preservedChild.scale.x * 10) - (int) (0.75f * 10);
+              }
               preservedChild.scale = new Vector3(0.75f, 0.75f, 1f);
               preservedChild       = child;
             }

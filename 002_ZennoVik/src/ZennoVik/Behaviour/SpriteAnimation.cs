@@ -291,6 +291,12 @@ namespace ZennoVik.Behaviour
         {
           BuildImageList();
         }
+
+        // Nothing to show until the atlas has matching images.
+        if (0 >= imageNameList.Count)
+        {
+          return;
+        }
       }
 
       // Did the animation paused.
