@@ -189,6 +189,7 @@ namespace ZennoVik
                 // The native call receives the file name without extension and the full path of
                 // the PNG.
                 cls.CallStatic("Save", System.IO.Path.GetFileNameWithoutExtension(path), path);
+                cls.Dispose();
                 result = true;
             }
 

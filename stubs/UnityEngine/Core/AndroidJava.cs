@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         readonly Type type;
 
@@ -37,6 +37,11 @@ namespace UnityEngine
                 throw new Exception("java.lang.NoSuchMethodError: " + type.FullName + "." + methodName);
             }
             m.Invoke(null, args);
+        }
+
+        // The stand-in holds no Java reference, so there is nothing to release.
+        public void Dispose()
+        {
         }
     }
 
