@@ -24,7 +24,7 @@ namespace Player
         {
             string repo = RepoRoot();
             Application.platform = RuntimePlatform.Android;
-            Application.streamingAssetsPath = Path.Combine(repo, "001_ValraDex", "StreamingAssets");
+            Application.streamingAssetsPath = Path.Combine(repo, "StreamingAssets");
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "player-data");
             Resources.root = Path.Combine(repo, "002_ZennoVik", "Resources");
             // The size the game lays out for (2272 x 1536, the height its UIRoot uses).

@@ -193,7 +193,7 @@ namespace Game.Tests
                 Start(null, "--host", "127.0.0.1:" + server.port);
                 Do("wait 12", MenuButton, "wait 3");
                 Assert.Equal(1, Count("[ServerError] 404 Not Found"));
-                string bundled = Path.Combine(Player.Host.RepoRoot(), "001_ValraDex", "StreamingAssets", "ZennoVikMenu", "0000000000");
+                string bundled = Path.Combine(Player.Host.RepoRoot(), "StreamingAssets", "ZennoVikMenu", "0000000000");
                 string saved = Path.Combine(Data, "ZennoVikMenu");
                 Assert.Equal(File.ReadAllText(Path.Combine(bundled, "data.json")), File.ReadAllText(Path.Combine(saved, "0000000000", "data.json")));
                 Assert.Equal(new[] { "blank.png" }, Directory.GetFiles(Path.Combine(saved, "0000000000", "image")).Select(Path.GetFileName));

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The SDK part (001_ValraDex) as the player starts it: intro, sign-in, premium, buttons, locks, debug tools, log.
+    // The SDK part (src/ValraDex and the lock, debug and start scripts beside it) as the player starts it: intro, sign-in, premium, buttons, locks, debug tools, log.
     public class ValraDexTests
     {
         [Fact] public void ColdStartPlaysTheIntroThenActivatesTheMainScene() => Isolated.Run(GetType(), nameof(ColdStart));
