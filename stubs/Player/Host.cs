@@ -26,7 +26,7 @@ namespace Player
             Application.platform = RuntimePlatform.Android;
             Application.streamingAssetsPath = Path.Combine(repo, "StreamingAssets");
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "player-data");
-            Resources.root = Path.Combine(repo, "002_ZennoVik", "Resources");
+            Resources.root = Path.Combine(repo, "Resources");
             // The size the game lays out for (2272 x 1536, the height its UIRoot uses).
             Screen.width = 2272;
             Screen.height = 1536;

@@ -6,7 +6,7 @@ using Sprite = ZennoVik.Component.Sprite;
 
 namespace Game.Tests
 {
-    // The framework's parts (002_ZennoVik/src/ZennoVik) that the game does not open, as a caller uses them:
+    // The framework's parts (src/ZennoVik) that the game does not open, as a caller uses them:
     // through the Root and a container the game set up, driven by the player's input.
     public class FrameworkTests
     {
@@ -417,7 +417,7 @@ namespace Game.Tests
         internal static string ResourcesWith(string volumeSetting, string listLine)
         {
             string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
-            string source = System.IO.Path.Combine(Player.Host.RepoRoot(), "002_ZennoVik", "Resources");
+            string source = System.IO.Path.Combine(Player.Host.RepoRoot(), "Resources");
             foreach (string file in System.IO.Directory.GetFiles(source, "*", System.IO.SearchOption.AllDirectories))
             {
                 string target = System.IO.Path.Combine(dir, System.IO.Path.GetRelativePath(source, file));

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The framework's screens (002_ZennoVik/src/ZennoVik/UI) that the game does not open, as a caller opens
+    // The framework's screens (src/ZennoVik/UI) that the game does not open, as a caller opens
     // them through the Root and Utility.UI, driven by the player's input.
     public class FrameworkUiTests
     {

@@ -270,7 +270,7 @@ namespace Game.Tests
             string resources = Path.Combine(dir, "Resources");
             if (!Directory.Exists(resources))
             {
-                string repo = Path.Combine(Player.Host.RepoRoot(), "002_ZennoVik", "Resources");
+                string repo = Path.Combine(Player.Host.RepoRoot(), "Resources");
                 foreach (string file in Directory.GetFiles(repo, "*", SearchOption.AllDirectories))
                 {
                     string copy = Path.Combine(resources, Path.GetRelativePath(repo, file));

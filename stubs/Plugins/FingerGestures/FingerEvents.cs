@@ -1,6 +1,6 @@
 // Stand-in for FingerGestures' finger event classes: FingerEvent and the FingerDownEvent, FingerUpEvent,
 // FingerMotionEvent and FingerHoverEvent that the detectors send. FingerHoverPhase is the project's own
-// enum (002_ZennoVik/src/GestureEnums.cs).
+// enum (src/GestureEnums.cs).
 using UnityEngine;
 
 public class FingerEvent
