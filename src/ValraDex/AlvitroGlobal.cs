@@ -66,7 +66,7 @@ public class AlvitroGlobal : MonoBehaviour
     /// <summary>
     /// Screen width divided by height, used to choose how the landscape intro video fits.
     /// </summary>
-    float radios = 1.0f;	
+    float screenRatio = 1.0f;	
     #region pathChecker
     private string GetStreamingPathForWWW()
     {
@@ -144,7 +144,7 @@ public class AlvitroGlobal : MonoBehaviour
         
         // For example 1920x1080 gives 1.78; a wider screen fits horizontally, and 16:9 or narrower
         // fits vertically.
-        radios = (float)width/(float)(height);
+        screenRatio = (float)width/(float)(height);
 
         // The render texture matches the screen size, and the RawImage shows it.
         _mIntroPlayer.targetTexture  = new RenderTexture(width,height,24);
@@ -155,7 +155,7 @@ public class AlvitroGlobal : MonoBehaviour
         if (Screen.orientation ==ScreenOrientation.LandscapeLeft || Screen.orientation == ScreenOrientation.LandscapeLeft || Screen.orientation == ScreenOrientation.LandscapeRight) 
         {
             path  = GetFilePath("Alvitro/OpVideo","AlvitroIntro_Landscape",".mp4");
-            if(radios > (16.0f/9.0f))
+            if(screenRatio > (16.0f/9.0f))
             {
                 _mIntroPlayer.aspectRatio = VideoAspectRatio.FitHorizontally;
             }
