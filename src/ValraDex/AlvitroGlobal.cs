@@ -70,12 +70,7 @@ public class AlvitroGlobal : MonoBehaviour
     #region pathChecker
     private string GetStreamingPathForWWW()
     {
-        string path = String.Empty;
-
-        path = path + Application.streamingAssetsPath;
-
-        return path;
-
+        return Application.streamingAssetsPath;
     }
 
     /// <summary>
@@ -144,7 +139,7 @@ public class AlvitroGlobal : MonoBehaviour
         
         // For example 1920x1080 gives 1.78; a wider screen fits horizontally, and 16:9 or narrower
         // fits vertically.
-        screenRatio = (float)width/(float)(height);
+        screenRatio = (float)width/height;
 
         // The render texture matches the screen size, and the RawImage shows it.
         _mIntroPlayer.targetTexture  = new RenderTexture(width,height,24);
@@ -152,7 +147,7 @@ public class AlvitroGlobal : MonoBehaviour
         _mVideoRawImage.texture = _mIntroPlayer.targetTexture;
         _mVideoRawImage.gameObject.SetActive(true);
         string path;
-        if (Screen.orientation ==ScreenOrientation.LandscapeLeft || Screen.orientation == ScreenOrientation.LandscapeLeft || Screen.orientation == ScreenOrientation.LandscapeRight) 
+        if (Screen.orientation ==ScreenOrientation.LandscapeLeft || Screen.orientation == ScreenOrientation.LandscapeRight) 
         {
             path  = GetFilePath("Alvitro/OpVideo","AlvitroIntro_Landscape",".mp4");
             if(screenRatio > (16.0f/9.0f))
