@@ -672,7 +672,7 @@ namespace ZennoVik.Component
             // Derives the prefab path from the type name. For example, ZennoVik.Component.Foo
             // becomes Component/Foo, loaded from Resources/Prefabs.
             var componentName = Regex.Replace(Regex.Replace(typeof(T).FullName, @"^(Controller|ZennoVik)\.", string.Empty), @"\.", "/");
-            var obj = (GameObject)GameObject.Instantiate(GetPrefab(componentName));
+            var obj = GameObject.Instantiate(GetPrefab(componentName));
             obj.name = obj.name.Replace("(Clone)", string.Empty);
             // The exact type must match; a prefab carrying a subclass of T is rejected.
             if (null == obj.GetComponent<T>() || typeof(T) != obj.GetComponent<T>().GetType())

@@ -187,10 +187,10 @@ namespace ZennoVik.Component {
 		private System.Collections.IEnumerator ShowContainerCoroutine<T>() where T : Container {
 			// Wait before delegate
 			if (null != onBeforeShowContainerDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onBeforeShowContainerDelegate());
+				yield return new UnityEngine.WaitForSeconds(onBeforeShowContainerDelegate());
 			}
 			if (null != onBeforeShowContainerVolatileDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onBeforeShowContainerVolatileDelegate());
+				yield return new UnityEngine.WaitForSeconds(onBeforeShowContainerVolatileDelegate());
 			}
 			onBeforeShowContainerVolatileDelegate = null;
 
@@ -207,7 +207,7 @@ namespace ZennoVik.Component {
 			// When the container is already shown nothing is instantiated, but every callback and
 			// wait still runs and the volatile ones are still consumed.
 			if (!containerMap.ContainsKey(containerName)) {
-				UnityEngine.GameObject newContainer = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(GetPrefab(GetContainerPrefabPath<T>()));
+				UnityEngine.GameObject newContainer = UnityEngine.Object.Instantiate(GetPrefab(GetContainerPrefabPath<T>()));
 				// The prefab's component must be exactly T; a subclass of T is rejected. The
 				// instantiated object is not destroyed before the throw.
 				if (null == newContainer.GetComponent<T>() || typeof(T) != newContainer.GetComponent<T>().GetType()) {
@@ -219,7 +219,7 @@ namespace ZennoVik.Component {
 				newContainer.name = containerName;
 				newContainer.transform.parent = UnityEngine.GameObject.Find("Root/Camera").transform;
 				
-				containerMap[containerName] = newContainer.GetComponent<T>() as Container;
+				containerMap[containerName] = newContainer.GetComponent<T>();
 			}
 			
 			// Wait after delegate
@@ -233,13 +233,13 @@ namespace ZennoVik.Component {
 			}
 
 			if (null != onAfterShowContainerVolatileDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onAfterShowContainerVolatileDelegate());
+				yield return new UnityEngine.WaitForSeconds(onAfterShowContainerVolatileDelegate());
 			}
 			onAfterShowContainerVolatileDelegate = null;
 
 			// After delegate
 			if (null != onAfterShowContainerDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onAfterShowContainerDelegate());
+				yield return new UnityEngine.WaitForSeconds(onAfterShowContainerDelegate());
 			}
 		}
 
@@ -254,10 +254,10 @@ namespace ZennoVik.Component {
 		private System.Collections.IEnumerator HideContainerCoroutine<T>() where T : Container {
 			// Wait before delegate
 			if (null != onBeforeHideContainerDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onBeforeHideContainerDelegate());
+				yield return new UnityEngine.WaitForSeconds(onBeforeHideContainerDelegate());
 			}
 			if (null != onBeforeHideContainerVolatileDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onBeforeHideContainerVolatileDelegate());
+				yield return new UnityEngine.WaitForSeconds(onBeforeHideContainerVolatileDelegate());
 			}
 			onBeforeHideContainerVolatileDelegate = null;
 			while ((null != waitBeforeHideContainerDelegate) && waitBeforeHideContainerDelegate()) {
@@ -294,10 +294,10 @@ namespace ZennoVik.Component {
 			waitAfterHideContainerVolatileDelegate = null;
 
 			if (null != onAfterHideContainerDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onAfterHideContainerDelegate());
+				yield return new UnityEngine.WaitForSeconds(onAfterHideContainerDelegate());
 			}
 			if (null != onAfterHideContainerVolatileDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onAfterHideContainerVolatileDelegate());
+				yield return new UnityEngine.WaitForSeconds(onAfterHideContainerVolatileDelegate());
 			}
 			onAfterHideContainerVolatileDelegate = null;
 		}
@@ -333,10 +333,10 @@ namespace ZennoVik.Component {
 			}
 
 			if (null != onBeforeToggleContainerDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onBeforeToggleContainerDelegate());
+				yield return new UnityEngine.WaitForSeconds(onBeforeToggleContainerDelegate());
 			}
 			if (null != onBeforeToggleContainerVolatileDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onBeforeToggleContainerVolatileDelegate());
+				yield return new UnityEngine.WaitForSeconds(onBeforeToggleContainerVolatileDelegate());
 			}
 			onBeforeToggleContainerVolatileDelegate = null;
 			while ((null != waitBeforeToggleContainerDelegate) && waitBeforeToggleContainerDelegate()) {
@@ -378,11 +378,11 @@ namespace ZennoVik.Component {
 			waitAfterToggleContainerVolatileDelegate = null;
 
 			if (null != onAfterToggleContainerVolatileDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onAfterToggleContainerVolatileDelegate());
+				yield return new UnityEngine.WaitForSeconds(onAfterToggleContainerVolatileDelegate());
 			}
 			onAfterToggleContainerVolatileDelegate = null;
 			if (null != onAfterToggleContainerDelegate) {
-				yield return new UnityEngine.WaitForSeconds((float)onAfterToggleContainerDelegate());
+				yield return new UnityEngine.WaitForSeconds(onAfterToggleContainerDelegate());
 			}
 		}
 
