@@ -88,7 +88,7 @@ namespace ZennoVik.Setting
 					{
 						// If no bundled asset exists, an empty store with field defaults is used
 						// and cached. Later calls then never retry the load.
-						_instance = ScriptableObject.CreateInstance<BuildSetting>() as BuildSetting;
+						_instance = ScriptableObject.CreateInstance<BuildSetting>();
 					}
 				}
 				return _instance;

@@ -31,7 +31,7 @@ namespace ZennoVik.Setting
 					_instance = UnityEngine.Resources.Load( SETTING_DIRECTORY + "/" + CreateFileName<ChatWorkSetting>( false)) as ChatWorkSetting;
 					if( null == _instance)
 					{
-						_instance = ScriptableObject.CreateInstance<ChatWorkSetting>() as ChatWorkSetting;
+						_instance = ScriptableObject.CreateInstance<ChatWorkSetting>();
 					}
 				}
 				return _instance;

@@ -31,7 +31,7 @@ namespace ZennoVik.Setting
 					_instance = UnityEngine.Resources.Load( SETTING_DIRECTORY + "/" + CreateFileName<FlurrySetting>( false)) as FlurrySetting;
 					if( null == _instance)
 					{
-						_instance = ScriptableObject.CreateInstance<FlurrySetting>() as FlurrySetting;
+						_instance = ScriptableObject.CreateInstance<FlurrySetting>();
 					}
 				}
 				return _instance;

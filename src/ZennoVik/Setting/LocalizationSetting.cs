@@ -160,7 +160,7 @@ namespace ZennoVik.Setting
 					_instance = UnityEngine.Resources.Load( SETTING_DIRECTORY + "/" + CreateFileName<LocalizationSetting>( false)) as LocalizationSetting;
 					if( null == _instance)
 					{
-						_instance = ScriptableObject.CreateInstance<LocalizationSetting>() as LocalizationSetting;
+						_instance = ScriptableObject.CreateInstance<LocalizationSetting>();
 					}
 				}
 				return _instance;

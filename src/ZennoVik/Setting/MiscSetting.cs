@@ -42,7 +42,7 @@ namespace ZennoVik.Setting
 					_instance = UnityEngine.Resources.Load( SETTING_DIRECTORY + "/" + CreateFileName<MiscSetting>( false)) as MiscSetting;
 					if( null == _instance)
 					{
-						_instance = ScriptableObject.CreateInstance<MiscSetting>() as MiscSetting;
+						_instance = ScriptableObject.CreateInstance<MiscSetting>();
 					}
 				}
 				return _instance;

@@ -33,7 +33,7 @@ namespace ZennoVik.Setting
 					_instance = UnityEngine.Resources.Load( SETTING_DIRECTORY + "/" + CreateFileName<PartytrackSetting>( false)) as PartytrackSetting;
 					if( null == _instance)
 					{
-						_instance = ScriptableObject.CreateInstance<PartytrackSetting>() as PartytrackSetting;
+						_instance = ScriptableObject.CreateInstance<PartytrackSetting>();
 					}
 				}
 				return _instance;

@@ -144,7 +144,7 @@ namespace ZennoVik.Setting
 					_instance = UnityEngine.Resources.Load( SETTING_DIRECTORY + "/" + CreateFileName<ProjectSetting>( false)) as ProjectSetting;
 					if( null == _instance)
 					{
-						_instance = ScriptableObject.CreateInstance<ProjectSetting>() as ProjectSetting;
+						_instance = ScriptableObject.CreateInstance<ProjectSetting>();
 					}
 				}
 				return _instance;

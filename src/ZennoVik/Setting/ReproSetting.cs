@@ -23,7 +23,7 @@ namespace ZennoVik.Setting
 					_instance = UnityEngine.Resources.Load( SETTING_DIRECTORY + "/" + CreateFileName<ReproSetting>( false)) as ReproSetting;
 					if( null == _instance)
 					{
-						_instance = ScriptableObject.CreateInstance<ReproSetting>() as ReproSetting;
+						_instance = ScriptableObject.CreateInstance<ReproSetting>();
 					}
 				}
 				return _instance;

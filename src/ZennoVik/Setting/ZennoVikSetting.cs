@@ -34,7 +34,7 @@ namespace ZennoVik.Setting
 					_instance = UnityEngine.Resources.Load( SETTING_DIRECTORY + "/" + CreateFileName<ZennoVikSetting>( false)) as ZennoVikSetting;
 					if( null == _instance)
 					{
-						_instance = ScriptableObject.CreateInstance<ZennoVikSetting>() as ZennoVikSetting;
+						_instance = ScriptableObject.CreateInstance<ZennoVikSetting>();
 					}
 				}
 				return _instance;
