@@ -821,14 +821,12 @@ namespace ZennoVik.Component
         // Rigidbody
         public Rigidbody AddRigidbody()
         {
-            var rigidbody = gameObject.AddComponentOnce<Rigidbody>();
-            return rigidbody;
+            return gameObject.AddComponentOnce<Rigidbody>();
         }
 
         public Rigidbody2D AddRigidbody2D()
         {
-            var rigidbody = gameObject.AddComponentOnce<Rigidbody2D>();
-            return rigidbody;
+            return gameObject.AddComponentOnce<Rigidbody2D>();
         }
 
         protected IEnumerator SetSortingLayer()
