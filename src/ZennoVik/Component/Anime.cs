@@ -472,12 +472,12 @@ namespace ZennoVik.Component {
 				// All five per-vertex slots receive the same colour, giving a uniform tint over
 				// the whole part.
 				for (int j = 0; j < 5; j++) {
-					data.DataPlain.AnimationDataColorBlend[i].VertexColor[j] = color;;
+					data.DataPlain.AnimationDataColorBlend[i].VertexColor[j] = color;
 				}
 				for (int j = 0; j < 5; j++) {
 					// Pixel alpha is overwritten with color.a, so a SetColor call replaces any
 					// alpha set earlier by SetAlpha on the same frames.
-					data.DataPlain.AnimationDataColorBlend[i].RatePixelAlpha[j] = color.a;;
+					data.DataPlain.AnimationDataColorBlend[i].RatePixelAlpha[j] = color.a;
 				}
 			}
 		}

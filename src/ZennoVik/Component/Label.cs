@@ -114,7 +114,7 @@ public class Label : ZennoVik.Component.Widget, IInstantiatableInWidget {
             // Kept transparent until the draw call exists, so the label never shows with
             // unfinished settings.
             label.alpha                 = 0f;
-            label.trueTypeFont          = Resources.Load(""+"Fonts/{0}".Sprintf(FONT_NAME), typeof(Font)) as Font;
+            label.trueTypeFont          = Resources.Load("Fonts/{0}".Sprintf(FONT_NAME), typeof(Font)) as Font;
             label.overflowMethod        = UILabel.Overflow.ResizeFreely;
             label.fontSize              = this.fontSize;
             label.depth                 = CalculateDepth(depth);
