@@ -73,48 +73,48 @@ namespace ZennoVik.Component
 
     private static UIAnchor.Side ConvertPanelPositionToUIAnchorSide(Side position)
     {
-      UIAnchor.Side sideBySide = UIAnchor.Side.Center;
+      UIAnchor.Side uiAnchorSide = UIAnchor.Side.Center;
 
       switch (position)
       {
       case Side.TopLeft:
-        sideBySide = UIAnchor.Side.TopLeft;
+        uiAnchorSide = UIAnchor.Side.TopLeft;
         break;
 
       case Side.TopCenter:
-        sideBySide = UIAnchor.Side.Top;
+        uiAnchorSide = UIAnchor.Side.Top;
         break;
 
       case Side.TopRight:
-        sideBySide = UIAnchor.Side.TopRight;
+        uiAnchorSide = UIAnchor.Side.TopRight;
         break;
 
       case Side.MiddleLeft:
-        sideBySide = UIAnchor.Side.Left;
+        uiAnchorSide = UIAnchor.Side.Left;
         break;
 
       case Side.MiddleCenter:
-        sideBySide = UIAnchor.Side.Center;
+        uiAnchorSide = UIAnchor.Side.Center;
         break;
 
       case Side.MiddleRight:
-        sideBySide = UIAnchor.Side.Right;
+        uiAnchorSide = UIAnchor.Side.Right;
         break;
 
       case Side.BottomLeft:
-        sideBySide = UIAnchor.Side.BottomLeft;
+        uiAnchorSide = UIAnchor.Side.BottomLeft;
         break;
 
       case Side.BottomCenter:
-        sideBySide = UIAnchor.Side.Bottom;
+        uiAnchorSide = UIAnchor.Side.Bottom;
         break;
 
       case Side.BottomRight:
-        sideBySide = UIAnchor.Side.BottomRight;
+        uiAnchorSide = UIAnchor.Side.BottomRight;
         break;
       }
 
-      return sideBySide;
+      return uiAnchorSide;
     }
   }
 }
