@@ -639,17 +639,17 @@ namespace ZennoVik.Behaviour
       bool        allowProtrudeMove
     )
     {
-      ScrollableContent component0 = component.gameObject.AddComponent<ScrollableContent>();
+      ScrollableContent scrollableContent = component.gameObject.AddComponent<ScrollableContent>();
 
-      component0.component = component;
-      component0.scrollAxis       = scrollAxis;
-      component0.colliderSize     = colliderSize;
-      component0.clipSize         = clipSize;
-      component0.depth            = depth;
-      component0.isScaleUpCenter  = isScaleUpCenter;
-      component0.allowProtrudeMove = allowProtrudeMove;
+      scrollableContent.component = component;
+      scrollableContent.scrollAxis       = scrollAxis;
+      scrollableContent.colliderSize     = colliderSize;
+      scrollableContent.clipSize         = clipSize;
+      scrollableContent.depth            = depth;
+      scrollableContent.isScaleUpCenter  = isScaleUpCenter;
+      scrollableContent.allowProtrudeMove = allowProtrudeMove;
 
-      return component0;
+      return scrollableContent;
     }
     
     #endregion

@@ -192,17 +192,17 @@ namespace ZennoVik.Behaviour
       bool autoStart
     )
     {
-      SpriteAnimation component0 = component.gameObject.AddComponent<SpriteAnimation>();
+      SpriteAnimation spriteAnimation = component.gameObject.AddComponent<SpriteAnimation>();
 
-      component0.component       = component;
+      spriteAnimation.component       = component;
       // The list is used as given, not copied, so changes the caller makes later show up in the
       // animation.
-      component0.imageNameList   = imageNameList;
-      component0.framePerSecond  = framePerSecond;
-      component0.loop            = loop;
-      component0.paused          = !autoStart;
+      spriteAnimation.imageNameList   = imageNameList;
+      spriteAnimation.framePerSecond  = framePerSecond;
+      spriteAnimation.loop            = loop;
+      spriteAnimation.paused          = !autoStart;
         
-      return component0;
+      return spriteAnimation;
     }
 
     public static SpriteAnimation AddComponentTo(
@@ -255,15 +255,15 @@ namespace ZennoVik.Behaviour
       bool autoStart
     )
     {
-      SpriteAnimation component0 = component.gameObject.AddComponent<SpriteAnimation>();
+      SpriteAnimation spriteAnimation = component.gameObject.AddComponent<SpriteAnimation>();
 
-      component0.component          = component;
-      component0.imageNamePrefix    = imageNamePrefix;
-      component0.framePerSecond     = framePerSecond;
-      component0.loop               = loop;
-      component0.paused             = !autoStart;
+      spriteAnimation.component          = component;
+      spriteAnimation.imageNamePrefix    = imageNamePrefix;
+      spriteAnimation.framePerSecond     = framePerSecond;
+      spriteAnimation.loop               = loop;
+      spriteAnimation.paused             = !autoStart;
         
-      return component0;
+      return spriteAnimation;
     }
 
     #endregion

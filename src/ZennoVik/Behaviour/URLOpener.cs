@@ -25,15 +25,15 @@ namespace ZennoVik.Behaviour
       )
     {
       // Add the component to the specify GameObject
-      URLOpener component0 = component.gameObject.AddComponent<URLOpener>();
+      URLOpener urlOpener = component.gameObject.AddComponent<URLOpener>();
 
-      component0.component         = component;
-      component0._urlNormal        = urlNormal;
-      component0._urlFailover      = urlFailover;
-      component0._handleEventSystem = handleEventSystem;
-      component0._useChildLock      = useChildLock;
+      urlOpener.component         = component;
+      urlOpener._urlNormal        = urlNormal;
+      urlOpener._urlFailover      = urlFailover;
+      urlOpener._handleEventSystem = handleEventSystem;
+      urlOpener._useChildLock      = useChildLock;
 
-      return component0;
+      return urlOpener;
     }
     
     #endregion
