@@ -262,28 +262,28 @@ namespace ZennoVik.Behaviour {
 
 		int i = 0;
 		int j = 0;
-		float temp = 0;
+		float sum = 0;
 
 		for (int y=0; y<resolutions.y * 10; y++) {
 			for (int x=0; x<resolutions.x * 10; x++) {
 				// Integer division maps each pixel to its cell: pixel 23 falls in cell 2.
 				i = x / DIVISION_THRESHOLD;
 				j = y / DIVISION_THRESHOLD;
-				temp = 0;
-				temp += CalculatePixelValue(i - 1, j + 1, x, y);
-				temp += CalculatePixelValue(i,     j + 1, x, y);
-				temp += CalculatePixelValue(i + 1, j + 1, x, y);
-				temp += CalculatePixelValue(i - 1, j,     x, y);
-				temp += CalculatePixelValue(i,     j,     x, y);
-				temp += CalculatePixelValue(i + 1, j,     x, y);
-				temp += CalculatePixelValue(i - 1, j - 1, x, y);
-				temp += CalculatePixelValue(i,     j - 1, x, y);
-				temp += CalculatePixelValue(i + 1, j - 1, x, y);
+				sum = 0;
+				sum += CalculatePixelValue(i - 1, j + 1, x, y);
+				sum += CalculatePixelValue(i,     j + 1, x, y);
+				sum += CalculatePixelValue(i + 1, j + 1, x, y);
+				sum += CalculatePixelValue(i - 1, j,     x, y);
+				sum += CalculatePixelValue(i,     j,     x, y);
+				sum += CalculatePixelValue(i + 1, j,     x, y);
+				sum += CalculatePixelValue(i - 1, j - 1, x, y);
+				sum += CalculatePixelValue(i,     j - 1, x, y);
+				sum += CalculatePixelValue(i + 1, j - 1, x, y);
 
 				if (erase) {
-					texturePixels[y, x] = 1.0f - Mathf.Min(1.0f, Mathf.Max(0.0f, temp));
+					texturePixels[y, x] = 1.0f - Mathf.Min(1.0f, Mathf.Max(0.0f, sum));
 				} else {
-					texturePixels[y, x] = Mathf.Min(1.0f, Mathf.Max(0.0f, temp));
+					texturePixels[y, x] = Mathf.Min(1.0f, Mathf.Max(0.0f, sum));
 				}
 			}
 		}
