@@ -200,7 +200,7 @@ namespace ZennoVik.Behaviour {
 					// because it varies depending on usage.
 					if (component.gameObject.HasComponent<ZennoVik.Component.Image>()) {
 						ZennoVik.Component.Image componentImage;
-						componentImage = (ZennoVik.Component.Image)this.component.gameObject.GetComponent<ZennoVik.Component.Image>();
+						componentImage = this.component.gameObject.GetComponent<ZennoVik.Component.Image>();
 						// Only a name ending in "_off" changes, for example "start_off" becomes
 						// "start_on"; any other name stays as it is.
 						componentImage.imageName = System.Text.RegularExpressions.Regex.Replace(componentImage.imageName, "_off$","_on");
@@ -239,7 +239,7 @@ namespace ZennoVik.Behaviour {
 					// 切り替えを指定するファイル名の部分
 					if (component.gameObject.HasComponent<ZennoVik.Component.Image>()) {
 						ZennoVik.Component.Image componentImage;
-						componentImage = (ZennoVik.Component.Image)component.GetComponent<ZennoVik.Component.Image>();
+						componentImage = component.GetComponent<ZennoVik.Component.Image>();
 						// The reverse of the enter swap: "start_on" becomes "start_off".
 						componentImage.imageName = System.Text.RegularExpressions.Regex.Replace(componentImage.imageName, "_on$","_off");
 					}

@@ -300,13 +300,13 @@ namespace ZennoVik.Behaviour {
 			if(this.triggerDelegateThresholdAbstractX != null && this.onExceedThresholdAbstractX != null) {
 				// Fires for either direction, for example a threshold of 30 fires at x of 30 or
 				// -30.
-				if(this.triggerDelegateThresholdAbstractX != null && Mathf.Abs((float)this.x) >= (float)this.triggerDelegateThresholdAbstractX) {
+				if(this.triggerDelegateThresholdAbstractX != null && Mathf.Abs(this.x) >= (float)this.triggerDelegateThresholdAbstractX) {
 					this.onExceedThresholdAbstractX();
 					if(resetOnExceed) this.Reset();
 				}
 			}
 			if(this.triggerDelegateThresholdAbstractY != null && this.onExceedThresholdAbstractY != null) {
-				if(this.triggerDelegateThresholdAbstractY != null && Mathf.Abs((float)this.y) >= (float)this.triggerDelegateThresholdAbstractY) {
+				if(this.triggerDelegateThresholdAbstractY != null && Mathf.Abs(this.y) >= (float)this.triggerDelegateThresholdAbstractY) {
 					this.onExceedThresholdAbstractY();
 					if(resetOnExceed) this.Reset();
 				}
