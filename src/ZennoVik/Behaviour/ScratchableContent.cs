@@ -21,8 +21,7 @@ namespace ZennoVik.Behaviour {
 			Collider = 2
 		};
 		/// <summary>
-		/// Each logical cell covers a 10×10 block of pixels in the mask. Other code writes the
-		/// literal 10, so the two values must stay equal.
+		/// Each logical cell covers a 10×10 block of pixels in the mask.
 		/// </summary>
 		const int DIVISION_THRESHOLD = 10;
 
@@ -185,7 +184,7 @@ namespace ZennoVik.Behaviour {
 
 		hasChanged = true;
 
-		maskTexture = new Texture2D((int)resolutions.x * 10, (int)resolutions.y * 10, TextureFormat.RGB24, false);
+		maskTexture = new Texture2D((int)resolutions.x * DIVISION_THRESHOLD, (int)resolutions.y * DIVISION_THRESHOLD, TextureFormat.RGB24, false);
 		maskTexture.filterMode = FilterMode.Point;
 		maskTexture.anisoLevel = 0;
 
@@ -201,7 +200,7 @@ namespace ZennoVik.Behaviour {
 		// hasChanged was set above, so this first call builds and uploads the initial mask.
 		GenerateTexture();
 
-		component.GetComponent<ZennoVik.Component.Texture>().texture.material.SetVector("_Resolutions", new Vector4(resolutions.x * 10, resolutions.y * 10, 0, 0));
+		component.GetComponent<ZennoVik.Component.Texture>().texture.material.SetVector("_Resolutions", new Vector4(resolutions.x * DIVISION_THRESHOLD, resolutions.y * DIVISION_THRESHOLD, 0, 0));
 
 		// These sizes are read after GenerateTexture, but touch input only uses them after
 		// Activate.
@@ -264,8 +263,8 @@ namespace ZennoVik.Behaviour {
 		int j = 0;
 		float sum = 0;
 
-		for (int y=0; y<resolutions.y * 10; y++) {
-			for (int x=0; x<resolutions.x * 10; x++) {
+		for (int y=0; y<resolutions.y * DIVISION_THRESHOLD; y++) {
+			for (int x=0; x<resolutions.x * DIVISION_THRESHOLD; x++) {
 				// Integer division maps each pixel to its cell: pixel 23 falls in cell 2.
 				i = x / DIVISION_THRESHOLD;
 				j = y / DIVISION_THRESHOLD;
@@ -342,8 +341,8 @@ namespace ZennoVik.Behaviour {
 			yield return new WaitForSeconds(delay);
 		}
 
-		for (int y=0; y<resolutions.y * 10; y++) {
-			for (int x=0; x<resolutions.x * 10; x++) {
+		for (int y=0; y<resolutions.y * DIVISION_THRESHOLD; y++) {
+			for (int x=0; x<resolutions.x * DIVISION_THRESHOLD; x++) {
 				maskTexture.SetPixel(x, y, new Color(texturePixels[y, x], 0, 0));
 			}
 		}
@@ -370,9 +369,9 @@ namespace ZennoVik.Behaviour {
 		Debug.Log(detectionMapString);
 
 		string pixelMapString = string.Empty;
-		for (int y=0; y<resolutions.y * 10; y++) {
+		for (int y=0; y<resolutions.y * DIVISION_THRESHOLD; y++) {
 			string buffer = string.Empty;
-			for (int x=0; x<resolutions.x * 10; x++) {
+			for (int x=0; x<resolutions.x * DIVISION_THRESHOLD; x++) {
 				string symbol = string.Empty;
 				if (texturePixels[y, x] == 0) {
 					symbol = ".";
@@ -399,7 +398,7 @@ namespace ZennoVik.Behaviour {
 			debugTexture = baseObject.AddComponentOnce<ZennoVik.Component.Texture>();
 			debugTexture.delayLoadImage = true;
 			debugTexture.sortingLayerType = SortingLayerType.Nearest;
-			debugTexture.textureSize = new Vector2(resolutions.x * 10, resolutions.y * 10);
+			debugTexture.textureSize = new Vector2(resolutions.x * DIVISION_THRESHOLD, resolutions.y * DIVISION_THRESHOLD);
 			debugTexture.depth = 1000;
 			baseObject.transform.parent = parentContainer.transform;
 		}
