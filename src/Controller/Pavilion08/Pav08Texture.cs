@@ -39,7 +39,7 @@ namespace  Controller.Pavilion08{
 		{
 			// Sets performed only after the base Perform has finished, and SetCollisionCoroutine
 			// checks this flag to decide how long to wait.
-			yield return StartCoroutine(aap ());
+			yield return StartCoroutine(BasePerform ());
 			performed = true;	
 		}
 
@@ -269,7 +269,7 @@ namespace  Controller.Pavilion08{
 
 
 
-		IEnumerator  aap(){
+		IEnumerator  BasePerform(){
 			// Exposes base.Perform as a separate method so that the override can run the base
 			// coroutine inside StartCoroutine.
 			return base.Perform();
