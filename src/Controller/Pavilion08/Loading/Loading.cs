@@ -84,13 +84,13 @@ namespace Controller.Pavilion08.Loading{
         // is restarted at the end.
         spriteAnimation.StopAnimation();
         sequence.InitOrLoad("Action" + Time.time)
-          .Add((Sequence.SequenceCallbackDelegate)(() => { imageName = "action_1"; }))
+          .Add(() => { imageName = "action_1"; })
           .Wait(0.3f)
-          .Add((Sequence.SequenceCallbackDelegate)(() => { imageName = "action_2"; }))
+          .Add(() => { imageName = "action_2"; })
           .Wait(0.3f)
-          .Add((Sequence.SequenceCallbackDelegate)(() => { imageName = "action_1"; }))
+          .Add(() => { imageName = "action_1"; })
           .Wait(0.3f)
-          .Add((Sequence.SequenceCallbackDelegate)(() => { spriteAnimation.StartAnimation(); nowAction = false; }))
+          .Add(() => { spriteAnimation.StartAnimation(); nowAction = false; })
           .Run();
       }
     }
