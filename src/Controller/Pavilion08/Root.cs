@@ -115,8 +115,8 @@ namespace Controller.Pavilion08 {
         // Toggles from T to the title container, then frees the atlas used by the alert.
         this.ToggleContainer<S01_Title.Container, T>();
 
-        ZennoVik.ResourceInformation info2 = ZennoVik.ResourceInformationList.instance.Find(ZennoVik.ResourceInformation.ResourceType.Atlas, "Alert");
-        ZennoVik.ResourceLoader.instance.UnloadAtlasByKey(info2.key);
+        ZennoVik.ResourceInformation info = ZennoVik.ResourceInformationList.instance.Find(ZennoVik.ResourceInformation.ResourceType.Atlas, "Alert");
+        ZennoVik.ResourceLoader.instance.UnloadAtlasByKey(info.key);
         return true;
       },
                          delegate {
