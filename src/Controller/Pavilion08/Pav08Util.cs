@@ -255,8 +255,8 @@ namespace Controller.Pavilion08 {
     /// without exactly three parts are skipped, and a null grid stops the whole build.
     /// </summary>
     public static void CreateLunchBoxContent(Controller.Pavilion08.Pav08Panel panel, int depthbase = 0) {
-      for (int i = 0; i < 5; i++) {
-        for (int j = 0; j < 5; j++) {
+      for (int i = 0; i < Define.ARRANGE_GRID_X; i++) {
+        for (int j = 0; j < Define.ARRANGE_GRID_Y; j++) {
           if (Pav08Storage.Instance.LunchBoxSpace == null) {
             return;
           }
@@ -276,8 +276,8 @@ namespace Controller.Pavilion08 {
           int depth = 30 - ((j * 5) + (5 - i));
           // Columns are 200 apart with x from -700 to 100 before the offset. Rows run from y -400
           // to 400.
-          float posbx = (-200 + i * 200) + offset.x - 500;
-          float posby = (-400 + j * 200) + offset.y;
+          float posbx = (Define.GRIDBASE_X + i * Define.GRIDSIZE) + offset.x - 500;
+          float posby = (Define.GRIDBASE_Y + j * Define.GRIDSIZE) + offset.y;
 
           Controller.Pavilion08.Pav08Sprite sprite = panel.Instantiate<Controller.Pavilion08.Pav08Sprite>();
           // Uses the image variant of the dish name, replacing "icn" with "img", and subType as
