@@ -42,8 +42,7 @@ namespace Controller.Pavilion08 {
       seq.Add(new CAMoveTo(x2, y2, duration));
       seq.Add(new CADelayTime(0.25f));
 
-      CARepeat rep = new CARepeat(seq, 0);
-      return rep;
+      return new CARepeat(seq, 0);
     }
 
     /// <summary>
@@ -60,8 +59,7 @@ namespace Controller.Pavilion08 {
       seq.Add(new CAMoveTo(x1 + (x2 - x1) * 4 / 4, y2 + 200, duration / 4));
       seq.Add(new CADelayTime(0.25f));
 
-      CARepeat rep = new CARepeat(seq, 0);
-      return rep;
+      return new CARepeat(seq, 0);
     }
 
     /// <summary>
@@ -75,8 +73,7 @@ namespace Controller.Pavilion08 {
       seq.Add(new CAMoveTo(x1, y1, duration));
       seq.Add(new CADelayTime(0.125f));
 
-      CARepeat rep = new CARepeat(seq, 0);
-      return rep;
+      return new CARepeat(seq, 0);
     }
 
     public static CABase CreateButtonAnimation(Pav08Sprite s) {
@@ -85,8 +82,7 @@ namespace Controller.Pavilion08 {
       seq.Add(new CAScale(1.0f, 1.0f, 0.25f, s.OrigScale));
       seq.Add(new CADelayTime(0.75f));
 
-      CARepeat rep = new CARepeat(seq, 0);
-      return rep;
+      return new CARepeat(seq, 0);
     }
 
     public static CABase CreateCloudAnimation(Pav08Sprite cloud) {
@@ -109,9 +105,7 @@ namespace Controller.Pavilion08 {
       spaMove.Add(seqAlpha);
 
       // The sprite destroys itself after the fade, so each cloud needs a new sprite.
-      CASequence seq = new CASequence(spaMove, new CAFadeOut(0.1f), new CADestroy());
-
-      return seq;
+      return new CASequence(spaMove, new CAFadeOut(0.1f), new CADestroy());
     }
 
     public static CABase CreatePointerAnimation(Pav08Sprite s) {
@@ -127,8 +121,7 @@ namespace Controller.Pavilion08 {
 
       seq.Add(new CADelayTime(0.3f));
 
-      CARepeat rep = new CARepeat(seq, 0);
-      return rep;
+      return new CARepeat(seq, 0);
     }
 
     public static CABase CreateTwinkleAnimation(Pav08Sprite star, int order, TwinkleKindEnum kind) {
