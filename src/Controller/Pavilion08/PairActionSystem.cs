@@ -364,11 +364,11 @@ namespace Controller.Pavilion08
         /// </summary>
         public delegate void MethodInvoker();
         /// <summary>
-        /// The method invoker wigh game object.
+        /// The method invoker with game object.
         /// </summary>
-        public delegate void MethodInvokerWighGameObject(GameObject gameObject);
+        public delegate void MethodInvokerWithGameObject(GameObject gameObject);
         MethodInvoker             _method;
-        MethodInvokerWighGameObject _methodWithGameObject;
+        MethodInvokerWithGameObject _methodWithGameObject;
         float                       _duration;
         float                       _timeStarted;
 
@@ -387,7 +387,7 @@ namespace Controller.Pavilion08
         /// </summary>
         /// <param name="methodWithGameObject">実行させたいメソッド（ゲームオブジェクト付き）</param>
         /// <param name="duration">生きてる時間（経過時間）</param>
-        public CAInvoke(MethodInvokerWighGameObject methodWithGameObject, float duration){
+        public CAInvoke(MethodInvokerWithGameObject methodWithGameObject, float duration){
             _methodWithGameObject = methodWithGameObject;
             _duration = duration;
         }
