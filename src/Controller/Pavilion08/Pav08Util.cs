@@ -42,8 +42,7 @@ namespace Controller.Pavilion08 {
       seq.Add(new CAMoveTo(x2, y2, duration));
       seq.Add(new CADelayTime(0.25f));
 
-      CARepeat rep = new CARepeat(seq, 0);
-      return rep;
+      return new CARepeat(seq, 0);
     }
 
     /// <summary>
@@ -60,8 +59,7 @@ namespace Controller.Pavilion08 {
       seq.Add(new CAMoveTo(x1 + (x2 - x1) * 4 / 4, y2 + 200, duration / 4));
       seq.Add(new CADelayTime(0.25f));
 
-      CARepeat rep = new CARepeat(seq, 0);
-      return rep;
+      return new CARepeat(seq, 0);
     }
 
     /// <summary>
@@ -75,8 +73,7 @@ namespace Controller.Pavilion08 {
       seq.Add(new CAMoveTo(x1, y1, duration));
       seq.Add(new CADelayTime(0.125f));
 
-      CARepeat rep = new CARepeat(seq, 0);
-      return rep;
+      return new CARepeat(seq, 0);
     }
 
     public static CABase CreateButtonAnimation(Pav08Sprite s) {
@@ -85,8 +82,7 @@ namespace Controller.Pavilion08 {
       seq.Add(new CAScale(1.0f, 1.0f, 0.25f, s.OrigScale));
       seq.Add(new CADelayTime(0.75f));
 
-      CARepeat rep = new CARepeat(seq, 0);
-      return rep;
+      return new CARepeat(seq, 0);
     }
 
     public static CABase CreateCloudAnimation(Pav08Sprite cloud) {
@@ -109,9 +105,7 @@ namespace Controller.Pavilion08 {
       spaMove.Add(seqAlpha);
 
       // The sprite destroys itself after the fade, so each cloud needs a new sprite.
-      CASequence seq = new CASequence(spaMove, new CAFadeOut(0.1f), new CADestroy());
-
-      return seq;
+      return new CASequence(spaMove, new CAFadeOut(0.1f), new CADestroy());
     }
 
     public static CABase CreatePointerAnimation(Pav08Sprite s) {
@@ -127,8 +121,7 @@ namespace Controller.Pavilion08 {
 
       seq.Add(new CADelayTime(0.3f));
 
-      CARepeat rep = new CARepeat(seq, 0);
-      return rep;
+      return new CARepeat(seq, 0);
     }
 
     public static CABase CreateTwinkleAnimation(Pav08Sprite star, int order, TwinkleKindEnum kind) {
@@ -255,8 +248,8 @@ namespace Controller.Pavilion08 {
     /// without exactly three parts are skipped, and a null grid stops the whole build.
     /// </summary>
     public static void CreateLunchBoxContent(Controller.Pavilion08.Pav08Panel panel, int depthbase = 0) {
-      for (int i = 0; i < 5; i++) {
-        for (int j = 0; j < 5; j++) {
+      for (int i = 0; i < Define.ARRANGE_GRID_X; i++) {
+        for (int j = 0; j < Define.ARRANGE_GRID_Y; j++) {
           if (Pav08Storage.Instance.LunchBoxSpace == null) {
             return;
           }
@@ -276,8 +269,8 @@ namespace Controller.Pavilion08 {
           int depth = 30 - ((j * 5) + (5 - i));
           // Columns are 200 apart with x from -700 to 100 before the offset. Rows run from y -400
           // to 400.
-          float posbx = (-200 + i * 200) + offset.x - 500;
-          float posby = (-400 + j * 200) + offset.y;
+          float posbx = (Define.GRIDBASE_X + i * Define.GRIDSIZE) + offset.x - 500;
+          float posby = (Define.GRIDBASE_Y + j * Define.GRIDSIZE) + offset.y;
 
           Controller.Pavilion08.Pav08Sprite sprite = panel.Instantiate<Controller.Pavilion08.Pav08Sprite>();
           // Uses the image variant of the dish name, replacing "icn" with "img", and subType as
