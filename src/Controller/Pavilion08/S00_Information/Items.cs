@@ -20,12 +20,12 @@ namespace Controller.Pavilion08.S00_Information {
 		//==================================================
 		// Behaviour
 		//==================================================
-		public void LoadItems(IList applicationLinkMapList) {
+		public void LoadItems(IList announcementList) {
 			// Each entry becomes an item in list order, and its index sets its x position.
-			for(int i = 0; i < applicationLinkMapList.Count; i++) {
+			for(int i = 0; i < announcementList.Count; i++) {
 				Item item = this.Instantiate<Item>();
 				item.index = i;
-				item.announcement = (IDictionary)applicationLinkMapList[i];
+				item.announcement = (IDictionary)announcementList[i];
 				itemList.Add(item);
 			}
 		}

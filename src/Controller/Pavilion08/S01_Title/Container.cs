@@ -25,8 +25,8 @@ namespace Controller.Pavilion08.S01_Title
 		};
 
 		private Pav08Texture _background;
-		private Pav08Sprite _boy;
-		private Pav08Sprite _girl;
+		private Pav08Sprite _child;
+		private Pav08Sprite _mama;
 		private Pav08Sprite _title1;
 		private Pav08Sprite _title2;
 		private Pav08Sprite _age;
@@ -100,11 +100,11 @@ namespace Controller.Pavilion08.S01_Title
 			_title2 = this.Instantiate<Pav08Sprite> ( ZennoVik.Component.Anchor.Side.TopCenter );
 			_title2.Setup ( "img_ttl_logo_02", "Pavilion08/Title/TitleLogo", 150.0f, -300.0f, (int)OrderEnum.Title2 );
 
-			_boy = this.Instantiate<Pav08Sprite> ();
-			_boy.Setup ( "img_ttl_char_ch", "Pavilion08/Title/TitleCommon", -450.0f, -500.0f, (int)OrderEnum.BoyAndGirl );
+			_child = this.Instantiate<Pav08Sprite> ();
+			_child.Setup ( "img_ttl_char_ch", "Pavilion08/Title/TitleCommon", -450.0f, -500.0f, (int)OrderEnum.BoyAndGirl );
 
-			_girl = this.Instantiate<Pav08Sprite> ();
-			_girl.Setup ( "img_ttl_char_mom", "Pavilion08/Title/TitleCommon", 500.0f, -370.0f, (int)OrderEnum.BoyAndGirl );
+			_mama = this.Instantiate<Pav08Sprite> ();
+			_mama.Setup ( "img_ttl_char_mom", "Pavilion08/Title/TitleCommon", 500.0f, -370.0f, (int)OrderEnum.BoyAndGirl );
 
 
             ZennoVik.Utility.UI.AppLink( this, 1, ZennoVik.UI.CommonLinks.AppLink.Mode.Icon, ZennoVik.Component.Anchor.Side.BottomRight, new Vector2 ( -160.0f, 160.0f ), new Vector2 ( 224.0f, 224.0f ), 10 );

@@ -113,11 +113,11 @@ namespace Controller.Pavilion08.S09_Arrange
 			base.Prepare();
 
 			// タッチやマウスイベントをとりあえグローバル扱いにために coliider を張っておきます。
-			BoxCollider lb = gameObject.AddComponent<BoxCollider>();
-			lb.center = new Vector3(0, 0, 0);
+			BoxCollider collider = gameObject.AddComponent<BoxCollider>();
+			collider.center = new Vector3(0, 0, 0);
 			// A full-screen collider, so touches that miss every sprite still reach the Internal
 			// finger handlers.
-			lb.size = new Vector3(2272, 1536, 1);
+			collider.size = new Vector3(2272, 1536, 1);
 
 			// ランチボックスの空間を初期化
 			InitializeLunchboxSpace();

@@ -244,24 +244,24 @@ namespace Controller.Pavilion08.S10_Epilogue
                 0, 0, (int)LBPanelOrderEnum.Background);
 
             // お弁当の中身(写真部分）
-            Pav08Texture _lbCapturedImage = backPanel.Instantiate<Pav08Texture>();
+            Pav08Texture lbCapturedImage = backPanel.Instantiate<Pav08Texture>();
             // Reads the capture synchronously; an absent file throws here, so the previous scene
             // must have written capturedImagePath.
             byte[] imageData = File.ReadAllBytes(this.Root().capturedImagePath);
             // 1900x1216 is the display size of the captured image inside the photo frame; z=-90
             // pushes it toward the camera.
-            _lbCapturedImage.textureSize = new Vector2(1900f, 1216f);
-            _lbCapturedImage.SetAlpha(1f);
-            _lbCapturedImage.SetPos(0f, 0f, -90f);
-            _lbCapturedImage.dataBinary = imageData;
+            lbCapturedImage.textureSize = new Vector2(1900f, 1216f);
+            lbCapturedImage.SetAlpha(1f);
+            lbCapturedImage.SetPos(0f, 0f, -90f);
+            lbCapturedImage.dataBinary = imageData;
             //保存したスクリーンキャプチャーを写真のパネルに乗っける
-            _lbCapturedImage.onCompleteLoadImage = delegate()
+            lbCapturedImage.onCompleteLoadImage = delegate()
             {
-                _lbCapturedImage.texture.color = Color.white;
-                _lbCapturedImage.texture.alpha = 1f;
+                lbCapturedImage.texture.color = Color.white;
+                lbCapturedImage.texture.alpha = 1f;
                 // Raised by 5 so the photo draws above the frame background, which shares the same
                 // panel.
-                _lbCapturedImage.texture.depth = _lbCapturedImage.texture.depth + 5;
+                lbCapturedImage.texture.depth = lbCapturedImage.texture.depth + 5;
                  if (File.Exists(this.Root().capturedImagePath)) 
                  {
                     // The capture is removed only after it has been turned into a texture, so the
@@ -289,7 +289,7 @@ namespace Controller.Pavilion08.S10_Epilogue
                     750f, 400f, (int)LBPanelOrderEnum.ButtonsOverLunchBoxPanel);
                 _CameraButton.SetOnEndOfLoadImageDelegate(delegate()
                 {
-                    _CameraButton.DidFingerUpCallback = CameraCameraSkipButtonPressed;
+                    _CameraButton.DidFingerUpCallback = CameraButtonPressed;
                 });
                 // Both buttons start invisible; PhotoLunchbox decides later which of them to show.
                 ShowCameraButton(false);
@@ -365,7 +365,7 @@ namespace Controller.Pavilion08.S10_Epilogue
             this.StartCoroutine("NextScene");
         }
 
-        public void CameraCameraSkipButtonPressed(FingerUpEvent ev, Pav08Sprite self)
+        public void CameraButtonPressed(FingerUpEvent ev, Pav08Sprite self)
         {
             RemoveCollisionFromCameraButton();
 
