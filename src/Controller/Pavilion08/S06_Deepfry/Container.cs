@@ -17,7 +17,7 @@ namespace Controller.Pavilion08.S06_Deepfry
     {
         #region Layer Order
         /// <summary>
-        /// Values are sprite depths. CreateFryObject uses a literal depth of 3 + index, which lines
+        /// Values are sprite depths. CreateFryObject uses a depth of PodContent + index, which lines
         /// up with PodContent (3) through PodContent5 (7) for indices 0 to 4. MeatBall's sixth item
         /// (index 5) lands on OilBot's depth (8).
         /// </summary>
@@ -680,13 +680,13 @@ namespace Controller.Pavilion08.S06_Deepfry
             Vector3 pos = point;
             // The fried image comes from _fryAtlas and starts invisible. The battered twin below
             // comes from _matAtlas at full alpha, and the timer cross-fades between them.
-            spr.Setup(_fryImgNames[index], _fryAtlas, pos.x, pos.y, 3 + index);
+            spr.Setup(_fryImgNames[index], _fryAtlas, pos.x, pos.y, (int)OrderEnum.PodContent + index);
             spr.alpha = 0f;
             _fryList.Add(spr);
 
 
             Pav08Sprite spr2 = Instantiate<Pav08Sprite>();
-            spr2.Setup(_fryFadeImgNames[index], _matAtlas, pos.x, pos.y, 3 + index);
+            spr2.Setup(_fryFadeImgNames[index], _matAtlas, pos.x, pos.y, (int)OrderEnum.PodContent + index);
             _fryFadeList.Add(spr2);
         }
         #endregion

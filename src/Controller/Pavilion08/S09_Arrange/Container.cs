@@ -195,9 +195,9 @@ namespace Controller.Pavilion08.S09_Arrange
 			// ランチボックス背表面
 			_lbBack = Instantiate<Pav08Panel>(Anchor.Side.MiddleCenter);
 			// The box panels start at -260 during the Rice step, and Maindish moves them to 500.
-			_lbBack.Setup(_LunchboxOffsetRice, 0, 1);
+			_lbBack.Setup(_LunchboxOffsetRice, 0, (int)OrderEnum.LunchBoxBack);
 			_boxBack = _lbBack.Instantiate<Pav08Texture>();
-			_boxBack.Setup(_lbBackTexture, 0, 0, 1);
+			_boxBack.Setup(_lbBackTexture, 0, 0, (int)OrderEnum.LunchBoxBack);
 
 			// ランチボックスの中身
 			_lbContent = Instantiate<Pav08Panel>(Anchor.Side.MiddleCenter);
@@ -1021,9 +1021,9 @@ namespace Controller.Pavilion08.S09_Arrange
 		/// </summary>
 		public void UpdateGrid()
 		{
-			// The grid is moved to 0,0 at depth 32, matching OrderEnum.Grid. PlaceDish's -700
+			// The grid is moved to 0,0 at depth OrderEnum.Grid (32). PlaceDish's -700
 			// offset assumes this position.
-			_gridPanel.Setup(0, 0, 32);
+			_gridPanel.Setup(0, 0, (int)OrderEnum.Grid);
 
 			// グリッドステータス初期化
 			var width = 1;
