@@ -75,7 +75,7 @@ namespace Controller.Pavilion08.S00_Information {
 				IList announcementList = (IList)json["announcement_list"];
 				// totalCount is the number of entries in announcement_list, not found_count, so
 				// paging limits follow the list that is actually loaded.
-				items.totalCount = ((ICollection)announcementList).Count;
+				items.totalCount = announcementList.Count;
 				
 				// 基本情報
 				items.LoadItems(announcementList);

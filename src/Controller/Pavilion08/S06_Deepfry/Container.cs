@@ -308,9 +308,9 @@ namespace Controller.Pavilion08.S06_Deepfry
                     float y = UnityEngine.Random.Range(-10f, 10f);
                     if (spr.PosX > border || spr.PosX < -border || spr.PosY > border || spr.PosY < -border)
                     {
-                        spr.MoveToX(0f, 2f); ;
+                        spr.MoveToX(0f, 2f);
                         spr.MoveToY(0f, 2f);
-                        fade.MoveToX(0f, 2f); ;
+                        fade.MoveToX(0f, 2f);
                         fade.MoveToY(0f, 2f);
                     }
                     else
@@ -677,16 +677,15 @@ namespace Controller.Pavilion08.S06_Deepfry
         public void CreateFryObject(int index, Vector3 point)
         {
             Pav08Sprite spr = Instantiate<Pav08Sprite>();
-            Vector3 pos = point;
             // The fried image comes from _fryAtlas and starts invisible. The battered twin below
             // comes from _matAtlas at full alpha, and the timer cross-fades between them.
-            spr.Setup(_fryImgNames[index], _fryAtlas, pos.x, pos.y, (int)OrderEnum.PodContent + index);
+            spr.Setup(_fryImgNames[index], _fryAtlas, point.x, point.y, (int)OrderEnum.PodContent + index);
             spr.alpha = 0f;
             _fryList.Add(spr);
 
 
             Pav08Sprite spr2 = Instantiate<Pav08Sprite>();
-            spr2.Setup(_fryFadeImgNames[index], _matAtlas, pos.x, pos.y, (int)OrderEnum.PodContent + index);
+            spr2.Setup(_fryFadeImgNames[index], _matAtlas, point.x, point.y, (int)OrderEnum.PodContent + index);
             _fryFadeList.Add(spr2);
         }
         #endregion
