@@ -1863,8 +1863,7 @@ namespace ZennoVik
       isReadyAnimations[ri.key] = false;
       SetAnimationToGameObject setAnimationToGameObject = delegate(ResourceInformation resourceInformation, GameObject go, GameObject animation)
       {
-        GameObject animation_go = animation;
-        animations[resourceInformation.key] = animation_go;
+        animations[resourceInformation.key] = animation;
         animations[resourceInformation.key].SetActive(false);
         animations[resourceInformation.key].name = resourceInformation.name.Replace("/", "@");
         animations[resourceInformation.key].transform.parent = go.transform;

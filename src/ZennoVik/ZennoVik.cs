@@ -572,9 +572,7 @@ namespace ZennoVik
             // "localhost:8080" and the two example domains with a port are treated as outside
             // hosts.
             string pattern = @"^https?://(([^.]+\.)*(content\.example|media\.example)|localhost|127\.0\.0\.1|192\.168\.\d{1,3}\.\d{1,3}(:\d+)?)/";
-            bool result = Regex.IsMatch(url, pattern);
-
-            return result;
+            return Regex.IsMatch(url, pattern);
         }
 
         /// <summary>

@@ -247,8 +247,7 @@ namespace ZennoVik.Utility
             GameObject gameObject = GameObject.Find("Root");
             Root root = gameObject.GetComponent<Root>();
             root.ShowContainer<ZennoVik.UI.Review.Container>();
-            ZennoVik.UI.Review.Container container = root.GetContainer<ZennoVik.UI.Review.Container>();
-            return container;
+            return root.GetContainer<ZennoVik.UI.Review.Container>();
         }
 
         /// <summary>
