@@ -206,10 +206,9 @@ namespace ZennoVik
 		/// </summary>
 		private void LoadLocalizeKeyList<T> (string[] localizeKeyList)
 		{
-			int index = 0;
 			// Indexes start at 0 for each type, so a key's index is its position in that type's
 			// key list and must match its line in the value file.
-			index = 0;
+			int index = 0;
 			foreach (string key in localizeKeyList) {
 				// A duplicate key keeps the index of its last occurrence.
 				localizeKeyListMap [typeof(T)] [key] = index++;
