@@ -28,7 +28,7 @@ namespace Utility
         public static void SendCountPlay(int type)
         {
             // The count is sent to a fixed path; the "type" tells which play is counted.
-            string url = CreateURL("/ja/pretendLand/set/count/play");
+            string url = CreateURL(Constant.API_URI_COUNT_PLAY);
 
             ZennoVik.HTTP.OnSuccessDelegate onSuccess = delegate(string responseText,
                 Dictionary<string, string> responseHeaders)
