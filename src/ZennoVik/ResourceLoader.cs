@@ -557,7 +557,7 @@ namespace ZennoVik
     
     public void LoadImageFromTexture2D(GameObject gameObject, Texture2D texture2D)
     {
-      StartCoroutine(LoadImageFromURLCoroutine(gameObject, texture2D));
+      StartCoroutine(LoadImageFromTexture2DCoroutine(gameObject, texture2D));
     }
 
     public void LoadImageFromTexture2D(string name, Texture2D texture2D)
@@ -792,7 +792,7 @@ namespace ZennoVik
     /// Same assignment as the URL path, but for a texture already in memory, so it completes on the
     /// first frame.
     /// </summary>
-    IEnumerator LoadImageFromURLCoroutine(GameObject go, Texture2D texture2D)
+    IEnumerator LoadImageFromTexture2DCoroutine(GameObject go, Texture2D texture2D)
     {
       if (null == go)
       {

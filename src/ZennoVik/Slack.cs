@@ -131,7 +131,7 @@ namespace ZennoVik
             }
 
             // The attachment is sent as a one-element attachments list.
-            Dictionary<string, List<Dictionary<string, string>>> debugInfo = new Dictionary<string, List<Dictionary<string, string>>>
+            Dictionary<string, List<Dictionary<string, string>>> attachments = new Dictionary<string, List<Dictionary<string, string>>>
             {
                 {
                     "attachments",
@@ -143,7 +143,7 @@ namespace ZennoVik
             };
 
             Dictionary<string, string> payload = new Dictionary<string, string>();
-            payload.Add("payload", Json.Serialize(debugInfo));
+            payload.Add("payload", Json.Serialize(attachments));
             HTTP.POST(url, payload, new Dictionary<string, string>(), successOnPostAttachment, onProcessDelegate: null, onFailureDelegate: failureOnPostAttachment);
         }
 
