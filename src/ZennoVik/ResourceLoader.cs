@@ -557,7 +557,7 @@ namespace ZennoVik
     
     public void LoadImageFromTexture2D(GameObject gameObject, Texture2D texture2D)
     {
-      StartCoroutine(LoadImageFromURLCoroutine(gameObject, texture2D));
+      StartCoroutine(LoadImageFromTexture2DCoroutine(gameObject, texture2D));
     }
 
     public void LoadImageFromTexture2D(string name, Texture2D texture2D)
@@ -792,7 +792,7 @@ namespace ZennoVik
     /// Same assignment as the URL path, but for a texture already in memory, so it completes on the
     /// first frame.
     /// </summary>
-    IEnumerator LoadImageFromURLCoroutine(GameObject go, Texture2D texture2D)
+    IEnumerator LoadImageFromTexture2DCoroutine(GameObject go, Texture2D texture2D)
     {
       if (null == go)
       {
@@ -1863,8 +1863,7 @@ namespace ZennoVik
       isReadyAnimations[ri.key] = false;
       SetAnimationToGameObject setAnimationToGameObject = delegate(ResourceInformation resourceInformation, GameObject go, GameObject animation)
       {
-        GameObject animation_go = animation;
-        animations[resourceInformation.key] = animation_go;
+        animations[resourceInformation.key] = animation;
         animations[resourceInformation.key].SetActive(false);
         animations[resourceInformation.key].name = resourceInformation.name.Replace("/", "@");
         animations[resourceInformation.key].transform.parent = go.transform;
