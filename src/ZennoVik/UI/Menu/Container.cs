@@ -76,7 +76,7 @@ namespace ZennoVik.UI.Menu
         private float _originalBGMVolume;
 
         // メニュー画面を閉じた時に実行されるコールバック
-        private OnCloseMenu _onHideMenu;
+        private OnCloseMenu _onCloseMenu;
 
         // パビリオンアイコンをタップした時に実行されるコールバック
         private OnStartPavilion _onStartPavilion;
@@ -137,13 +137,13 @@ namespace ZennoVik.UI.Menu
         {
             get
             {
-                return _onHideMenu;
+                return _onCloseMenu;
             }
             set
             {
-                if (_onHideMenu != value)
+                if (_onCloseMenu != value)
                 {
-                    _onHideMenu = value;
+                    _onCloseMenu = value;
                 }
             }
         }
