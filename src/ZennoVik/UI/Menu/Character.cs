@@ -88,13 +88,13 @@ namespace ZennoVik.UI.Menu
                 effect01.ScaleTo(1.2f, 1.2f, 0.25f, EaseType.easeOutBack);
             }).Wait(0.125f).Add(delegate()
             {
-                string valueString = SPRITE_NAME_FORMAT.Sprintf(_costumeList.GetRandom());
+                string imageNamePrefix = SPRITE_NAME_FORMAT.Sprintf(_costumeList.GetRandom());
                 // Rerolls until the costume differs from the current one.
-                while (_currentImageNamePrefix == valueString)
+                while (_currentImageNamePrefix == imageNamePrefix)
                 {
-                    valueString = SPRITE_NAME_FORMAT.Sprintf(_costumeList.GetRandom());
+                    imageNamePrefix = SPRITE_NAME_FORMAT.Sprintf(_costumeList.GetRandom());
                 }
-                _currentImageNamePrefix = valueString;
+                _currentImageNamePrefix = imageNamePrefix;
 
                 _spriteAnimation.imageNamePrefix = _currentImageNamePrefix;
             }).Wait(0.125f).Add(delegate()
