@@ -108,7 +108,7 @@ namespace ZennoVik.UI.Overlay
 		public void Show()
 		{
 			this.sequence.InitOrLoad("Show")
-				.AddWithWait((ZennoVik.Utility.Sequence.SequenceContainer.SequenceDelegate)delegate() {
+				.AddWithWait(delegate() {
 					this.FadeIn(0.25f);
 					return 0.25f;
 				})
@@ -124,7 +124,7 @@ namespace ZennoVik.UI.Overlay
 		public void Hide()
 		{
 			this.sequence.InitOrLoad("Hide")
-				.AddWithWait((ZennoVik.Utility.Sequence.SequenceContainer.SequenceDelegate)delegate() {
+				.AddWithWait(delegate() {
 					// The sprite sheet character is destroyed at once instead of fading with the
 					// container; it stays null in the sprite animation case.
 					if (default(LoadingCharacterSS) != this.characterSS) {
