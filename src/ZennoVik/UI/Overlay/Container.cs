@@ -127,7 +127,7 @@ namespace ZennoVik.UI.Overlay
 				.AddWithWait(delegate() {
 					// The sprite sheet character is destroyed at once instead of fading with the
 					// container; it stays null in the sprite animation case.
-					if (default(LoadingCharacterSS) != this.characterSS) {
+					if (null != this.characterSS) {
 						Object.Destroy(this.characterSS.gameObject);
 					}
 					this.FadeOut(0.25f);
