@@ -124,7 +124,7 @@ namespace ZennoVik.UI.Menu
                     {
                         // Only the centered item shows its movie, so it is hidden before it leaves
                         // the center.
-                        if ((int)relativePosition == 0 && null != itemMovie)
+                        if (relativePosition == RelativePosition.Center && null != itemMovie)
                         {
                             itemMovie.Hide();
                         }
@@ -160,7 +160,7 @@ namespace ZennoVik.UI.Menu
                         // z is updated after the slide ends. Its formula matches the one in
                         // Prepare.
                         position = new Vector3(position.x, position.y, -(100 - (Mathf.Abs((int)relativePosition) * 20)));
-                        if ((int)relativePosition == 0 && null != itemMovie)
+                        if (relativePosition == RelativePosition.Center && null != itemMovie)
                         {
                             itemMovie.Show();
                         }
