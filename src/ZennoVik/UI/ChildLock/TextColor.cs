@@ -20,10 +20,9 @@ namespace ZennoVik.UI.ChildLock
 		{
 			prepareDelegate	+= () =>
 							   {
-									// Zero is not a defined StarColor and means no colour was set
-									// yet, so preparation fails instead of loading a missing
-									// image.
-									if (starColor == 0)
+									// None means no colour was set yet, so preparation fails
+									// instead of loading a missing image.
+									if (starColor == Container.StarColor.None)
 									{
 										return false;
 									}
