@@ -218,18 +218,18 @@ namespace ZennoVik.UI.Alert {
 			// with the current values.
 			var minWidth = (string.IsNullOrEmpty(textButtonNegative) ? MIN_WIDTH_SINGLE : MIN_WIDTH_DOUBLE) - MARGIN_MESSAGE.x * 2f;
 			var maxWidth = MAX_WIDTH - MARGIN_MESSAGE.x * 2f;
-			// 60 is the per-character width, matching FONT_SIZE_MESSAGE. Example: 12 characters
+			// FONT_SIZE_MESSAGE serves as the per-character width. Example: 12 characters
 			// give 720, below 1050 with two buttons, so width becomes 1050.
-			if (maxCharCountOfLines * 60 < minWidth) {
+			if (maxCharCountOfLines * FONT_SIZE_MESSAGE < minWidth) {
 				width = minWidth - MARGIN_MESSAGE.x * 2f;
-			} else if (maxCharCountOfLines * 60 > maxWidth) {
+			} else if (maxCharCountOfLines * FONT_SIZE_MESSAGE > maxWidth) {
 				width = maxWidth - MARGIN_MESSAGE.x * 2f;
 			} else {
-				width = maxCharCountOfLines * 60;
+				width = maxCharCountOfLines * FONT_SIZE_MESSAGE;
 			}
 
 			// 高さを算出
-			var height = (MAX_LINE_NUMBER < numOfLines ? MAX_LINE_NUMBER : numOfLines) * 60;
+			var height = (MAX_LINE_NUMBER < numOfLines ? MAX_LINE_NUMBER : numOfLines) * FONT_SIZE_MESSAGE;
 
 			return new Vector2(width, height);
 		}
