@@ -27,7 +27,7 @@ namespace ZennoVik.UI.Review
 					{ Button.ButtonType.Never, I18N.GetString("Review.ButtonNever") },
 				};
 				// The bracketed hex colour and "[-]" wrap the label in a grey colour tag.
-				this.text = "[" + "666666" + "]" + buttonLabelMap[this.button.buttonType] + "[-]";
+				this.text = "[666666]" + buttonLabelMap[this.button.buttonType] + "[-]";
 				this.fontSize = 60;
 				return true;
 			};
