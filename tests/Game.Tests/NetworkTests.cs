@@ -135,7 +135,8 @@ namespace Game.Tests
                     (t, h) => succeeded = true, null, (code, message) => failures.Add(code + " " + message));
                 Play.Do("wait 0.2");
                 Assert.Equal(new[] { "Timeout The request timed out (via program)." }, failures);
-                Assert.Equal(2, connections);
+                // The accept thread counts the retry's connection on its own time.
+                Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref connections) == 2, 5000));
                 Assert.False(succeeded);
                 silent.Stop();
             }
